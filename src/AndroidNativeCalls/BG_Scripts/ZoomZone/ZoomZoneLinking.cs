@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+[System.Serializable]
+public class ZoomZoneLinking
+{
+    public bool foldTask;
+
+    public ZoomZoneClickObject zzco;
+    public List<ZoomZoneLinking> zoomZones = new List<ZoomZoneLinking>();
+
+}

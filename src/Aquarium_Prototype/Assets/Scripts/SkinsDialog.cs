@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SkinsDialog : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        SkinMnager.Instance.UnlockSkins();
+    }
+}

@@ -1,0 +1,115 @@
+using System.Collections;
+using UnityEngine;
+
+public class Room_11_05_Keypad : MiniGameInputController
+{
+    public static Room_11_05_Keypad instance;
+
+    public Room_11_05_keypadNumbers[] numbers;
+    private Room_11_05_keypadNumbers keypadNumber;
+    private bool finished;
+
+    public string[] reactionId;
+
+    void Start()
+    {
+        instance = this;
+    }
+
+    void Awake()
+    {
+        for (int i = 0; i < numbers.Length; i++)
+        {
+            numbers[i].checkFinishEvent.AddListener(CheckFinish);
+        }
+    }
+
+    public void InvokeSoundEvent()
+    {
+        StartCoroutine(InvokeDelayed());
+    }
+
+    IEnumerator InvokeDelayed()
+    {
+        yield return new WaitForSeconds(0);
+        if (reactionId != null)
+        {
+            for(int i = 0; i < reactionId.Length; i++)
+            {
+                ReactionController.instance.InvokeReaction(reactionId[i], ReactionObject.CompletionType.Normal);
+            }
+        }
+    }
+
+    public override void Pressed(Vector3 position, RaycastHit2D hitObject)
+    {
+        base.Pressed(position, hitObject);
+        if (finished)
+        {
+            return;
+        }
+        keypadNumber = hitObject.transform.GetComponent<Room_11_05_keypadNumbers>();
+        if (keypadNumber != null)
+        {
+            keypadNumber.Pressed(position);
+        }
+    }
+
+    public override void Holding(Vector3 position)
+    {
+        base.Holding(position);
+        if (finished)
+        {
+            return;
+        }
+        if (keypadNumber != null)
+        {
+            keypadNumber.Holding(position);
+        }
+    }
+
+    public override void Released(Vector3 position, bool isClick, RaycastHit2D releasedObject)
+    {
+        base.Released(position, isClick, releasedObject);
+        if (finished)
+        {
+            return;
+        }
+        if (keypadNumber != null)
+        {
+            keypadNumber.Released(position, isClick);
+        }
+
+        keypadNumber = null;
+    }
+
+    public void CheckFinish()
+    {
+        for (int i = 0; i < numbers.Length; i++)
+        {
+            if (numbers[i].currentIndex != numbers[i].finishIndex)
+            {
+                return;
+            }
+        }
+
+        Finish();
+    }
+
+    public override void MiniGameSkipped(string miniGameId)
+    {
+        base.MiniGameSkipped(miniGameId);
+        Finish();
+    }
+
+    void Finish()
+    {
+        Debug.Log("<color=green> Finished </color>");
+        for (int i = 0; i < numbers.Length; i++)
+        {
+            numbers[i].AllFinished();
+        }
+        MinigameController.instance.Finish();
+        finished = true;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class NoInternetDialog : MonoBehaviour
+{
+    public void ConnectButton()
+    {
+
+    }
+
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PurchaseFailedDialog : MonoBehaviour
+{
+    public void ConnectButton()
+    {
+
+    }
+}

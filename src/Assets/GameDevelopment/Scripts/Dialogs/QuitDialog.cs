@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitDialog : MonoBehaviour
+{
+    public void YesButton()
+    {
+        Application.Quit();
+    }
+}

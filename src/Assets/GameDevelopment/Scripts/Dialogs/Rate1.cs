@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Rate1Dialog : MonoBehaviour
+{
+    public void YesButton()
+    {
+    }
+
+
+}

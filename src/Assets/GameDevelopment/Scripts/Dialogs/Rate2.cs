@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Rate2Dialog : MonoBehaviour
+{
+    public void RateButton()
+    {
+    }
+
+
+}

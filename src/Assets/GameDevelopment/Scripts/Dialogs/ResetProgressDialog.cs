@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ResetProgressDialog : MonoBehaviour
+{
+    public void YesButton()
+    {
+        UIManager.instance.closeDialog.Invoke(DialogIDs.ResetProgressDialog);
+        UIManager.instance.showDialog.Invoke(DialogIDs.MainSettings);
+        LevelOrder.instance.ResetLevelProgress();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Interfaces.Interactable;
+
+public class InteractablePivotOffset : MonoBehaviour 
+{
+    public Vector2 pivotOffset;
+}

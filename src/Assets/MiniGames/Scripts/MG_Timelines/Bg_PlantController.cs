@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Bg_PlantController : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetOrderLayer : MonoBehaviour
+{
+    public void SetOrderinLayer(int order)
+    {
+        GetComponent<SpriteRenderer>().sortingOrder = order;
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CreditsDialog : MonoBehaviour
+{
+    private void OnEnable()
+    {
+    }
+}

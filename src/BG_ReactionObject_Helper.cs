@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class BG_ReactionObject_Helper : MonoBehaviour
+{
+}

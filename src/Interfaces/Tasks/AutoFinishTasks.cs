@@ -1,0 +1,9 @@
+namespace Interfaces.Tasks
+{
+    [System.Serializable]
+    public class AutoFinishTasks
+    {
+        public TaskCollection autoFinishTask;
+        public bool stayActive;
+    }
+}

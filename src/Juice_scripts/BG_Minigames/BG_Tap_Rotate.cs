@@ -1,0 +1,296 @@
+using Coffee.UIExtensions;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class BG_Tap_Rotate : MiniGameInputController
+{
+    public bool canPlay = true;
+    bool canRotate = true;
+
+    [Header ("Bg Circle Tap Rotation With Neighbor")]
+    public bool isUsingSelfController;
+
+    [System.Serializable]
+    public struct CircleAngle
+    {
+        public GameObject circle;
+
+        [Space]
+        public float tapRotation;
+
+        [Range(0, 360)]
+        public float correctAngle;
+
+        [Range(0, 360)]
+        public float correctAngleSecond;
+
+        [Range(0, 360)]
+        public float currentAngle;
+
+        [Range(0, 360)]
+        public float degreePerSec;
+
+        [Space]
+        public Neighbour[] neighbour;
+
+        public BgEventSystem onCorrect;
+        public BgEventSystem onWrong;
+
+        [HideInInspector] public float originalAngle;
+    }
+
+    [System.Serializable]
+    public struct Neighbour
+    {
+        public float neighbourRotation;
+        public Transform neighbour;
+    }
+
+    public CircleAngle[] circle;
+
+    [Space]
+    public BgEventSystem onCompleted;
+    public BgEventSystem onClick;
+    public BgEventSystem onRotate;
+
+    List<bool> rotationCheck;
+
+    int parentCircleId = 0;
+    
+    public bool CanPlay
+    {
+        get { return canPlay; }
+        set { canPlay = value; }
+    }
+    void Start()
+    {        
+        for (int i=0;i<circle.Length;i++)
+        {
+            circle[i].tapRotation %= 360;
+            circle[i].originalAngle = circle[i].currentAngle;
+            circle[i].circle.transform.localRotation = Quaternion.Euler(0, 0, circle[i].currentAngle);
+        }
+    }
+
+    public override void Pressed(Vector3 position, RaycastHit2D hitObject)
+    {
+        base.Pressed(position, hitObject);
+        
+        if (!isUsingSelfController || !hitObject)
+        {
+            return;
+        }
+        InputManager.instance.DisableInputs();
+        RotateCircle(hitObject.collider.transform);
+    }
+    
+    public void RotateCircle(Transform circleToRotate)
+    {
+        if (!canRotate || !canPlay)
+        {
+            InputManager.instance.EnableInputs();
+            return;
+        }
+        
+        Debug.Log("<color=cyan> Rotira slike </color>" + circleToRotate.name);
+        canRotate = false;
+        rotationCheck = new List<bool>();
+        for(int i=0;i< circle.Length; i++)
+        {
+            if (circleToRotate.gameObject == circle[i].circle)
+            {
+                parentCircleId = i;
+                onClick.InvokeEvents();
+                onRotate.InvokeEvents();
+                StartCoroutine(CircleRotationCo(i, false, true));
+                StartCoroutine(WinCheck());
+                return;
+            }
+        }
+        InputManager.instance.EnableInputs();
+        canRotate = true;
+    }
+
+    IEnumerator CircleRotationCo(int index, bool isNeighbour = false, bool rotNeighbour = false)
+    {
+        rotationCheck.Add(false);
+        int rotId = rotationCheck.Count - 1;        
+        int childId=0;
+        if (isNeighbour)
+        {
+            for(int j=0;j<circle.Length;j++)
+            {
+                if (circle[parentCircleId].neighbour[index].neighbour.gameObject == circle[j].circle)
+                {
+                    childId = j;
+                    break;
+                }
+            }                
+        }
+
+        if (rotNeighbour)
+        {
+            for (int ids = 0; ids < circle[index].neighbour.Length; ids++)
+            {
+                StartCoroutine(CircleRotationCo(ids, true,false));
+            }
+        }
+        
+        float elapsed = 0f, rotTime;
+        Quaternion start, end;
+        if(isNeighbour)
+        {
+            rotTime = Mathf.Abs(circle[parentCircleId].neighbour[index].neighbourRotation / circle[childId].degreePerSec);
+            start = circle[childId].circle.transform.localRotation;
+            end = start * Quaternion.Euler(0, 0, circle[parentCircleId].neighbour[index].neighbourRotation);                                        
+        }
+        else
+        {            
+            rotTime = Mathf.Abs(circle[index].tapRotation / circle[index].degreePerSec);
+            start = circle[index].circle.transform.localRotation;
+            end = start * Quaternion.Euler(0, 0, circle[index].tapRotation);                        
+        }        
+        while (elapsed < rotTime)
+        {
+            elapsed += Time.deltaTime;
+            if (isNeighbour)
+            {
+                circle[childId].circle.transform.localRotation = Quaternion.Lerp(start, end, elapsed / rotTime);
+            }
+            else
+            {
+                circle[index].circle.transform.localRotation = Quaternion.Lerp(start, end, elapsed / rotTime);
+            }
+            yield return new WaitForEndOfFrame();
+        }
+        
+        if (isNeighbour)
+        {
+            circle[childId].currentAngle = (circle[childId].currentAngle + circle[parentCircleId].neighbour[index].neighbourRotation) % 360;
+            if (circle[childId].currentAngle < 0)
+            {
+                circle[childId].currentAngle = 360 + circle[childId].currentAngle;
+            }
+        }
+        else
+        {
+            circle[index].currentAngle = (circle[index].currentAngle + circle[index].tapRotation) % 360;
+            if (circle[index].currentAngle < 0)
+            {
+                circle[index].currentAngle = 360 + circle[index].currentAngle;
+            }
+        }       
+
+        int checkId = isNeighbour ? childId : index;
+        if (circle[checkId].currentAngle == circle[checkId].correctAngle || circle[checkId].currentAngle == circle[checkId].correctAngleSecond)
+        {
+            circle[checkId].onCorrect.InvokeEvents();
+        }
+        else
+        {
+            circle[checkId].onWrong.InvokeEvents();
+        }
+
+        rotationCheck[rotId] = true;
+
+    }
+
+    IEnumerator WinCheck()
+    {
+        yield return new WaitForEndOfFrame();
+        bool rotChecking = true;
+        while (rotChecking)
+        {
+            yield return new WaitForEndOfFrame();
+            rotChecking = false;
+            foreach(bool check in rotationCheck)
+            {
+                if(!check)
+                {
+                    rotChecking = true;
+                    break;
+                }
+            }
+        }
+        InputManager.instance.EnableInputs();
+
+        for(int i=0; i<circle.Length; i++)
+        {
+            if(circle[i].correctAngle != circle[i].currentAngle && circle[i].correctAngleSecond != circle[i].currentAngle)
+            {
+                canRotate = true;
+                yield break;
+            }
+        }
+        if(onCompleted != null)
+        {
+            onCompleted.InvokeEvents();
+        }
+        if (GetComponent<MinigameObject>())
+        {
+            MinigameController.instance.SetEndFinish(GetComponent<MinigameObject>());
+        }
+    }
+
+    public override void MiniGameSkipped(string miniGameId)
+    {
+        base.MiniGameSkipped(miniGameId);
+
+        StartCoroutine(RotateSkip());
+        MinigameController.instance.IsMiniGameActive();
+    }
+
+    IEnumerator CallSkip()
+    {
+        yield return null;
+        onCompleted.InvokeEvents();
+        MinigameController.instance.Finish();
+    }
+
+    IEnumerator RotateSkip()
+    {
+        InputManager.instance.DisableInputs();
+        for(int i=0; i<circle.Length; i++)
+        {
+            float time = 0, rotTime = 0.3f;
+            Quaternion start = circle[i].circle.transform.localRotation, end = Quaternion.Euler(0, 0, circle[i].correctAngle);
+            yield return new WaitForSeconds(rotTime);
+            while (time < rotTime)
+            {
+                time += Time.deltaTime;
+                circle[i].circle.transform.localRotation = Quaternion.Lerp(start, end, time/rotTime);
+                yield return new WaitForEndOfFrame();
+            }
+            yield return new WaitForEndOfFrame();
+        }
+        InputManager.instance.EnableInputs();
+        StartCoroutine(CallSkip());
+    }
+
+    public void FinishMinigame(bool includeEvents)
+    {
+        if(MinigameController.instance.IsMiniGameActive())
+        {
+            if(includeEvents)
+            {
+                onCompleted.InvokeEvents();
+            }
+            MinigameController.instance.Finish();
+        }
+    }
+
+    public void HintMg()
+    {
+        for (int i = 0; i < circle.Length; i++)
+        {
+            if (circle[i].correctAngle != circle[i].currentAngle && circle[i].correctAngleSecond != circle[i].currentAngle)
+            {
+                HintManager.instance.MgSpendHint();
+                HintHandController.instance.ShowPointerClickOnPosition(circle[i].circle,false, false);
+                return;
+            }
+        }
+    }
+}

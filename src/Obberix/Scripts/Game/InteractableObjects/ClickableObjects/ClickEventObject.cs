@@ -1,0 +1,10 @@
+namespace Interfaces.Interactable
+{
+    public class ClickEventObject: ClickableObject
+    {
+        public override void InteractableClicked()
+        {
+            base.InteractableClicked();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Interfaces.Inventory
+{
+    public class ClickableInventoryObject : InventoryObject
+    {
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+using Malee;
+
+[System.Serializable]
+public class LevelsReordable : ReorderableArray<SingleLevel> { }

@@ -1,0 +1,9 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using UnityEngine;
+
+namespace MyBox {
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class AutoPropertyAttribute : PropertyAttribute {}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Interfaces.Interactable
+{
+    public class TargetSpotObject : InteractableObject
+    {
+
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BG_ConditionalTutorial : MonoBehaviour
+{
+    public bool doStarTutorial;
+    public bool doUpgradeTutorial;
+    void OnEnable()
+    {
+    }
+
+    void OnDisable()
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BG_OnEnableTutorialTrigger : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+}

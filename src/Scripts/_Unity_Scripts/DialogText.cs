@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+
+public class DialogText : MonoBehaviour
+{
+    public TextMeshProUGUI dialogText;
+    Coroutine tempCor;
+
+    
+
+        public void Say(string textToSpeak, bool animated = false)
+    {
+        if (textToSpeak.Equals(""))
+        {
+            gameObject.SetActive(false);
+            return;
+        }
+
+        if (animated)
+        {
+            if(tempCor!=null) UIManager.instance.StopCoroutine(tempCor);
+            dialogText.text = "";
+            tempCor = UIManager.instance.StartCoroutine(TypeText(textToSpeak));
+        }
+        else
+        {
+            dialogText.text = textToSpeak;
+        }
+        gameObject.SetActive(true);
+    }
+
+    IEnumerator TypeText(string textToType)
+    {
+        foreach (char letter in textToType.ToCharArray())
+        {
+            dialogText.text += letter;
+            yield return null;
+        }
+    }
+}

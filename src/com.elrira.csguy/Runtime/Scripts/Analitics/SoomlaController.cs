@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SoomlaController : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}
