@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using DG.Tweening;
+using EP.Utils;
 
 public class BG_PC_Helper : MiniGameInputController
 {
@@ -175,7 +176,7 @@ public class BG_PC_Helper : MiniGameInputController
         yield return new WaitForSeconds(0.01f);
         SoundManager.instance.PlaySound(SoundItem.pc_bed);
         GetComponent<Spine.Unity.SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation() { animation = "pc_get_in_bed", loop = false });
-        UIManager.instance.closeDialog(DialogIDs.GamePlayMenu);
+        UIManager.instance.closeDialog.Invoke(DialogIDs.GamePlayMenu);
         Bg_GameplayTimer.instance.StopTimer();
     }
 

@@ -100,8 +100,8 @@ public class Bg_GameplayTimer : MonoBehaviour
         if (playTicking != null) { StopCoroutine(playTicking); }
         textAnim.enabled = false;
         SELDELOR.Achievements.AchievementsManager.Instance.CompleteActions(SELDELOR.Achievements.AchievementsManager.AchievementType.LevelFailed, 1);
-        UIManager.instance.showDialog(DialogIDs.LevelLost);
-        UIManager.instance.closeDialog(DialogIDs.GamePlayMenu);
+        UIManager.instance.showDialog.Invoke(DialogIDs.LevelLost);
+        UIManager.instance.closeDialog.Invoke(DialogIDs.GamePlayMenu);
     }
     public void StopTimer()
     {

@@ -94,7 +94,7 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
 
     #region In App
     public void StartInAppPurchase ( PurchasableItem item ) {
-        if ( item.purchaseType != PurchaseType.InAppPurchase ) {
+        if ( item.purchaseType != PurchasableItem.PurchaseType.Consumable ) {
             Debug.LogError("Not an inapp item");
         }
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TALSADEX.Utils;
 using TMPro;
 
 public class BG_Spiders : MonoBehaviour

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using TALSADEX.Utils;
+using EP.Utils;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -33,7 +33,7 @@ public class BG_TutorialStep
 [System.Serializable]
 public class BG_TutorialTarget
 {
-    public enum TargetLocation { UI, SCENE, TARGET_IN_ZZ };
+    public enum TargetLocation { TUTORIAL_DIALOG_OBJECT, SCENE, TARGET_IN_ZZ };
     public TargetLocation targetLocation;
 
     public int targetID;

@@ -18,6 +18,7 @@ public class SingleLevel : ScriptableObject
         Downloaded,
         NotDownloaded,
         NotButShouldBeDownloaded,
+        Unknown,
     }
 
     public enum LevelState
@@ -127,6 +128,7 @@ public class SingleLevel : ScriptableObject
     {
     }
 
+#if UNITY_EDITOR
     public void UnpackPrefabs()
     {
         Addressables.Editor.CustomAddressablesController.UnpackPrefabs(levelWorld.ToString(), levelName);
@@ -151,6 +153,7 @@ public class SingleLevel : ScriptableObject
     {
         Addressables.Editor.CustomAddressablesController.DeletePrefabsFromAssets(levelWorld.ToString(), levelName);
     }
+#endif
 
     public List<string> GetLabelsForDownload()
     {

@@ -111,7 +111,7 @@ public class Keypad : InteractableObject
 
     public void CompleteKeypad()
     {
-        InteractableObjectEvents.instance.completeKeypad(this);
+        InteractableObjectEvents.instance.completeKeypad.Invoke(this);
     }
 
 }

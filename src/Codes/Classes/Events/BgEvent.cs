@@ -134,6 +134,11 @@ public class BgEventController : MonoBehaviour
         }
     }
 
+    public void InvokeEvents(BgEvent e)
+    {
+        StartCoroutine(e.InvokeDelayed());
+    }
+
     public void InvokeEvents(BgEventSystem eventSys)
     {
         if (!eventSys.isSequence)

@@ -52,7 +52,7 @@ namespace Interfaces.Interactable
         {
             if (CheckDropClickConflict())
                 return;
-            InteractableObjectEvents.instance.interactableClicked(this);
+            InteractableObjectEvents.instance.interactableClicked.Invoke(this);
         }
 
         private bool CheckDropClickConflict()

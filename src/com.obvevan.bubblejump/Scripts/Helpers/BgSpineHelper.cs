@@ -136,7 +136,7 @@ namespace SELDELOR.Utils
             return res;
         }
 
-        public static float BG_SpineAddAnimation(this SkeletonAnimation skeletonAnim, SpineAnimation animation, AnimationState.TrackEntryDelegate onComplete, bool clearTracks = true, float delay = 0f)
+        public static float BG_SpineAddAnimation(this SkeletonAnimation skeletonAnim, SpineAnimation animation, Spine.AnimationState.TrackEntryDelegate onComplete, bool clearTracks = true, float delay = 0f)
         {
             if (skeletonAnim == null)
                 return 0;
@@ -212,7 +212,7 @@ namespace SELDELOR.Utils
             return d;
         }
 
-        internal static float BG_SpineAddAnimation(this SkeletonGraphic graph, SpineAnimation animation, AnimationState.TrackEntryDelegate onComplete, bool clearTracks = true, bool freeze = false, float delay = 0f)
+        internal static float BG_SpineAddAnimation(this SkeletonGraphic graph, SpineAnimation animation, Spine.AnimationState.TrackEntryDelegate onComplete, bool clearTracks = true, bool freeze = false, float delay = 0f)
         {
             if (graph == null)
                 return 0;
@@ -265,7 +265,7 @@ namespace SELDELOR.Utils
             return d;
         }
 
-        public static AnimationState BG_SpineCurrentAnimationState(SkeletonGraphic graph)
+        public static Spine.AnimationState BG_SpineCurrentAnimationState(SkeletonGraphic graph)
         {
             if (graph == null)
                 return null;
@@ -275,7 +275,7 @@ namespace SELDELOR.Utils
             return graph.AnimationState;
         }
 
-        public static AnimationState BG_SpineCurrentAnimationState(SkeletonAnimation graph)
+        public static Spine.AnimationState BG_SpineCurrentAnimationState(SkeletonAnimation graph)
         {
             if (graph == null)
                 return null;

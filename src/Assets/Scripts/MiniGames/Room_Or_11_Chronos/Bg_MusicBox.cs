@@ -26,7 +26,7 @@ public class Bg_MusicBox : MiniGameInputController
         if (box.name == hitObject.transform.name)
         {
             pressed = true;
-            musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation { animation = "music_box_play", loop = true });
+            musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation { animation = "music_box_play", loop = true });
             onBoxPressed.InvokeEvents();
         }
     }
@@ -57,7 +57,7 @@ public class Bg_MusicBox : MiniGameInputController
     private IEnumerator StopPlayBox()
     {
         Debug.Log("<color=cyan> StopPlayBox </color>");
-        musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation { animation = "music_box_reverse", loop = true });
+        musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation { animation = "music_box_reverse", loop = true });
         while (!pressed && barFill > 0f)
         {
             barFill -= 0.005f;
@@ -65,7 +65,7 @@ public class Bg_MusicBox : MiniGameInputController
             lever.localEulerAngles += new Vector3(0,0,2.2f);
             yield return null;
         }
-        musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation { animation = "music_box_static_no_handle", loop = true });
+        musicBox.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation { animation = "music_box_static_no_handle", loop = true });
     }
 
     private void WinCheck()

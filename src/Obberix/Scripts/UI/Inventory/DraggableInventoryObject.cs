@@ -68,7 +68,7 @@ namespace Interfaces.Inventory
 
         private void StartedDragging()
         {
-            InteractableObjectEvents.instance.inventoryDragStarted(inventoryObjectCollection);
+            InteractableObjectEvents.instance.inventoryDragStarted.Invoke(inventoryObjectCollection);
         }
     }
 }

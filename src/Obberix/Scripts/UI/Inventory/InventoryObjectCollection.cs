@@ -76,7 +76,7 @@ namespace Interfaces.Inventory
                     //if the asset currently being crafted is canvas in zone, everything with a reaction attached should activate
                     if (ZoomZoneController.instance.isSomethingOpened() && ZoomZoneController.instance.zoomZones[ZoomZoneController.instance.zoomZones.Count - 1].zoomZoneId.Equals(interactableName) && ZoomZoneController.instance.zoomZones[ZoomZoneController.instance.zoomZones.Count - 1].craftingObject)
                     {
-                        InteractableObjectEvents.instance.assetCrafted(this);
+                        InteractableObjectEvents.instance.assetCrafted.Invoke(this);
                     }
                 }
             }

@@ -36,7 +36,7 @@ namespace Interfaces.Inventory
             }
             else
             {
-                InteractableObjectEvents.instance.inventorySelect(inventoryObjectCollection);
+                InteractableObjectEvents.instance.inventorySelect.Invoke(inventoryObjectCollection);
             }
         }
 

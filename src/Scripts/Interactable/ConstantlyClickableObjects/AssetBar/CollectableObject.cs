@@ -24,14 +24,14 @@ namespace Interfaces.Interactable
         public override void InteractableClicked()
         {
             base.InteractableClicked();
-            InteractableObjectEvents.instance.interactableCollected(this);
+            InteractableObjectEvents.instance.interactableCollected.Invoke(this);
         }
 
         public void AutoCollect()
         {
             gameObject.SetActive(true);
             SingleLevelController.autoCollect = true;
-            InteractableObjectEvents.instance.interactableCollected(this);
+            InteractableObjectEvents.instance.interactableCollected.Invoke(this);
             MoveToAssetbar();
         }
 

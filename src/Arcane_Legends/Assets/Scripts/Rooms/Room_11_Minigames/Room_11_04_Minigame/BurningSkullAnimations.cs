@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using static TALSADEX.Utils.SpineHelper;
+using EP.Utils;
 
 public class BG_BurningSkullAnimations : MonoBehaviour
 {
@@ -33,25 +33,25 @@ public class BG_BurningSkullAnimations : MonoBehaviour
 
     IEnumerator ProtectedIdleCorutine()
     {
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle_protected", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle_protected", loop = true},true,0
             );
         yield return new WaitForSeconds(5f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_laugh_protected", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_laugh_protected", loop = true},true,0
         );
         skullLaugh.InvokeEvents();
         yield return new WaitForSeconds(2.4f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle_protected", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle_protected", loop = true},true,0
         );
         yield return new WaitForSeconds(5f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle2_protected", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle2_protected", loop = true},true,0
         );
         yield return new WaitForSeconds(2.6f);
         protectedIdle =ProtectedIdleCorutine();
@@ -69,9 +69,9 @@ public class BG_BurningSkullAnimations : MonoBehaviour
 
     IEnumerator RemoveBubbleCorutine()
     {
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_bubble_vanish", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_bubble_vanish", loop = true},true,0
         );
         skullBubbleVanish.InvokeEvents();
         yield return new WaitForSeconds(2.6f);
@@ -99,25 +99,25 @@ public class BG_BurningSkullAnimations : MonoBehaviour
 
     IEnumerator IdleCorutine()
     {
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle", loop = true},true,0
         );
         yield return new WaitForSeconds(5f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_laugh", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_laugh", loop = true},true,0
         );
         skullLaugh.InvokeEvents();
         yield return new WaitForSeconds(2.4f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle", loop = true},true,0
         );
         yield return new WaitForSeconds(5f);
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_idle2", loop = true},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_idle2", loop = true},true,0
         );
         yield return new WaitForSeconds(2.6f);
         idle =IdleCorutine();
@@ -132,9 +132,9 @@ public class BG_BurningSkullAnimations : MonoBehaviour
             
         }
         
-        EP_SpineAddAnimation(
+        SpineHelper.EP_SpineAddAnimation(
             skull,
-            new SpineAnimation() {animation = "skull_flames_out", loop = false},true,0
+            new SpineHelper.SpineAnimation() {animation = "skull_flames_out", loop = false},true,0
         );
     }
 }

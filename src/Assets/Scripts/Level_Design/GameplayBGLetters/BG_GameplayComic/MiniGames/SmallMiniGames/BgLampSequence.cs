@@ -97,21 +97,21 @@ public class BgLampSequence : MiniGameInputController
     private IEnumerator HintSpine()
     {
         hint.gameObject.SetActive(true);
-        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation
+        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation
         {
             animation = "hint_drag_pop",
             loop = false
         });
         yield return new WaitForSeconds(0.6f);
 
-        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation
+        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation
         {
             animation = "hint_drag_look",
             loop = false
         });
         yield return new WaitForSeconds(4.2f);
 
-        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineAnimation
+        hint.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new EP.Utils.SpineHelper.SpineAnimation
         {
             animation = "hint_drag_end",
             loop = false

@@ -1,0 +1,33 @@
+// Every dialog that UIManager.showDialog/closeDialog can open or close (serialized in DialogInstance and ButtonAction: keep the order).
+public enum DialogIDs
+{
+    MainMenu,
+    GamePlayMenu,
+    MainSettings,
+    SettingsGameplay,
+    QuitGameDialog,
+    ResetProgressDialog,
+    CreditsInfoDialog,
+    ChooseLanguageDialog,
+    ChooseLevel,
+    LevelDone,
+    LevelLost,
+    AllLevelsCompletedDialog,
+    ConfirmRestartDialog,
+    HelpDialog,
+    TutorialDialog,
+    MainShopDialog,
+    CoinsShopDialog,
+    HintsShopDialog,
+    SkipsShopDialog,
+    NoCoinsDialog,
+    SuccessfulPurchaseDialog,
+    SpinTheWheelDialog,
+    SpinCollectRewardDialog,
+    NoInternetLevelDialog,
+    FileDownloadedDialog,
+    AdditionalContentClearSpaceDialog,
+    AdditionalContentConnectToInternetDialog,
+    AdditionalContentMobileDataDialog,
+    AdditionalContentWifiDialog
+}

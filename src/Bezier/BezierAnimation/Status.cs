@@ -1,0 +1,10 @@
+namespace Bezier.BezierAnimation
+{
+	// Play state of a BezierCurveTransformAnimation.
+	public enum Status
+	{
+		Playing,
+		Paused,
+		Stopped
+	}
+}

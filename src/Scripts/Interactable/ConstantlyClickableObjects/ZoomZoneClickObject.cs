@@ -1,0 +1,14 @@
+using Interfaces.Interactable;
+using Interfaces.Inventory;
+
+// A clickable object (in the room, in a zoom zone or in the asset bar) that opens the zoom zone zoomZoneId.
+public class ZoomZoneClickObject : ClickableObject
+{
+    public string zoomZoneId;
+
+    public override void InteractableClicked()
+    {
+        ZoomZoneController.instance.FindZoomZoneAndOpen(zoomZoneId, transform.position, GetComponent<InventoryObject>() != null);
+        base.InteractableClicked();
+    }
+}

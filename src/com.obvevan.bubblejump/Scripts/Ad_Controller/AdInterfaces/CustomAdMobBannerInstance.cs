@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Ads.AdInterfaces
+{
+    public class CustomAdMobBannerInstance : CustomAdInstance
+    {
+
+    }
+}
