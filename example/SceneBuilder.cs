@@ -38,7 +38,7 @@ public static class SceneBuilder
     public static GameScene Build()
     {
         var scene = new GameScene();
-        LocalizationSettings.AddString("en", "Level", "Level");
+        foreach (var (code, text) in new[] { ("en", "Level"), ("de", "Stufe"), ("ar", "مستوى") }) LocalizationSettings.AddString(code, "Level", text);
         Host.BeginScene();
 
         var cam = Obj("Main Camera").AddComponent<Camera>();
@@ -96,6 +96,7 @@ public static class SceneBuilder
             scene.levels.Add(level);
         }
         levelManager.singleLevel = scene.levels[0];
+        Add<SingleLevelController>("SingleLevelController").level = scene.levels[0];
 
         Add<AssetManagementController>("AssetManagementController");
         var mixer = new AudioMixer();
@@ -112,7 +113,8 @@ public static class SceneBuilder
         Add<EventLoggingController>("EventLoggingController");
         var localization = Add<LocalizationManager>("LocalizationManager");
         Set(localization, "localizedStringTable", new UnityEngine.Localization.LocalizedStringTable());
-        Set(localization, "availableLanguage", new[] { new LocalizationManager.AvailableLanguages { language = SystemLanguage.English, localeName = "en" } });
+        Set(localization, "availableLanguage", new[] { new LocalizationManager.AvailableLanguages { language = SystemLanguage.English, localeName = "en" },
+            new LocalizationManager.AvailableLanguages { language = SystemLanguage.German, localeName = "de" } });
 
         Add<ReactionController>("ReactionController");
         Add<ZoomZoneController>("ZoomZoneController").defaultMaterial = new Material(Shader.Find("Sprites/Default"));
@@ -120,9 +122,8 @@ public static class SceneBuilder
         var interaction = Add<InteractionController>("InteractionController");
         interaction.interactionCamera = cam;
         interaction.staticCamera = staticCam;
-        Add<SingleLevelController>("SingleLevelController");
         Add<MinigameController>("MinigameController");
-        Add<HintManager>("HintManager");
+        Add<HintManager>("HintManager").currentLevel = scene.levels[0];
         var hand = Add<HintHandController>("HintHand");
         Hand(hand.transform);
         hand.assetBarHand = Hand(Obj("AssetBarHand").transform);
@@ -149,9 +150,12 @@ public static class SceneBuilder
         Fill(Add<BlurRenderer>("BlurRenderer"));
 
         var assetBar = Ui("AssetBar", canvas).gameObject.AddComponent<AssetBar>();
+        assetBar.gameObject.AddComponent<CanvasGroup>();
         assetBar.ContentObj = Ui("Content", assetBar.transform).gameObject;
         assetBar.ContentObj.AddComponent<VerticalLayoutGroup>();
         assetBar.slotPrefab = Ui("Slot", assetBar.transform, false).gameObject;
+        assetBar.softMaskObject = Ui("SoftMask", assetBar.transform).gameObject;
+        assetBar.softMaskObject.AddComponent<Coffee.UISoftMask.SoftMask>();
         Fill(assetBar);
 
         var loading = Ui("LoadingPanel", canvas).gameObject.AddComponent<LoadingPanel>();
@@ -161,6 +165,8 @@ public static class SceneBuilder
         // Dialogs
         var mainMenu = Dialog<MainMenuScreen>(scene, DialogIDs.MainMenu, false);
         mainMenu.playButton = Button("PlayButton", mainMenu.transform, null);
+        mainMenu.animParent = Ui("AnimParent", mainMenu.transform).gameObject;
+        mainMenu.animParent.AddComponent<Animator>();
         Fill(mainMenu);
         mainMenu.hintHandPlayButton.SetActive(false);
 
@@ -170,9 +176,22 @@ public static class SceneBuilder
         gameplay.coinBalanceButton = Button("CoinBalanceButton", gameplay.transform, null, open: DialogIDs.MainShopDialog).gameObject;
         gameplay.exitZoomZoneButton = Button("ExitZoomZoneButton", gameplay.transform, () => ZoomZoneController.instance.CloseLastZoomZone(true));
         gameplay.gameplayCanvasGroup = gameplay.gameObject.AddComponent<CanvasGroup>();
+        var help = Dialog<HelpDialog>(scene, DialogIDs.HelpDialog, false);
+        foreach (var name in new[] { "HintButton", "HintDisabledButton", "HintMissingButton", "SkipButton", "SkipDisabledButton", "SkipMissingButton", "SkipMiniGameMissingButton" })
+            help.helpButtons.Add(Button(name, help.transform, null).gameObject);
+        help.helpButtons[0].GetComponent<Button>().onClick.AddListener(() => HintManager.instance.HintButtonClicked());
+        help.helpButtons[3].GetComponent<Button>().onClick.AddListener(() => HintManager.instance.SkipButtonClicked());
+        for (int i = 0; i < 3; i++) help.helpSections.Add(Ui("HelpSection" + i, help.transform).gameObject);
+        help.inventory = economy.inventory;
+        help.helpButton = gameplay.helpButton;
+        gameplay.helpDialog = help;
+        gameplay.inventoryObject = economy.inventory;
         Fill(gameplay);
         mainMenu.gameplayHelpButton = gameplay.helpButton;
         mainMenu.gameplaySettingsButton = gameplay.settingsButton;
+
+        mainMenu.transform.parent.parent.GetComponent<DialogInstance>().controlEscapeButton = false;
+        gameplay.transform.parent.parent.GetComponent<DialogInstance>().controlEscapeButton = false;
 
         var quit = Dialog<QuitDialog>(scene, DialogIDs.QuitGameDialog, true);
         Button("YesButton", quit.transform, quit.YesButton);
@@ -185,6 +204,20 @@ public static class SceneBuilder
         settings.musicOff = Button("MusicOffButton", settings.transform, settings.ToggleMusic).gameObject;
         Button("HomeButton", settings.transform, settings.HomeButtonClicked, close: DialogIDs.SettingsGameplay);
         Button("CloseButton", settings.transform, null, close: DialogIDs.SettingsGameplay);
+
+        var language = Dialog<ChooseLanguageDialog>(scene, DialogIDs.ChooseLanguageDialog, true);
+        foreach (var (id, native) in new[] { ("en", "English"), ("de", "Deutsch"), ("ar", "العربية") })
+        {
+            var so = ScriptableObject.CreateInstance<LanguagesSO>();
+            so.languageID = id; so.nativeName = native; so.isArab = id == "ar";
+            language.languages.Add(so);
+        }
+        language.languageButtonsParent = language.transform;
+        var languageButton = Button("LanguageButton", canvas, null).gameObject.AddComponent<LanguageButton>();
+        Fill(languageButton);
+        languageButton.gameObject.SetActive(false);
+        language.languageButtonPrefab = languageButton;
+        Button("CloseLanguageButton", language.transform, null, close: DialogIDs.ChooseLanguageDialog);
 
         Host.EndScene();
         return scene;
@@ -262,7 +295,7 @@ public static class SceneBuilder
 
     // Gives each empty reference field of a component a blank placeholder under it: a child object with the component
     // the field asks for (the art and prefabs of the real scene are not here).
-    public static void Fill(Component component)
+    public static void Fill(Component component, int depth = 0)
     {
         for (var t = component.GetType(); t != null && t.Assembly == typeof(LevelOrder).Assembly; t = t.BaseType)
             foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
@@ -273,7 +306,13 @@ public static class SceneBuilder
                 if (ft == typeof(GameObject)) f.SetValue(component, Child(component, f.Name, ui).gameObject);
                 else if (ft == typeof(Transform) || ft == typeof(RectTransform)) f.SetValue(component, Child(component, f.Name, ui || ft == typeof(RectTransform)));
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(component, Child(component, f.Name, ui || ft.Namespace == "UnityEngine.UI" || ft.Namespace == "TMPro").gameObject.AddComponent(ft));
+                {
+                    var child = Child(component, f.Name, ui || ft.Namespace == "UnityEngine.UI" || ft.Namespace == "TMPro").gameObject;
+                    if (child.transform is RectTransform && !typeof(Graphic).IsAssignableFrom(ft)) child.AddComponent<Image>();
+                    var added = child.AddComponent(ft);
+                    f.SetValue(component, added);
+                    if (depth < 2 && ft.Assembly == typeof(LevelOrder).Assembly) Fill(added, depth + 1);
+                }
                 else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(component, ScriptableObject.CreateInstance(ft));
             }
     }

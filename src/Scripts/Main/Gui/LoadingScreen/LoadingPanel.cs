@@ -39,8 +39,8 @@ public class LoadingPanel : MonoBehaviour
             if (isFirstLoading)
             {
                 torbeNex.SetActive(true);
-                SoundManager.instance.SetMusic(true);
-                SoundManager.instance.SetSound(true);
+                SoundManager.instance.SetMusic(SoundManager.musicOn);
+                SoundManager.instance.SetSound(SoundManager.soundOn);
             }
             else
             {

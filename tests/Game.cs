@@ -1,0 +1,42 @@
+// Starts the game as a fresh process would: its own data folder, static fields back to their initial values, the main scene built.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.Localization.Settings;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+    public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+
+    public static GameScene Start(string dataFolder = null)
+    {
+        Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", dataFolder ?? NewDataFolder());
+        Host.Reset();
+        PlayerPrefs.Reload();
+        Addressables.Clear();
+        LocalizationSettings.Clear();
+        Application.quitRequested = false;
+        foreach (var type in typeof(LevelOrder).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            type.TypeInitializer?.Invoke(null, null);
+        }
+        var scene = SceneBuilder.Build();
+        Host.Run(0.5f);
+        return scene;
+    }
+
+    // The start up to the main menu, once the first loading splash is gone.
+    public static GameScene Boot(string dataFolder = null)
+    {
+        var scene = Start(dataFolder);
+        Host.RunUntil(() => scene.IsOpen(DialogIDs.MainMenu) && !LoadingPanel.instance.isFirstLoading, 10f);
+        return scene;
+    }
+}
