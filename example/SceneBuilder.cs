@@ -30,7 +30,7 @@ public class GameScene
     public bool IsOpen(DialogIDs id) => UIManager.instance.openedDialogs.Contains(id);
 }
 
-public static class SceneBuilder
+public static partial class SceneBuilder
 {
     public static readonly string[] LevelNames = { "Room_01_01", "Room_01_02", "Room_01_03" };
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -219,21 +219,38 @@ public static class SceneBuilder
         language.languageButtonPrefab = languageButton;
         Button("CloseLanguageButton", language.transform, null, close: DialogIDs.ChooseLanguageDialog);
 
+        BuildDialogs(scene);
+        BuildLevelFlow(scene);
+        BuildInteraction(scene);
+        BuildShop(scene);
+        BuildServices(scene);
+        BuildMinigames(scene);
+        BuildHazards(scene);
+
         Host.EndScene();
         return scene;
     }
 
+    // Each area adds its objects in its own file (SceneBuilder.<Area>.cs).
+    static partial void BuildDialogs(GameScene scene);
+    static partial void BuildLevelFlow(GameScene scene);
+    static partial void BuildInteraction(GameScene scene);
+    static partial void BuildShop(GameScene scene);
+    static partial void BuildServices(GameScene scene);
+    static partial void BuildMinigames(GameScene scene);
+    static partial void BuildHazards(GameScene scene);
+
     // ---- helpers ----
-    static GameObject Obj(string name, Transform parent = null)
+    public static GameObject Obj(string name, Transform parent = null)
     {
         var go = new GameObject(name);
         if (parent != null) go.transform.SetParent(parent, false);
         return go;
     }
 
-    static T Add<T>(string name) where T : Component => Obj(name).AddComponent<T>();
+    public static T Add<T>(string name) where T : Component => Obj(name).AddComponent<T>();
 
-    static RectTransform Ui(string name, Transform parent, bool active = true)
+    public static RectTransform Ui(string name, Transform parent, bool active = true)
     {
         var go = new GameObject(name, typeof(RectTransform));
         if (parent != null) go.transform.SetParent(parent, false);
@@ -242,7 +259,7 @@ public static class SceneBuilder
     }
 
     // A hint hand: its child 0 holds the Spine hand and its Animator.
-    static Transform Hand(Transform t)
+    public static Transform Hand(Transform t)
     {
         var child = Obj("Hand", t);
         child.AddComponent<Spine.Unity.SkeletonAnimation>();
