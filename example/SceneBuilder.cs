@@ -68,11 +68,15 @@ public static partial class SceneBuilder
         ui.mainPanelAssetBar = Ui("MainPanelAssetBar", canvas);
         ui.playModePanel = Ui("PlayModePanel", canvas);
 
+        // The level: its content holders sit under the InteractionController, which sets up the interactables in them.
+        var interaction = Add<InteractionController>("InteractionController");
+        interaction.interactionCamera = cam;
+        interaction.staticCamera = staticCam;
         var levelManager = Add<LevelManager>("LevelManager");
         foreach (var type in new[] { AddressablesHolder.AddressableType.Environment, AddressablesHolder.AddressableType.InteractableAssets,
                      AddressablesHolder.AddressableType.ZoomZoneAssets, AddressablesHolder.AddressableType.AssetBarAssets, AddressablesHolder.AddressableType.ActionListeners })
         {
-            var holder = Obj(type + "Holder").AddComponent<AddressablesHolder>();
+            var holder = Obj(type + "Holder", interaction.transform).AddComponent<AddressablesHolder>();
             holder.type = type;
             levelManager.holders.Add(holder);
         }
@@ -119,9 +123,6 @@ public static partial class SceneBuilder
         Add<ReactionController>("ReactionController");
         Add<ZoomZoneController>("ZoomZoneController").defaultMaterial = new Material(Shader.Find("Sprites/Default"));
         Add<InteractableObjectEvents>("InteractableObjectEvents");
-        var interaction = Add<InteractionController>("InteractionController");
-        interaction.interactionCamera = cam;
-        interaction.staticCamera = staticCam;
         Add<MinigameController>("MinigameController");
         Add<HintManager>("HintManager").currentLevel = scene.levels[0];
         var hand = Add<HintHandController>("HintHand");

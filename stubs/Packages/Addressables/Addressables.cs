@@ -48,6 +48,7 @@ namespace UnityEngine.AddressableAssets
         // Host/test: registers an asset (prefab, AudioClip, SpriteAtlas, ...) under a key and labels.
         public static void Register(string key, Object asset, params string[] labels)
         {
+            if (asset is GameObject go) Host.MakePrefab(go);
             catalog.Add(new Entry { PrimaryKey = key, Asset = asset, Labels = labels ?? new string[0] });
         }
 
@@ -104,7 +105,6 @@ namespace UnityEngine.AddressableAssets
             {
                 var prefab = (GameObject)Find(key, typeof(GameObject)).Asset;
                 var go = parent == null ? Object.Instantiate(prefab) : Object.Instantiate(prefab, parent, instantiateInWorldSpace);
-                go.SetActive(true); // a host keeps registered prefabs inactive, out of play, as prefab assets are
                 instances.Add(go);
                 return go;
             }, Fail());

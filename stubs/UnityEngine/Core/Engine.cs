@@ -23,7 +23,7 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour target; public string method; public float time; public float repeat; }
 
-        internal static IEnumerable<GameObject> AllGameObjects() => gameObjects.Where(g => !g.destroyed).ToArray();
+        internal static IEnumerable<GameObject> AllGameObjects() => gameObjects.Where(g => !g.destroyed && !g.IsAsset).ToArray();
         internal static int RootIndex(Transform t) => gameObjects.Where(g => g.transform.parent == null).Select(g => g.transform).ToList().IndexOf(t);
         internal static void Register(GameObject go) => gameObjects.Add(go);
 
@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             components.Add(c);
             if (loadingScene || suspend > 0) { sceneLoading.Add(c); return; }
-            if (c.gameObject.activeInHierarchy) Activate(c);
+            if (c.gameObject.activeInHierarchy && !c.gameObject.IsAsset) Activate(c);
         }
 
         static void Activate(Component c)
@@ -89,6 +89,7 @@ namespace UnityEngine
             loadingScene = false;
             var list = sceneLoading.ToList();
             sceneLoading.Clear();
+            list.RemoveAll(c => c.destroyed || c.gameObject.IsAsset);
             foreach (var c in list) if (!c.destroyed && c.gameObject.activeInHierarchy && !c.awoken) { c.awoken = true; Message(c, "Awake"); }
             foreach (var c in list) if (!c.destroyed && c.gameObject.activeInHierarchy && IsEnabled(c) && !c.enabledCalled) Enable(c);
         }
@@ -104,12 +105,12 @@ namespace UnityEngine
         {
             if (loadingScene) return;
             foreach (var c in list) sceneLoading.Remove(c);
-            foreach (var c in list) if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
+            foreach (var c in list) if (!c.destroyed && c.gameObject.activeInHierarchy && !c.gameObject.IsAsset) Activate(c);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
-            if (loadingScene || suspend > 0) return;
+            if (loadingScene || suspend > 0 || go.IsAsset) return;
             foreach (var g in Subtree(go).ToArray())
             {
                 if (nowActive && !g.activeInHierarchy) continue;
@@ -127,7 +128,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
-            if (loadingScene || suspend > 0 || !b.gameObject.activeInHierarchy) return;
+            if (loadingScene || suspend > 0 || !b.gameObject.activeInHierarchy || b.gameObject.IsAsset) return;
             if (b.enabled) Activate(b); else Disable(b);
         }
 
@@ -255,7 +256,7 @@ namespace UnityEngine
         {
             foreach (var c in components.ToArray())
             {
-                if (c.destroyed || !c.started || !c.enabledCalled) continue;
+                if (c.destroyed || !c.started || !c.enabledCalled || c.gameObject.IsAsset) continue;
                 if (!c.gameObject.activeInHierarchy || !IsEnabled(c)) continue;
                 if (FindMethod(c.GetType(), message) == null) continue;
                 Message(c, message);

@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool selfActive = true;
+        internal bool isAsset;
+        internal bool IsAsset => transform.root.gameObject.isAsset;
         public Transform transform { get; internal set; }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }

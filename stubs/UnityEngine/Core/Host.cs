@@ -135,6 +135,15 @@ namespace UnityEngine
             }
         }
 
+        // Turns an object built in code into a prefab asset: out of the scene (no messages, not found by Find), active, ready
+        // for Instantiate or the Addressables catalog. Build it inactive so that none of its components wakes first.
+        public static GameObject MakePrefab(GameObject go)
+        {
+            go.isAsset = true;
+            go.selfActive = true;
+            return go;
+        }
+
         // Empties the world and resets time and input (tests start each case from here).
         public static void Reset()
         {
