@@ -1,4 +1,5 @@
-// Stand-in for Coffee.UIExtensions (UIParticle) and Coffee.UISoftMask (SoftMask, SoftMaskable): plain, nothing is drawn or played.
+// Stand-in for Coffee.UIExtensions (UIParticle) and Coffee.UISoftMask (SoftMask, SoftMaskable): plain, nothing is drawn or played
+// (a UIParticle only keeps that it was asked to play).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,7 +7,8 @@ namespace Coffee.UIExtensions
 {
     public class UIParticle : MaskableGraphic
     {
-        public void Play() { }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
     }
 }
 

@@ -90,6 +90,22 @@ namespace UnityEngine
             return true;
         }
 
+        // Presses the UI element of that name where it is on screen, drags the held mouse to X2 Y2 and releases it there.
+        public static bool DragUI(string name, float x2, float y2, int steps = 12)
+        {
+            var go = Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (go == null) return false;
+            var p = ScreenPointOf(go);
+            SetMouse(p.x, p.y);
+            PointerOverUI = true;
+            try { SendPointer(go, "PointerDown", p); MouseDown(p.x, p.y); }
+            finally { PointerOverUI = false; }
+            for (int i = 1; i <= steps; i++) { SetMouse(Mathf.Lerp(p.x, x2, (float)i / steps), Mathf.Lerp(p.y, y2, (float)i / steps)); Frame(); }
+            SendPointer(go, "PointerUp", new Vector3(x2, y2, 0f));
+            MouseUp(x2, y2);
+            return true;
+        }
+
         static void SendPointer(GameObject go, string handler, Vector3 position)
         {
             for (var t = go.transform; t != null; t = t.parent)

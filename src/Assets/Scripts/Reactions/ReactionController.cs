@@ -22,9 +22,6 @@ public class ReactionController : MonoBehaviour
     public HintEvent hint = new HintEvent();
     public KeypadEvent keypadEvent = new KeypadEvent();
 
-    [HideInInspector] public string currentKeypadName;
-    [HideInInspector] public List<KeypadSlot> currentKeypadSlots;
-
     private void Awake()
     {
         instance = this;
@@ -43,14 +40,13 @@ public class ReactionController : MonoBehaviour
 
     public void keypadCurrentEvent(string keypadName, List<KeypadSlot> slots)
     {
-        currentKeypadName = keypadName;
-        currentKeypadSlots = slots;
         keypadEvent.Invoke(keypadName, slots);
     }
 
+    // the loaded level's reaction objects (the menus' ones are added by AddReactionObjectListener)
     public void FindInInteractables()
     {
-        ReactionObject[] reactionObjects = FindObjectsOfType<ReactionObject>(true);
+        ReactionObject[] reactionObjects = InteractionController.instance.GetComponentsInChildren<ReactionObject>(true);
         for (int i = 0; i < reactionObjects.Length; i++)
         {
             reactionObjects[i].InitializeListeners();

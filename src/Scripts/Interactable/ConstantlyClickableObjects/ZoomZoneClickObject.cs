@@ -1,8 +1,9 @@
 using Interfaces.Interactable;
 using Interfaces.Inventory;
 
-// A clickable object (in the room, in a zoom zone or in the asset bar) that opens the zoom zone zoomZoneId.
-public class ZoomZoneClickObject : ClickableObject
+// A clickable object (in the room, in a zoom zone or in the asset bar) that opens the zoom zone zoomZoneId;
+// as a ClickEventObject it can also be clicked by a script (BG_Open_ZZ).
+public class ZoomZoneClickObject : ClickEventObject
 {
     public string zoomZoneId;
 

@@ -1,0 +1,90 @@
+// Area D's room helpers: a room played with its tasks, screen points of world positions, asset-bar items.
+using System;
+using Interfaces.Inventory;
+using Interfaces.Tasks;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.UI;
+
+public static class DRoom
+{
+    // Boots, gives the first level these task collections, builds the room's content and plays the level.
+    public static SingleLevel Level;
+
+    public static GameScene Play(Action<Transform> build, params TaskCollection[] tasks)
+    {
+        var scene = Game.Boot();
+        Level = scene.levels[0];
+        Level.taskCollection = tasks;
+        var room = Rooms.New("Room");
+        build(room);
+        Rooms.Register(Level, room);
+        return Rooms.Play(scene);
+    }
+
+    // The task's condition runs this reaction id when it completes.
+    public static TaskCollection Task(string name, ConditionEvent conditionEvent, string reactionId, params string[] interactableNames)
+    {
+        var task = Rooms.Task(name, conditionEvent, interactableNames);
+        task.tasks[0].conditions[0].reactionID = reactionId;
+        return task;
+    }
+
+    public static bool Done(TaskCollection task) => task.tasks[0].conditions[0].completed;
+
+    // A reaction entry of the object for that id.
+    public static ReactionObject.ReactionEvent Reaction(GameObject go, string id, ReactionObject.ReactionType type)
+    {
+        var reactions = go.GetComponent<ReactionObject>() ?? go.AddComponent<ReactionObject>();
+        reactions.AddReactionEvent();
+        var reaction = reactions.reactionEvents[reactions.reactionEvents.Count - 1];
+        reaction.reactionId = id;
+        reaction.reactionType = type;
+        return reaction;
+    }
+
+    // A sound of the level, loaded into the SoundManager's pool with the level.
+    public static void Sound(SoundItem item) => Addressables.Register(item.ToString(), AudioClip.Create(item.ToString(), 44100 * 5, 1, 44100, false), Level.levelName, "FXSounds");
+
+    public static bool Playing(SoundItem item) => SoundManager.instance.mySoundPool[item].AudioSource.isPlaying;
+
+    public static Vector3 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+
+    public static void Drag(Vector2 from, Vector2 to)
+    {
+        Vector3 a = Screen(from.x, from.y), b = Screen(to.x, to.y);
+        Host.Drag(a.x, a.y, b.x, b.y);
+    }
+
+    // A child of a room object: its graphics (CollectableObject shows child 0 in the room and child 1 on its way to the bar).
+    public static GameObject Child(Component parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.AddComponent<SpriteRenderer>();
+        return go;
+    }
+
+    // An asset-bar item of the level, as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
+    public static void Item(SingleLevel level, string name, int completeIndex = 1, bool draggable = false)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        ((RectTransform)go.transform).sizeDelta = new Vector2(150f, 150f);
+        var item = go.AddComponent<InventoryObjectCollection>();
+        item.interactableName = name;
+        item.completeIndex = completeIndex;
+        item.hasCounter = completeIndex > 1;
+        go.AddComponent<Animator>();
+        go.AddComponent<Image>();
+        if (draggable) go.AddComponent<DraggableInventoryObject>();
+        else go.AddComponent<SelectableInventoryObject>();
+        var counter = new GameObject("Counter", typeof(RectTransform), typeof(Image));
+        counter.transform.SetParent(go.transform, false);
+        item.amountText = new GameObject("Amount", typeof(RectTransform)).AddComponent<Text>();
+        item.amountText.transform.SetParent(counter.transform, false);
+        item.mainCraftingObjectIndicator = new GameObject("CraftingMark", typeof(RectTransform));
+        item.mainCraftingObjectIndicator.transform.SetParent(go.transform, false);
+        Addressables.Register(name, go, AddressablesHolder.AddressableType.AssetBarAssets.ToString(), level.levelName);
+        go.SetActive(false);
+    }
+}
