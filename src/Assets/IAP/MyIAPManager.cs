@@ -22,7 +22,8 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
     public static MyIAPManager instance;
     void Awake()
     {
-       
+        instance = this;
+        InitInApps();
     }
     #endregion
 

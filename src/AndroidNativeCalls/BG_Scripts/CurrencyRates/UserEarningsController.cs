@@ -79,7 +79,7 @@ public class UserEarningsController : MonoBehaviour
     private System.DateTime oldDate;
     private const string currency_fetch_success_time_prefs_key = "currency_fetch_success_time_prefs_key";
     private const double min_time_diff_between_requests = 1440;
-    private const string jsonCurrencyLink = "https://rates.example/latest.json";
+    public string jsonCurrencyLink = "https://rates.example/latest.json";
 
     private bool CheckIfCurrencyRefreshIsRequired()
     {

@@ -11,7 +11,9 @@ public class MainSpinButton : MonoBehaviour
 
     void OnEnable()
     {
-        
+        SpinTheWheelController.instance.wheelStateChanged += WheelStateChanged;
+        SpinTheWheelController.instance.wheelTimeChanged += WheelTimeChanged;
+        WheelStateChanged();
     }
 
     void WheelTimeChanged()
@@ -38,7 +40,8 @@ public class MainSpinButton : MonoBehaviour
     }
     void OnDisable()
     {
-       
+        SpinTheWheelController.instance.wheelStateChanged -= WheelStateChanged;
+        SpinTheWheelController.instance.wheelTimeChanged -= WheelTimeChanged;
     }
 
     void WheelStateChanged()

@@ -1,10 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Economy;
 using Economy.Rewards;
 using UnityEngine;
 
-// Runs the wheel: one free spin a day, then spins for a rewarded video with a cooldown; the prize goes to SpinCollectRewardDialog.
+// Runs the wheel: one free spin a day, then spins for a rewarded video with a cooldown; the wheel turns to the prize,
+// SpinCollectRewardDialog shows it and its Collect grants it.
 public class SpinTheWheelController : MonoBehaviour
 {
     public static SpinTheWheelController instance;
@@ -19,6 +21,9 @@ public class SpinTheWheelController : MonoBehaviour
 
     public List<RewardableItem> prizes;
     public float videoSpinCooldown = 30 * 60;
+    public Transform wheel;
+    public float spinSeconds = 4f;
+    public int spinTurns = 5;
 
     public WheelState wheelState;
     public float secondsToNewSpin;
@@ -32,6 +37,8 @@ public class SpinTheWheelController : MonoBehaviour
 
     float secondsToFreeSpin;
     float secondsToVideoSpin;
+    bool spinning;
+    RewardableItem prizeToCollect;
 
     void Awake()
     {
@@ -46,6 +53,8 @@ public class SpinTheWheelController : MonoBehaviour
         RefreshState();
         if (wheelStateChanged != null)
             wheelStateChanged();
+
+        UIManager.instance.closeDialog.AddListener(DialogClosed);
     }
 
     void Update()
@@ -109,6 +118,9 @@ public class SpinTheWheelController : MonoBehaviour
     // Spin button of SpinTheWheelDialog.
     public void SpinButtonClicked()
     {
+        if (spinning)
+            return;
+
         switch (wheelState)
         {
             case WheelState.FreeSpinAvailable:
@@ -142,24 +154,50 @@ public class SpinTheWheelController : MonoBehaviour
         }
 
         float pick = UnityEngine.Random.Range(0f, totalProbability);
-        RewardableItem prize = prizes[prizes.Count - 1];
+        int prizeIndex = prizes.Count - 1;
         for (int i = 0; i < prizes.Count; i++)
         {
             if (pick < prizes[i].probability)
             {
-                prize = prizes[i];
+                prizeIndex = i;
                 break;
             }
             pick -= prizes[i].probability;
         }
 
-        Debug.Log("SpinTheWheel - prize " + prize.rewards[0].itemType + " x" + prize.rewards[0].amount);
-
-        EconomyManager.instance.RewardItem(prize);
-
         RefreshState();
+        StartCoroutine(SpinWheel(prizeIndex));
+    }
 
+    // The wheel turns a few times and stops with the prize's segment at the top.
+    IEnumerator SpinWheel(int prizeIndex)
+    {
+        spinning = true;
+        RewardableItem prize = prizes[prizeIndex];
+        float endAngle = 360f * spinTurns + 360f * prizeIndex / prizes.Count;
+        float time = 0f;
+        while (time < spinSeconds)
+        {
+            time += Time.deltaTime;
+            float t = Mathf.Clamp01(time / spinSeconds);
+            wheel.localEulerAngles = new Vector3(0f, 0f, endAngle * (1f - (1f - t) * (1f - t) * (1f - t)));
+            yield return null;
+        }
+
+        Debug.Log("SpinTheWheel - prize " + prize.rewards[0].itemType + " x" + prize.rewards[0].amount);
+        spinning = false;
+        prizeToCollect = prize;
         Constants.rewardableItemStatic = prize;
         UIManager.instance.showDialog.Invoke(DialogIDs.SpinCollectRewardDialog);
+    }
+
+    // Collect (or back) closes SpinCollectRewardDialog: the prize is granted.
+    void DialogClosed(DialogIDs id)
+    {
+        if (id != DialogIDs.SpinCollectRewardDialog || prizeToCollect == null)
+            return;
+
+        EconomyManager.instance.RewardItem(prizeToCollect);
+        prizeToCollect = null;
     }
 }

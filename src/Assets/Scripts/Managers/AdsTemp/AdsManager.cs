@@ -123,6 +123,10 @@ namespace Ads
             {
                 SpinTheWheelController.instance.VideoWatched();
             }
+            else if (rewardLocation == AdPlacementSettings.Location.GamePlayScreenSkipMini)
+            {
+                GameplayScreen.instance.VideoWatchedForSkip();
+            }
             else
             {
                 LevelDoneDialog.instance.DoubleReward();

@@ -21,6 +21,7 @@ public class CoinsShopCard : MonoBehaviour
 
     private void Start()
     {
+        SetCard();
     }
     void SetCard()
     {

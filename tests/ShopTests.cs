@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using Economy;
+using Bezier.BezierAnimation;
+using Economy.Items;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ShopTests
+{
+    static Economy.Inventory.UserInventory Inventory => EconomyManager.instance.inventory;
+    static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+    static string Text(string name) => Named<TextMeshProUGUI>(name).text;
+    static ShopDialogMain Shop => Object.FindObjectOfType<ShopDialogMain>(true);
+
+    [Fact]
+    public void Shop_OpensOnTheCoinsTabSwitchesTabsAndBackReturnsToWhereItWasOpenedFrom()
+    {
+        var scene = FreshGame.Boot();
+        Host.PressUI("MainMenuShopButton");
+        Assert.True(scene.IsOpen(DialogIDs.MainShopDialog));
+        Assert.False(scene.IsOpen(DialogIDs.MainMenu));
+        Assert.Equal(new[] { true, false, false }, Shop.holders.Select(h => h.activeSelf));
+        Host.PressUI("SkipsTab");
+        Assert.Equal(new[] { false, false, true }, Shop.holders.Select(h => h.activeSelf));
+        Assert.Equal(new[] { false, false, true }, Shop.tabAnimators.Select(a => a.GetBool("Enabled")));
+        Assert.True(scene.IsOpen(DialogIDs.SkipsShopDialog));
+        Host.PressUI("ShopBackButton");
+        Assert.False(scene.IsOpen(DialogIDs.MainShopDialog));
+        Assert.True(scene.IsOpen(DialogIDs.MainMenu));
+
+        Rooms.Play(scene);
+        Host.PressUI("CoinBalanceButton");
+        Host.PressUI("HintsTab");
+        Assert.Equal(1, Shop.GetActiveTab());
+        Host.PressUI("ShopBackButton");
+        Assert.True(scene.IsOpen(DialogIDs.GamePlayMenu));
+        Assert.False(scene.IsOpen(DialogIDs.MainMenu) || scene.IsOpen(DialogIDs.HintsShopDialog));
+    }
+
+    [Fact]
+    public void Shop_PausesTheLevelTimerWhileItIsOpen()
+    {
+        var scene = Rooms.Play(FreshGame.Boot());
+        var timer = Bg_GameplayTimer.instance;
+        timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 60 };
+        Bg_Troubles.instance.bezierPath = new List<BezierCurveTransformAnimation> { new GameObject("BatPath").AddComponent<BezierCurveTransformAnimation>() };
+        timer.StartTimer(0);
+        Host.Run(3f);
+        Host.PressUI("CoinBalanceButton");
+        float paused = timer.currentTime;
+        Host.Run(2f);
+        Assert.Equal(paused, timer.currentTime);
+        Host.PressUI("ShopBackButton");
+        Host.Run(2f);
+        Assert.True(timer.currentTime < paused);
+    }
+
+    [Fact]
+    public void BuyHintsWithCoins_CoinsFallHintsRiseAndTooFewCoinsOpensNoCoins()
+    {
+        var scene = FreshGame.Boot();
+        Host.PressUI("MainMenuShopButton");
+        Host.PressUI("HintsTab");
+        Host.PressUI("hints_3Card");
+        Assert.Equal((25, 4), (Inventory.coinsBalance, Inventory.hintsBalance));
+        Assert.Contains("\"hintsBalance\":4", PlayerPrefs.GetString("LocalUserInventory"));
+
+        Host.PressUI("hints_10Card");
+        Assert.Equal((25, 4), (Inventory.coinsBalance, Inventory.hintsBalance));
+        Assert.True(scene.IsOpen(DialogIDs.NoCoinsDialog));
+        Assert.False(scene.IsOpen(DialogIDs.HintsShopDialog));
+        Host.PressUI("GetCoinsButton");
+        Assert.False(scene.IsOpen(DialogIDs.NoCoinsDialog));
+        Assert.Equal(0, Shop.GetActiveTab());
+    }
+
+    [Fact]
+    public void BuySkipsWithCoins_CoinsFallSkipsRiseAndTooFewCoinsOpensTheCoinsTab()
+    {
+        var scene = FreshGame.Boot();
+        Host.PressUI("MainMenuShopButton");
+        Host.PressUI("SkipsTab");
+        Host.PressUI("skips_1Card");
+        Assert.Equal((0, 2), (Inventory.coinsBalance, Inventory.skipsBalance));
+        Host.PressUI("skips_5Card");
+        Assert.Equal((0, 2), (Inventory.coinsBalance, Inventory.skipsBalance));
+        Assert.True(scene.IsOpen(DialogIDs.CoinsShopDialog));
+        Assert.Equal(0, Shop.GetActiveTab());
+    }
+
+    [Fact]
+    public void BuyCoinsWithMoney_FailsUnpaidAndOnlyAnAllowedPurchaseShowsTheAmountAndAddsCoinsOnClose()
+    {
+        var scene = FreshGame.Boot();
+        Host.PressUI("MainMenuShopButton");
+        Assert.Equal("$0.99", Named<CoinsShopCard>("coins_700Card").priceText.text);
+        Assert.Equal("700", Named<CoinsShopCard>("coins_700Card").rewardText.text);
+        Assert.True(Named<CoinsShopCard>("coins_1500Card").ribbons[0].activeSelf);
+
+        Host.PressUI("coins_700Card");
+        Host.Run(1f);
+        Assert.False(scene.IsOpen(DialogIDs.SuccessfulPurchaseDialog));
+        Assert.Equal(100, Inventory.coinsBalance);
+
+        UnityPurchasing.AllowNextPurchaseForTest();
+        Host.PressUI("coins_700Card");
+        Host.Run(1f);
+        Assert.True(scene.IsOpen(DialogIDs.SuccessfulPurchaseDialog));
+        Assert.Equal("700", Object.FindObjectOfType<PurchaseRewardDialog>().rewardAmountText.text);
+        Assert.Equal(100, Inventory.coinsBalance);
+        Host.PressUI("CollectPurchaseButton");
+        Assert.Equal(800, Inventory.coinsBalance);
+        Assert.Equal(0.99f, PlayerPrefs.GetFloat("USER_TOTAL_EARNINGS_PREFS_KEY"), 3);
+
+        Host.PressUI("coins_250Card");
+        Host.Run(1f);
+        Assert.Equal(800, Inventory.coinsBalance);
+    }
+
+    [Fact]
+    public void RewardedVideo_GrantsTheCardsItemAfterTheVideo()
+    {
+        FreshGame.Boot();
+        Host.Run(1f);
+        Host.PressUI("MainMenuShopButton");
+        Host.PressUI("HintsTab");
+        Host.PressUI("hints_videoCard");
+        Host.Run(1f);
+        Assert.Equal(1, Inventory.hintsBalance);
+        Host.Run(1.5f);
+        Assert.Equal(2, Inventory.hintsBalance);
+        Assert.False(Ads.AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemHints));
+    }
+
+    [Fact]
+    public void Balances_LabelsCountToTheNewBalanceWhichLoadsOnTheNextRun()
+    {
+        string data = Game.NewDataFolder();
+        FreshGame.Boot(data);
+        Assert.Equal("100", Text("MainMenuCoinsText"));
+        Host.PressUI("MainMenuShopButton");
+        Host.PressUI("HintsTab");
+        Host.PressUI("hints_3Card");
+        Assert.NotEqual("25", Text("ShopCoinsText"));
+        Host.Run(1f);
+        Assert.Equal(("25", "4", "1"), (Text("ShopCoinsText"), Text("ShopHintsText"), Text("ShopSkipsText")));
+
+        FreshGame.Boot(data);
+        Assert.Equal((25, 4), (Inventory.coinsBalance, Inventory.hintsBalance));
+        Assert.Equal("25", Text("MainMenuCoinsText"));
+    }
+}
