@@ -178,7 +178,7 @@ public static partial class SceneBuilder
         gameplay.exitZoomZoneButton = Button("ExitZoomZoneButton", gameplay.transform, () => ZoomZoneController.instance.CloseLastZoomZone(true));
         gameplay.gameplayCanvasGroup = gameplay.gameObject.AddComponent<CanvasGroup>();
         var help = Dialog<HelpDialog>(scene, DialogIDs.HelpDialog, false);
-        foreach (var name in new[] { "HintButton", "HintDisabledButton", "HintMissingButton", "SkipButton", "SkipDisabledButton", "SkipMissingButton", "SkipMiniGameMissingButton" })
+        foreach (var name in new[] { "HintButton", "HintDisabledButton", "HintMissingButton", "SkipButton", "SkipMissingButton", "SkipMiniGameButton", "SkipMiniGameMissingButton" })
             help.helpButtons.Add(Button(name, help.transform, null).gameObject);
         help.helpButtons[0].GetComponent<Button>().onClick.AddListener(() => HintManager.instance.HintButtonClicked());
         help.helpButtons[3].GetComponent<Button>().onClick.AddListener(() => HintManager.instance.SkipButtonClicked());

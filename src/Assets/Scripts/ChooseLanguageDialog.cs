@@ -18,6 +18,7 @@ public class ChooseLanguageDialog : MonoBehaviour
             foreach (var language in languages)
             {
                 var button = Instantiate(languageButtonPrefab, languageButtonsParent);
+                button.name = languageButtonPrefab.name + "_" + language.languageID;
                 button.gameObject.SetActive(true);
                 languageButtons.Add(button);
             }

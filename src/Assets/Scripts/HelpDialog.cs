@@ -62,10 +62,12 @@ public class HelpDialog : MonoBehaviour
         if (inventory.skipsBalance > 0)
         {
             helpButtons[5].SetActive(true);
+            helpButtons[6].SetActive(false);
         }
         else
         {
             helpButtons[6].SetActive(true);
+            helpButtons[5].SetActive(false);
         }
 
         if (isInScene && isMiniShown && isMiniGameForHint)

@@ -76,12 +76,12 @@ public class UIManager : MonoBehaviour
 		closeDialog.AddListener(DialogClosed);
 		showDialog.AddListener(DialogShown);
 		
-		PlayerPrefs.SetString("introShown", "introShown");
-		
 		if (!PlayerPrefs.HasKey("introShown") || testIntro)
 		{
 			firstTimeUser = true;
 			PlayerPrefs.SetString("introShown", "introShown");
+			introObject.SetActive(true);
+			IntroCanvas.SetActive(true);
 		}
 		else
 		{
