@@ -24,10 +24,6 @@ public class DialogsTests
         var scene = Game.Boot();
         Host.RunUntil(() => scene.IsOpen(DialogIDs.ChooseLanguageDialog));
         Host.PressUI("CloseLanguageButton");
-        SoundManager.instance.SetSound(true);
-        SoundManager.instance.SetMusic(true);
-        SoundManager.instance.LoadMusicForWorld(SingleLevel.Worlds.Room_01);
-        Host.Frames(3);
         return scene;
     }
 
@@ -252,7 +248,7 @@ public class DialogsTests
     [Fact]
     public void Onboarding_NextStepMovesThroughTheStepsToTheGameplayMenu()
     {
-        var scene = Game.Boot();
+        var scene = Game.Start();
         var intro = UIManager.instance.introObject.transform;
         Host.RunUntil(() => intro.GetChild(1).gameObject.activeSelf, 9f);
         Host.PressUI("NextStepButton");

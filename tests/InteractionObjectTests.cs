@@ -32,7 +32,7 @@ public class InteractionObjectTests
     {
         var lamp = Rooms.Task("lamp", ConditionEvent.Clicked, "Lamp");
         var scene = DRoom.Play(room => Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(0, 0)), lamp);
-        Host.Drag(960, 540, 1060, 540, 30);
+        Host.Drag(960, 540, 1160, 540, 30);
         Assert.False(DRoom.Done(lamp));
         Assert.True(scene.camera.transform.position.x < -0.5f);
     }
