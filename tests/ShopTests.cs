@@ -152,4 +152,110 @@ public class ShopTests
         Assert.Equal((25, 4), (Inventory.coinsBalance, Inventory.hintsBalance));
         Assert.Equal("25", Text("MainMenuCoinsText"));
     }
+
+    [Fact]
+    public void SpinTheWheel_TheButtonShowsTheStateASpinShowsThePrizeAndCollectGrantsIt()
+    {
+        var scene = FreshGame.Boot();
+        Host.Run(1f);
+        var button = Object.FindObjectOfType<MainSpinButton>();
+        Assert.True(button.notification.activeSelf && button.GetComponent<UnityEngine.UI.Button>().interactable);
+        Host.PressUI("WheelButton");
+        Assert.True(scene.IsOpen(DialogIDs.SpinTheWheelDialog));
+        var bulb = Object.FindObjectOfType<LampsSpinTheWheel>().transform.GetChild(0);
+        Host.Run(0.6f);
+        Assert.True(bulb.GetChild(2).gameObject.activeSelf);
+        Host.Run(0.7f);
+        Assert.False(bulb.GetChild(2).gameObject.activeSelf);
+
+        for (int spin = 0; spin < 2; spin++)
+        {
+            Host.PressUI("SpinButton");
+            Assert.True(Host.RunUntil(() => scene.IsOpen(DialogIDs.SpinCollectRewardDialog), 8f));
+            var prize = Constants.rewardableItemStatic.rewards[0];
+            var dialog = Object.FindObjectOfType<DailyorSpinRewardDialog>();
+            Assert.Equal(prize.amount.ToString(), dialog.rewardAmountText.text);
+            Assert.True(dialog.rewardHolder.GetChild((int)prize.itemType).gameObject.activeSelf);
+            int before = EconomyManager.instance.GetBalance((PurchasableItem.ItemType)prize.itemType);
+            Host.PressUI("CollectRewardButton");
+            Assert.Equal(before + prize.amount, EconomyManager.instance.GetBalance((PurchasableItem.ItemType)prize.itemType));
+            Assert.Equal(spin == 0 ? SpinTheWheelController.WheelState.VideoAvailable : SpinTheWheelController.WheelState.TimeLocked, SpinTheWheelController.instance.wheelState);
+        }
+        Assert.True(scene.IsOpen(DialogIDs.MainMenu));
+        Assert.False(scene.IsOpen(DialogIDs.SpinTheWheelDialog));
+        Host.Run(1.1f);
+        Assert.StartsWith("29m:", button.timeObject.GetComponent<TextMeshProUGUI>().text);
+        Assert.False(button.notification.activeSelf || button.GetComponent<UnityEngine.UI.Button>().interactable);
+    }
+
+    [Fact]
+    public void LifetimeRevenue_ConvertsPricesToUsdWithTheShippedRatesAndLogsEachFloorOnce()
+    {
+        UnityPurchasing.SetPrice("coins_250", 4.99m, "EUR", "4,99 €");
+        try
+        {
+            FreshGame.Boot();
+            Host.PressUI("MainMenuShopButton");
+            Assert.Equal("4,99 €", Named<CoinsShopCard>("coins_250Card").priceText.text);
+            for (int i = 1; i <= 2; i++)
+            {
+                UnityPurchasing.AllowNextPurchaseForTest();
+                Host.PressUI("coins_250Card");
+                Host.Run(1f);
+                Host.PressUI("CollectPurchaseButton");
+                Assert.Equal(i * 4.99f / 1f * 1.105f, PlayerPrefs.GetFloat("USER_TOTAL_EARNINGS_PREFS_KEY"), 3);
+                Assert.True(PlayerPrefs.HasKey("logFloorPrefsKeyPrefix_ltv_0500"));
+                Assert.Equal(i == 2, PlayerPrefs.HasKey("logFloorPrefsKeyPrefix_ltv_1000"));
+            }
+        }
+        finally { UnityPurchasing.SetPrice("coins_250", 0.99m, "USD", "$0.99"); }
+    }
+
+    [Fact]
+    public void LifetimeRevenue_DownloadsTheRatesOnceADayFromTheAddressTheSettingGives()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        using var server = new System.Net.HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        int requests = 0;
+        string rates = "{\"rates\":{\"EUR\":1,\"USD\":2}}";
+        System.Threading.Tasks.Task.Run(async () =>
+        {
+            while (server.IsListening)
+            {
+                var context = await server.GetContextAsync();
+                System.Threading.Interlocked.Increment(ref requests);
+                var body = System.Text.Encoding.UTF8.GetBytes(rates);
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        });
+        System.Environment.SetEnvironmentVariable("PROGRAM_RATES_URL", url + "latest.json");
+        UnityPurchasing.SetPrice("coins_250", 3m, "EUR", "3,00 €");
+        try
+        {
+            string data = Game.NewDataFolder();
+            FreshGame.Boot(data);
+            Assert.True(Host.RunUntil(() => PlayerPrefs.HasKey("currency_fetch_success_time_prefs_key"), 5f));
+            Assert.Equal(rates, PlayerPrefs.GetString("json_currency_prefs_key"));
+            Host.PressUI("MainMenuShopButton");
+            UnityPurchasing.AllowNextPurchaseForTest();
+            Host.PressUI("coins_250Card");
+            Host.Run(1f);
+            Assert.Equal(6f, PlayerPrefs.GetFloat("USER_TOTAL_EARNINGS_PREFS_KEY"), 3);
+
+            FreshGame.Boot(data);
+            Host.Run(1f);
+            Assert.Equal(1, requests);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("PROGRAM_RATES_URL", null);
+            UnityPurchasing.SetPrice("coins_250", 0.99m, "USD", "$0.99");
+        }
+    }
 }
