@@ -9,7 +9,7 @@ public class HintTests
 {
     static Transform Hand => HintHandController.instance.transform;
     static int Gesture => Hand.GetChild(0).GetComponent<Animator>().GetInteger("animIndex");
-    static int Hints => EconomyManager.instance.inventory.hintsBalance;
+    static Economy.Inventory.UserInventory Inventory => EconomyManager.instance.inventory;
 
     // A level whose tasks, in hint group 0 (but the last two: SingleLevel.FixAquariumTasks), are clicks on the named objects of one room.
     static (GameScene, Transform) Level(params (string name, Vector2 at)[] objects)
@@ -29,18 +29,19 @@ public class HintTests
     }
 
     [Fact]
-    public void ShowHint_SpendsOneHintPerGroupFliesToTheObjectTapsItAndFollowsTheNextTask()
+    public void ShowHint_SpendsOneHintPerGroupFliesToTheObjectTapsItAndFollowsToTheNextTasksCollect()
     {
         var (scene, room) = Level(("Lamp", new Vector2(6, 2)), ("Book", new Vector2(-6, -2)), ("Door", Vector2.zero), ("Window", Vector2.zero));
         scene.levels[0].taskCollection[0].tasks[0].conditions[0].reactionID = "Lamp glows";
+        scene.levels[0].taskCollection[1].tasks[0].conditions[0].conditionEvent = ConditionEvent.Collected;
         Rooms.Play(scene);
-        EconomyManager.instance.inventory.hintsBalance = 2;
+        Inventory.hintsBalance = 2;
         var reactions = new List<(string, ReactionObject.CompletionType)>();
         ReactionController.instance.hint.AddListener((id, type) => reactions.Add((id, type)));
 
         Host.PressUI("HelpButton");
         Host.PressUI("HintButton");
-        Assert.Equal(1, Hints);
+        Assert.Equal(1, Inventory.hintsBalance);
         Assert.Contains("\"hintsBalance\":1", PlayerPrefs.GetString("LocalUserInventory"));
         Assert.Equal(new[] { ("Lamp glows", ReactionObject.CompletionType.BeforeHint), ("Hint Used", ReactionObject.CompletionType.Simulation) }, reactions);
         Host.Run(1f);
@@ -49,12 +50,13 @@ public class HintTests
         Assert.True(scene.camera.transform.position.x > 1f);
 
         Host.PressUI("HintButton");
-        Assert.Equal(1, Hints);
+        Assert.Equal(1, Inventory.hintsBalance);
 
         Host.Tap("Lamp");
         Host.Run(1.5f);
         Assert.Equal(room.Find("Book").position, Hand.position);
-        Assert.Equal(1, Hints);
+        Assert.Equal((int)HintHandController.HandAnimationStates.TapLoop, Gesture);
+        Assert.Equal(1, Inventory.hintsBalance);
     }
 
     [Fact]
@@ -62,7 +64,7 @@ public class HintTests
     {
         var (scene, room) = Level(("Lamp", new Vector2(6, 2)));
         Rooms.Play(scene);
-        EconomyManager.instance.inventory.hintsBalance = 2;
+        Inventory.hintsBalance = 2;
         Host.PressUI("HelpButton");
         Host.PressUI("HintButton");
         Host.Run(1f);
@@ -79,13 +81,6 @@ public class HintTests
         Host.Run(1.5f);
         Assert.Equal(room.Find("Lamp").position, Hand.position);
     }
-}
-
-public class HintZoneAndMinigameTests
-{
-    static Transform Hand => HintHandController.instance.transform;
-    static int Gesture => Hand.GetChild(0).GetComponent<Animator>().GetInteger("animIndex");
-    static Economy.Inventory.UserInventory Inventory => EconomyManager.instance.inventory;
 
     [Fact]
     public void ShowHint_ForATaskInAClosedZoomZoneTapsItsOpenerThenTheObjectInside()
