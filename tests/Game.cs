@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Localization.Settings;
@@ -12,30 +12,29 @@ using UnityEngine.Localization.Settings;
 
 public static class Game
 {
-    // The game's static fields as a new process has them, taken when the test assembly loads, before any test runs.
-    static readonly (FieldInfo, object)[] initialStatics = typeof(LevelOrder).Assembly.GetTypes()
-        .Where(t => !t.IsGenericTypeDefinition)
-        .SelectMany(t => { RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly); })
-        .Where(f => !f.IsLiteral && !f.IsInitOnly)
-        .Select(f => (f, f.GetValue(null))).ToArray();
-
-    [ModuleInitializer]
-    internal static void TakeInitialStatics() => _ = initialStatics.Length;
-
     public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
 
     public static GameScene Start(string dataFolder = null, bool seenIntro = false)
     {
-        Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", dataFolder ?? NewDataFolder());
         Host.Reset();
+        Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", dataFolder ?? NewDataFolder());
         PlayerPrefs.Reload();
         if (seenIntro) PlayerPrefs.SetString("introShown", "introShown");
         Addressables.Clear();
         LocalizationSettings.Clear();
         Application.quitRequested = false;
-        foreach (var (field, value) in initialStatics)
-            field.SetValue(null, value == null || value is string || field.FieldType.IsValueType || value.GetType().GetConstructor(Type.EmptyTypes) == null
-                ? value : Activator.CreateInstance(value.GetType()));
+        foreach (var type in typeof(LevelOrder).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            // Static fields as a new process has them: cleared, then the class constructor run again.
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (type.TypeInitializer == null) continue;
+            var rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+            var il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)rerun.CreateDelegate(typeof(Action)))();
+        }
         var scene = SceneBuilder.Build();
         Host.Run(0.5f);
         return scene;

@@ -14,7 +14,7 @@ public class HintTests
     // A level whose tasks, in hint group 0 (but the last two: SingleLevel.FixAquariumTasks), are clicks on the named objects of one room.
     static (GameScene, Transform) Level(params (string name, Vector2 at)[] objects)
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         var room = Rooms.New("Room");
         var tasks = new List<TaskCollection>();
@@ -85,7 +85,7 @@ public class HintTests
     [Fact]
     public void ShowHint_ForATaskInAClosedZoomZoneTapsItsOpenerThenTheObjectInside()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         var task = Rooms.Task("clickKey", ConditionEvent.Clicked, "Key");
         task.tasks[0].zoomZone = "DrawerZone";
@@ -120,7 +120,7 @@ public class HintTests
     [Fact]
     public void SkipMiniGame_BySkipSpendsOneAndByVideoSkipsWithoutOne()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         level.taskCollection = new[] { Rooms.Task("skipPuzzle", ConditionEvent.MiniGameSkipped, "Puzzle") };
         var room = Rooms.New("Room");
@@ -132,7 +132,7 @@ public class HintTests
         ReactionController.instance.hint.AddListener((id, type) => skipped += id == "MiniGame Skipped" ? 1 : 0);
 
         Host.PressUI("HelpButton");
-        Host.PressUI("SkipMissingButton");
+        Host.PressUI("SkipMiniGameButton");
         Assert.Equal(1, skipped);
         Assert.True(level.taskCollection[0].tasks[0].conditions[0].completed);
         Assert.Equal(0, Inventory.skipsBalance);
@@ -149,7 +149,7 @@ public class HintTests
     [Fact]
     public void MinigameHint_SpendsAHintRefreshesTheLabelAndTapsTheNextStep()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         level.taskCollection = new[] { Rooms.Task("flip", ConditionEvent.CompleteMiniGame, "Flip") };
         var room = Rooms.New("Room");
@@ -175,7 +175,7 @@ public class HintTests
     [Fact]
     public void ShowHintOnObject_PointsAtItUntilItIsTapped()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         var room = Rooms.New("Room");
         var clock = new GameObject("Clock");
         clock.transform.SetParent(room, false);

@@ -18,7 +18,7 @@ public class ShopTests
     [Fact]
     public void Shop_OpensOnTheCoinsTabSwitchesTabsAndBackReturnsToWhereItWasOpenedFrom()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         Host.PressUI("MainMenuShopButton");
         Assert.True(scene.IsOpen(DialogIDs.MainShopDialog));
         Assert.False(scene.IsOpen(DialogIDs.MainMenu));
@@ -43,7 +43,7 @@ public class ShopTests
     [Fact]
     public void Shop_PausesTheLevelTimerWhileItIsOpen()
     {
-        var scene = Rooms.Play(FreshGame.Boot());
+        var scene = Rooms.Play(Game.Boot());
         var timer = Bg_GameplayTimer.instance;
         timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 60 };
         Bg_Troubles.instance.bezierPath = new List<BezierCurveTransformAnimation> { new GameObject("BatPath").AddComponent<BezierCurveTransformAnimation>() };
@@ -61,7 +61,7 @@ public class ShopTests
     [Fact]
     public void BuyHintsWithCoins_CoinsFallHintsRiseAndTooFewCoinsOpensNoCoins()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         Host.PressUI("MainMenuShopButton");
         Host.PressUI("HintsTab");
         Host.PressUI("hints_3Card");
@@ -80,7 +80,7 @@ public class ShopTests
     [Fact]
     public void BuySkipsWithCoins_CoinsFallSkipsRiseAndTooFewCoinsOpensTheCoinsTab()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         Host.PressUI("MainMenuShopButton");
         Host.PressUI("SkipsTab");
         Host.PressUI("skips_1Card");
@@ -94,7 +94,7 @@ public class ShopTests
     [Fact]
     public void BuyCoinsWithMoney_FailsUnpaidAndOnlyAnAllowedPurchaseShowsTheAmountAndAddsCoinsOnClose()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         Host.PressUI("MainMenuShopButton");
         Assert.Equal("$0.99", Named<CoinsShopCard>("coins_700Card").priceText.text);
         Assert.Equal("700", Named<CoinsShopCard>("coins_700Card").rewardText.text);
@@ -123,7 +123,7 @@ public class ShopTests
     [Fact]
     public void RewardedVideo_GrantsTheCardsItemAfterTheVideo()
     {
-        FreshGame.Boot();
+        Game.Boot();
         Host.Run(1f);
         Host.PressUI("MainMenuShopButton");
         Host.PressUI("HintsTab");
@@ -139,7 +139,7 @@ public class ShopTests
     public void Balances_LabelsCountToTheNewBalanceWhichLoadsOnTheNextRun()
     {
         string data = Game.NewDataFolder();
-        FreshGame.Boot(data);
+        Game.Boot(data);
         Assert.Equal("100", Text("MainMenuCoinsText"));
         Host.PressUI("MainMenuShopButton");
         Host.PressUI("HintsTab");
@@ -148,7 +148,7 @@ public class ShopTests
         Host.Run(1f);
         Assert.Equal(("25", "4", "1"), (Text("ShopCoinsText"), Text("ShopHintsText"), Text("ShopSkipsText")));
 
-        FreshGame.Boot(data);
+        Game.Boot(data);
         Assert.Equal((25, 4), (Inventory.coinsBalance, Inventory.hintsBalance));
         Assert.Equal("25", Text("MainMenuCoinsText"));
     }
@@ -156,7 +156,7 @@ public class ShopTests
     [Fact]
     public void SpinTheWheel_TheButtonShowsTheStateASpinShowsThePrizeAndCollectGrantsIt()
     {
-        var scene = FreshGame.Boot();
+        var scene = Game.Boot();
         Host.Run(1f);
         var button = Object.FindObjectOfType<MainSpinButton>();
         Assert.True(button.notification.activeSelf && button.GetComponent<UnityEngine.UI.Button>().interactable);
@@ -194,7 +194,7 @@ public class ShopTests
         UnityPurchasing.SetPrice("coins_250", 4.99m, "EUR", "4,99 €");
         try
         {
-            FreshGame.Boot();
+            Game.Boot();
             Host.PressUI("MainMenuShopButton");
             Assert.Equal("4,99 €", Named<CoinsShopCard>("coins_250Card").priceText.text);
             for (int i = 1; i <= 2; i++)
@@ -239,7 +239,7 @@ public class ShopTests
         try
         {
             string data = Game.NewDataFolder();
-            FreshGame.Boot(data);
+            Game.Boot(data);
             Assert.True(Host.RunUntil(() => PlayerPrefs.HasKey("currency_fetch_success_time_prefs_key"), 5f));
             Assert.Equal(rates, PlayerPrefs.GetString("json_currency_prefs_key"));
             Host.PressUI("MainMenuShopButton");
@@ -248,7 +248,7 @@ public class ShopTests
             Host.Run(1f);
             Assert.Equal(6f, PlayerPrefs.GetFloat("USER_TOTAL_EARNINGS_PREFS_KEY"), 3);
 
-            FreshGame.Boot(data);
+            Game.Boot(data);
             Host.Run(1f);
             Assert.Equal(1, requests);
         }
