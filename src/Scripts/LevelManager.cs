@@ -268,6 +268,7 @@ public class LevelManager : MonoBehaviour
 				DestroyImmediate(holder.transform.GetChild(0).gameObject);
 			}
 		}
+		instantiatedObjectNames.Clear();
 
 		yield return new WaitForSeconds(5f);
 		StartCoroutine(LoadPrefabsFromAddressables(levelName, singleLevelLevelWorld));

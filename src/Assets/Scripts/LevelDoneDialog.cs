@@ -120,7 +120,6 @@ public class LevelDoneDialog : MonoBehaviour
     {
         if (levelDoneTextMeshPro != null)
         {
-            LevelOrder.instance.levelText = levelDoneTextMeshPro;
             levelDoneTextMeshPro.text = "LEVEL " + (LevelOrder.instance.GetCurrentLevelIndex() + 1) + " DONE!";
         }
         if (levelSkippedTextMeshPro != null)
