@@ -23,7 +23,7 @@ public static class Program
                 case "click": Host.Click(F(1), F(2)); break;
                 case "drag": Host.Drag(F(1), F(2), F(3), F(4)); break;
                 case "tap": if (!Host.Tap(words[1])) Console.WriteLine("no object to tap: " + words[1]); break;
-                case "press": if (!Host.PressUI(words[1])) Console.WriteLine("no UI element: " + words[1]); break;
+                case "press": if (!Host.PressUI(string.Join(" ", words, 1, words.Length - 1))) Console.WriteLine("no UI element: " + words[1]); break;
                 case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
                 case "wait": Host.Run(F(1)); break;
                 case "quit": return 0;

@@ -16,6 +16,8 @@ public static partial class SceneBuilder
     {
         var levelOrder = Object.FindObjectOfType<LevelOrder>(true);
 
+        Add<LoadAtlas>("LoadAtlas");
+
         // The internet check asks this machine, not an outside address (a closed port: no internet).
         Set(Object.FindObjectOfType<AssetManagementController>(true), "testAdrress", "http://127.0.0.1:9/");
 

@@ -133,6 +133,18 @@ public class LevelFlowTests : IDisposable
     }
 
     [Fact]
+    public void SpawnActiveLevel_ALateBindingAtlasOfTheRoomLoadsFromTheCatalog()
+    {
+        Boot();
+        var atlas = new UnityEngine.U2D.SpriteAtlas { name = "Room_01_01_Atlas" };
+        Addressables.Register(atlas.name, atlas);
+        UnityEngine.U2D.SpriteAtlas given = null;
+        UnityEngine.U2D.SpriteAtlasManager.RequestAtlas(atlas.name, a => given = a);
+        Host.Frames(2);
+        Assert.Same(atlas, given);
+    }
+
+    [Fact]
     public void FailedLoad_ShowsTheNoInternetDialogAndRetriesAfter5Seconds()
     {
         var scene = Boot();
@@ -356,6 +368,29 @@ public class LevelFlowTests : IDisposable
         Assert.Equal(coins + 50, Coins);
         Until(() => scene.IsOpen(DialogIDs.MainMenu));
         Assert.Equal("Level 2", MainMenuScreen.instance.selectedLelvel.text);
+    }
+
+    [Fact]
+    public void LevelDone_AReplayedLevelGivesTheSmallerRewardScoresNothingAndContinueReturnsToTheLevelChoice()
+    {
+        string data = Game.NewDataFolder();
+        var scene = Boot(data);
+        scene.levels[0].SetLevelState(SingleLevel.LevelState.Completed);
+        scene.levels[1].SetLevelActive();
+        scene = Boot(data);
+        LampRoom(scene.levels[0]);
+        Host.PressUI("LevelsButton");
+        Host.PressUI("Level 1 btn");
+        Until(() => scene.IsOpen(DialogIDs.GamePlayMenu) && Loaded(scene.levels[0]));
+        Host.Tap("Lamp");
+        Until(() => scene.IsOpen(DialogIDs.LevelDone));
+        int coins = Coins;
+        Host.PressUI("ContinueButton");
+        Assert.Equal(coins + 10, Coins);
+        Assert.Equal(0, PlayerPrefs.GetInt("previousScore"));
+        Until(() => scene.IsOpen(DialogIDs.ChooseLevel));
+        Assert.Equal("Active", State(scene.levels[1]));
+        Assert.Equal(new[] { "Completed", "Active", "Locked" }, new[] { 1, 2, 3 }.Select(TileState));
     }
 
     [Fact]

@@ -99,6 +99,9 @@ namespace UnityEngine.U2D
     public static class SpriteAtlasManager
     {
         public static event Action<string, Action<SpriteAtlas>> atlasRequested;
+
+        // Host/test: a sprite that uses a late-binding atlas asks for it by tag, as the engine does when the sprite loads.
+        public static void RequestAtlas(string tag, Action<SpriteAtlas> callback) => atlasRequested?.Invoke(tag, callback);
     }
 }
 
