@@ -50,6 +50,8 @@ public class MinigameController : MonoBehaviour
 		{
 			AchievementsManager.Instance.CompleteActions(AchievementsManager.AchievementType.MinigameCompleted, 1);
 		}
+
+		onMinigameFinishAction();
 	}
 
 	/// <summary>Skips a minigame.</summary>

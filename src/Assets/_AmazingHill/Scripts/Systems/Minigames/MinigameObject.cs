@@ -188,8 +188,7 @@ public class MinigameObject : InteractableObject
             {
                 if (GameplayScreen.instance != null)
                 {
-                    GameplayScreen.instance.MiniGameOpen(keypadHint);
-                    GameplayScreen.instance.MiniGameOpen(keypadButtonsHint);
+                    GameplayScreen.instance.MiniGameOpen(keypadHint || keypadButtonsHint);
                 }
                 else
                 {
