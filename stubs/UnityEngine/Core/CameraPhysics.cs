@@ -187,7 +187,10 @@ namespace UnityEngine
         static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         static IEnumerable<Collider2D> Active(int layerMask) =>
-            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && ((1 << c.gameObject.layer) & layerMask) != 0 && (queriesHitTriggers || !c.isTrigger));
+            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && HasShape(c) && ((1 << c.gameObject.layer) & layerMask) != 0 && (queriesHitTriggers || !c.isTrigger));
+
+        // A collider scaled to zero has no shape in the physics world: nothing hits or touches it.
+        static bool HasShape(Collider2D c) { var s = c.transform.lossyScale; return s.x != 0 && s.y != 0; }
 
         // Colliders under a point, the nearest to the camera (smallest z) first.
         static IEnumerable<Collider2D> At(Vector2 p, int layerMask) =>
@@ -230,7 +233,7 @@ namespace UnityEngine
         // Sends OnTrigger*2D / OnCollision*2D where two enabled colliders overlap and one of them has a Rigidbody2D.
         internal static void Step()
         {
-            var all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
+            var all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && HasShape(c)).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
