@@ -68,11 +68,15 @@ public class MinigameRig
         return go;
     }
 
+    // The player opens the zoom zone of the minigame; a tap on empty space (the room's background) is then ignored.
     public void Open()
     {
         Host.Tap("Open" + name);
         Host.Run(0.5f);
         Assert.True(minigame.gameObject.activeInHierarchy);
+        if (!minigame.keypadHint && !minigame.keypadButtonsHint) Assert.False(GameplayScreen.instance.helpDialog.helpSections[0].activeSelf);
+        Host.Click(100, 100);
+        AssertNoException();
     }
 
     // After the level loads, the room's objects are the copies made from the registered room.
@@ -80,13 +84,11 @@ public class MinigameRig
 
     public Vector3 Screen(string pieceName) => Host.ScreenPointOf(Find(pieceName));
 
-    public void Drag(string from, Vector3 to) { var a = Screen(from); Host.Drag(a.x, a.y, to.x, to.y); }
-
     // MinigameController's finish: completeMinigame meets the CompleteMiniGame condition, the achievement counts, and the
     // minigame closes (minigame mode ends) after 0.5 s.
     public void AssertWon()
     {
-        Assert.True(Host.RunUntil(() => condition.completed, 5f), "the minigame was not finished\n" + log.ToString().Substring(Math.Max(0, log.ToString().Length - 6000)));
+        Assert.True(Host.RunUntil(() => condition.completed, 5f), "the minigame was not finished");
         Assert.Equal(1, achievement.CurrentStat);
         Assert.True(minigame.isActive);
         Host.Run(0.6f);
