@@ -109,7 +109,8 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal abstract bool ContainsLocal(Vector2 local);
         internal abstract Rect LocalRect { get; }
-        public bool OverlapPoint(Vector2 point) => ContainsLocal((Vector2)transform.InverseTransformPoint(point) - offset);
+        // A collider scaled to nothing on an axis covers nothing.
+        public bool OverlapPoint(Vector2 point) => transform.lossyScale.x != 0 && transform.lossyScale.y != 0 && ContainsLocal((Vector2)transform.InverseTransformPoint(point) - offset);
         public Bounds bounds
         {
             get
@@ -244,6 +245,16 @@ namespace UnityEngine
             foreach (var pair in contacts.ToArray()) if (!now.Contains(pair)) Send(pair, "Exit");
             contacts.Clear();
             contacts.UnionWith(now);
+        }
+
+        // As Unity does by default (callbacksOnDisable): a collider disabled, deactivated or destroyed ends its contacts at once.
+        internal static void EndContacts(Collider2D c)
+        {
+            foreach (var pair in contacts.Where(p => p.Item1 == c || p.Item2 == c).ToArray())
+            {
+                contacts.Remove(pair);
+                Send(pair, "Exit");
+            }
         }
 
         static void Send((Collider2D a, Collider2D b) pair, string phase)

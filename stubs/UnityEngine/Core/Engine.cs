@@ -81,6 +81,7 @@ namespace UnityEngine
             if (!c.enabledCalled) return;
             c.enabledCalled = false;
             Message(c, "OnDisable");
+            if (c is Collider2D collider) Physics2D.EndContacts(collider);
         }
 
         internal static void EndSceneLoad()

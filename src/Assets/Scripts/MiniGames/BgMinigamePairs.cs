@@ -177,7 +177,7 @@ public class BgMinigamePairs : MiniGameInputController
     }
     private bool Won()
     {
-        if (firstPairs.Count > 15)
+        if (firstPairs.Count > 0)
         {
             return false;
         }

@@ -32,7 +32,7 @@ public class BgSequence : MiniGameInputController
     IEnumerator onEnableTimer;
     public override void OnEnable()
     {
-        
+        base.OnEnable();
     }
     IEnumerator WaitForTime()
     {

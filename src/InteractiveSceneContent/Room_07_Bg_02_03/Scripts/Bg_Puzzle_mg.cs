@@ -157,7 +157,7 @@ public class Bg_Puzzle_mg : MiniGameInputController
         onElementStopMove.InvokeEvents();
 
 
-        if (Vector3.Distance(selectedElement.transform.position, elements[selectedIndex].spot.transform.position) < .4f)
+        if (Vector3.Distance(pressedPosition,position) >= .5 && Vector3.Distance(selectedElement.transform.position, elements[selectedIndex].spot.transform.position) < .4f)
         {
             if (elements[selectedIndex].correctRotationId == elements[selectedIndex].RotationId)
             {

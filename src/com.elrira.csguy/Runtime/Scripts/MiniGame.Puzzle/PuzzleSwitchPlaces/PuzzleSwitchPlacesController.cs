@@ -150,6 +150,7 @@ public class PuzzleSwitchPlacesController : MiniGameInputController
             }
         }
         Debug.Log("FINISHED");
+        MinigameController.instance.Finish();
     }
 
     void CheckClosestPosition()
