@@ -32,7 +32,7 @@ public static class Mg2
         SceneBuilder.Set(row, "m_saveId", "minigames");
         SceneBuilder.Set(row, "m_type", AchievementsManager.AchievementType.MinigameCompleted);
         SceneBuilder.Set(row, "m_totalStat", 10);
-        AchievementsManager.Instance.SendMessage("Start");
+        AchievementsManager.Instance.SendMessage("Start"); // the manager gathers its rows at Start, as if the row had been there
         var root = SceneBuilder.Obj("Mg");
         root.SetActive(false);
         mgo = root.AddComponent<MinigameObject>();

@@ -294,7 +294,9 @@ public class Minigames2TapTests
 
     [Theory]
     [InlineData(typeof(BG_Tap_Rotate), false)]
+    [InlineData(typeof(BG_Tap_Rotate), true)]
     [InlineData(typeof(BG_Tap_Pipes), false)]
+    [InlineData(typeof(BG_Tap_Pipes), true)]
     [InlineData(typeof(BG_Tap_Rotate_Room_04_03), false)]
     [InlineData(typeof(BG_Tap_Rotate_Room_04_03), true)]
     public void TapRotate_ACircleTurnsWithItsNeighbourAllAtTheirAngleWinOrTheSkipTurnsThemThere(Type type, bool skip)
