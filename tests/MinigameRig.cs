@@ -104,16 +104,5 @@ public class MinigameRig
         AssertNoException();
     }
 
-    // Game.Start empties the static fields and means to run the type initializers again, but TypeInitializer.Invoke(null, null)
-    // does not run them on .NET 10, so a static field with an initializer stays null; this runs one type's initializer.
-    public static void RunTypeInitializer(Type type)
-    {
-        var method = new System.Reflection.Emit.DynamicMethod("cctor", null, null, type.Module, true);
-        var il = method.GetILGenerator();
-        il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
-        il.Emit(System.Reflection.Emit.OpCodes.Ret);
-        method.Invoke(null, null);
-    }
-
     public void AssertNoException() => Assert.DoesNotContain("Exception:", log.ToString());
 }

@@ -190,7 +190,6 @@ public class MinigamesTests
     {
         var rig = new MinigameRig("Box", typeof(BoxMiniGameController2_5), r =>
         {
-            MinigameRig.RunTypeInitializer(typeof(RoundButton2_5));
             r.minigame.registerOnEnable = true;
             r.minigame.keypadSlots = new MinigameObject.KeypadSlot[2];
             for (int i = 0; i < 2; i++)
