@@ -11,7 +11,7 @@ public static class Program
         UIManager.instance.showDialog.AddListener(id => Console.WriteLine("[dialog opened] " + id));
         UIManager.instance.closeDialog.AddListener(id => Console.WriteLine("[dialog closed] " + id));
         Host.Run(0.5f);
-        Console.WriteLine("Ready. Commands: click X Y | tap NAME | drag X1 Y1 X2 Y2 | press NAME | key NAME | wait SECONDS | quit");
+        Console.WriteLine("Ready. Commands: click X Y | tap NAME | drag X1 Y1 X2 Y2 | press NAME | hover NAME | key NAME | wait SECONDS | quit");
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -24,6 +24,7 @@ public static class Program
                 case "drag": Host.Drag(F(1), F(2), F(3), F(4)); break;
                 case "tap": if (!Host.Tap(words[1])) Console.WriteLine("no object to tap: " + words[1]); break;
                 case "press": if (!Host.PressUI(words[1])) Console.WriteLine("no UI element: " + words[1]); break;
+                case "hover": if (!Host.HoverUI(words[1])) Console.WriteLine("no UI element: " + words[1]); break;
                 case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
                 case "wait": Host.Run(F(1)); break;
                 case "quit": return 0;

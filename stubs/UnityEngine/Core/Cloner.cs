@@ -21,6 +21,7 @@ namespace UnityEngine
             {
                 var copy = original.ShallowCopy();
                 copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject) { Engine.Message(copy, "Awake"); Engine.Message(copy, "OnEnable"); } // as Unity does for a copied asset
                 return copy;
             }
             var map = new Dictionary<Object, Object>();

@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         public static float frameTime = 1f / 60f;
         public static bool PointerOverUI { get; internal set; }
-        static GameObject mouseTarget, hoverTarget;
+        static GameObject mouseTarget, hoverTarget, uiHoverTarget;
 
         public static void BeginScene() => Engine.loadingScene = true;
         public static void EndScene() => Engine.EndSceneLoad();
@@ -90,6 +90,17 @@ namespace UnityEngine
             return true;
         }
 
+        // Moves the pointer onto the active UI element of that name: pointer exit to the element it leaves, pointer enter to it.
+        public static bool HoverUI(string name)
+        {
+            var go = name == null ? null : Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (uiHoverTarget) SendPointer(uiHoverTarget, "PointerExit", Input.mousePosition);
+            uiHoverTarget = go;
+            if (go) SendPointer(go, "PointerEnter", Input.mousePosition);
+            Frame();
+            return go != null;
+        }
+
         static void SendPointer(GameObject go, string handler, Vector3 position)
         {
             for (var t = go.transform; t != null; t = t.parent)
@@ -151,7 +162,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Physics2D.Reset();
-            mouseTarget = hoverTarget = null;
+            mouseTarget = hoverTarget = uiHoverTarget = null;
             PointerOverUI = false;
         }
     }

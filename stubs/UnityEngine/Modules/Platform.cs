@@ -10,11 +10,17 @@ namespace UnityEngine
     {
         readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-        T Log<T>(string method) { Debug.Log("AndroidJava: " + className + "." + method); return default; }
-        public T Call<T>(string methodName, params object[] args) => Log<T>(methodName);
-        public void Call(string methodName, params object[] args) => Log<object>(methodName);
+        // An object the call hands back is a Java object of its own (named after the call), so that chained calls go on.
+        T Log<T>(string method, object[] args = null)
+        {
+            Debug.Log("AndroidJava: " + className + "." + method + (args == null ? "" : "(" + string.Join(", ", args) + ")"));
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + method) : default;
+        }
+        public T Call<T>(string methodName, params object[] args) => Log<T>(methodName, args);
+        public void Call(string methodName, params object[] args) => Log<object>(methodName, args);
         public T GetStatic<T>(string fieldName) => Log<T>(fieldName);
-        public T CallStatic<T>(string methodName, params object[] args) => Log<T>(methodName);
+        public T CallStatic<T>(string methodName, params object[] args) => Log<T>(methodName, args);
+        public override string ToString() => className;
     }
 
     public class AndroidJavaClass : AndroidJavaObject
