@@ -85,8 +85,8 @@ public static partial class SceneBuilder
         }
 
         var wardrobe = Panel("Wardrobe", out var wardrobeButton);
-        Set(wardrobeButton.AddComponent<ButtonAction>(), "buttonType", ButtonAction.ButtonType.Open_Wardrobe);
-        Set(wardrobe.Find("CloseWardrobeButton").gameObject.AddComponent<ButtonAction>(), "buttonType", ButtonAction.ButtonType.Close_Wardrobe);
+        wardrobeButton.AddComponent<ButtonAction>().buttonType = ButtonAction.ButtonType.Open_Wardrobe;
+        wardrobe.Find("CloseWardrobeButton").gameObject.AddComponent<ButtonAction>().buttonType = ButtonAction.ButtonType.Close_Wardrobe;
         wardrobe.gameObject.AddComponent<SkinsDialog>();
         var tabs = wardrobe.gameObject.AddComponent<ChooseSkinDialog>();
         var skins = Add<SkinMnager>("SkinMnager");
