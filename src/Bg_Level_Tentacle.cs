@@ -89,7 +89,7 @@ public class Bg_Level_Tentacle : MonoBehaviour
                     AssetBar.instance.Deselect(true);
                     for (int i = 0; i < AssetBar.instance.ContentObj.transform.childCount; i++)
                     {
-                        if (items[itemIndex].item.name.Equals(AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>().interactableName))
+                        if (AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>() && items[itemIndex].item.name.Equals(AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>().interactableName))
                         {
                             AssetBar.instance.ContentObj.transform.GetChild(i).GetComponent<Interfaces.Inventory.DraggableInventoryObject>().isAcitve = false;
                             AssetBar.instance.ContentObj.transform.GetChild(i).GetComponent<Interfaces.Inventory.SelectableInventoryObject>().isAcitve = false;
@@ -127,7 +127,7 @@ public class Bg_Level_Tentacle : MonoBehaviour
                             items[itemIndex].item.GetComponent<Collider2D>().enabled = true;
                             for (int i = 0; i < AssetBar.instance.ContentObj.transform.childCount; i++)
                             {
-                                if (items[itemIndex].item.name.Equals(AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>().interactableName))
+                                if (AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>() && items[itemIndex].item.name.Equals(AssetBar.instance.ContentObj.transform.GetChild(i).gameObject.GetComponent<Interfaces.Inventory.InventoryObjectCollection>().interactableName))
                                 {
                                     AssetBar.instance.ContentObj.transform.GetChild(i).GetComponent<Interfaces.Inventory.DraggableInventoryObject>().isAcitve = true;
                                     AssetBar.instance.ContentObj.transform.GetChild(i).GetComponent<Interfaces.Inventory.SelectableInventoryObject>().isAcitve = true;
