@@ -349,21 +349,6 @@ public class Bg_TvAndSpider : MiniGameInputController
             yield return new WaitForEndOfFrame();
             wait = false;
 
-            if (legsFinish && eyesFinish)
-            {
-                {
-                    onSpiderFinish.InvokeEvents();
-                    spider.SetTrigger("fallback");
-                }
-            }
-
-            if (legsFinish && eyesFinish && colorButtonFinishd)
-            {
-                Debug.Log("<color=cyan> Gotov mg </color>");
-
-                MinigameController.instance.SetEndFinish(GetComponent<MinigameObject>());
-            }
-
             foreach (bool isDone in rotationCheck)
             {
                 if (!isDone)
@@ -372,6 +357,21 @@ public class Bg_TvAndSpider : MiniGameInputController
                     break;
                 }
             }
+        }
+
+        if (legsFinish && eyesFinish)
+        {
+            {
+                onSpiderFinish.InvokeEvents();
+                spider.SetTrigger("fallback");
+            }
+        }
+
+        if (legsFinish && eyesFinish && colorButtonFinishd)
+        {
+            Debug.Log("<color=cyan> Gotov mg </color>");
+
+            MinigameController.instance.SetEndFinish(GetComponent<MinigameObject>());
         }
 
         InputManager.instance.EnableInputs();

@@ -39,20 +39,23 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public bool isPlaying { get; private set; }
+        bool playing;
+        float oneShotLeft; // a one-shot sounds beside the clip and counts as playing until it ends
+        public bool isPlaying { get => playing || oneShotLeft > 0f; private set => playing = value; }
         public float time { get; set; }
 
         public void Play() { time = 0f; isPlaying = clip != null; }
         public void Stop() { isPlaying = false; time = 0f; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void PlayOneShot(AudioClip clip) { if (clip != null) oneShotLeft = Mathf.Max(oneShotLeft, clip.length); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
 
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() => Stop();
 
         void Update()
         {
-            if (!isPlaying) return;
+            oneShotLeft -= Time.unscaledDeltaTime;
+            if (!playing) return;
             if (clip == null) { Stop(); return; }
             time += Time.unscaledDeltaTime;
             if (time < clip.length) return;
