@@ -19,7 +19,7 @@ public static partial class SceneBuilder
     static partial void BuildHazards(GameScene scene)
     {
         var troubles = Object.FindObjectOfType<Bg_Troubles>(true);
-        foreach (var placeholder in new[] { troubles.bat, troubles.ghost, troubles.ghostsParent, troubles.tentacle, troubles.tentacleParent.gameObject })
+        foreach (var placeholder in new[] { troubles.bat, troubles.batButton.gameObject, troubles.ghost, troubles.ghostsParent, troubles.tentacle, troubles.tentacleParent.gameObject })
             Object.DestroyImmediate(placeholder);
         var panel = Ui("Troubles", scene.canvas);
 

@@ -12,11 +12,11 @@ public class HazardsTests
 {
     // The first level with a 120 s timer and the given hazards, started as the level's start button does
     // (Bg_EventButtonListener → LevelManager.LevelLoadEvents), with a MonsterInteraction achievement row.
-    public static GameScene Level(bool bat = false, bool ghost = false, Transform room = null, GameScene scene = null)
+    public static GameScene Level(bool bat = false, bool ghost = false, Transform room = null, GameScene scene = null, float seconds = 120)
     {
         scene ??= Game.Boot();
         var timer = Bg_GameplayTimer.instance;
-        timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 120 };
+        timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = seconds };
         timer.timeReduceAmmount = 10;
         SceneBuilder.Set(Bg_Troubles.instance, "levelsTroubles", new List<Bg_Troubles.LevelTrouble> { new Bg_Troubles.LevelTrouble { batTrouble = bat, ghostTrouble = ghost } });
         var row = SceneBuilder.Ui("MonsterRow", scene.canvas).gameObject.AddComponent<AchievementController>();
@@ -74,6 +74,14 @@ public class HazardsTests
         Assert.Equal(1, Monsters);
         Host.Run(2f);
         Assert.InRange(before - timer.currentTime, 1.5f, 2.5f);
+    }
+
+    [Fact]
+    public void Bat_StaysAwayWhenTheTimerIsAt20sOrLess()
+    {
+        Level(bat: true, seconds: 21);
+        Assert.False(Host.RunUntil(() => Bg_Troubles.instance.batButton.interactable, 12f));
+        Assert.InRange(Bg_GameplayTimer.instance.currentTime, 10f, 12f);
     }
 
     [Fact]
