@@ -40,6 +40,11 @@ public static class Game
         return scene;
     }
 
+    // The scene's achievement row that counts that action.
+    public static SELDELOR.Achievements.AchievementController AchievementRow(SELDELOR.Achievements.AchievementsManager.AchievementType type)
+        => UnityEngine.Object.FindObjectsOfType<SELDELOR.Achievements.AchievementController>(true)
+            .First(a => a.AchiType == type && a.ConditionType == SELDELOR.Achievements.AchievementsManager.AchievementCondition.None);
+
     // The start up to the main menu, once the first loading splash is gone, for a player who has seen the intro.
     public static GameScene Boot(string dataFolder = null)
     {

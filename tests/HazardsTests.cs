@@ -11,7 +11,7 @@ using Xunit;
 public class HazardsTests
 {
     // The first level with a 120 s timer and the given hazards, started as the level's start button does
-    // (Bg_EventButtonListener → LevelManager.LevelLoadEvents), with a MonsterInteraction achievement row.
+    // (Bg_EventButtonListener → LevelManager.LevelLoadEvents).
     public static GameScene Level(bool bat = false, bool ghost = false, Transform room = null, GameScene scene = null, float seconds = 120)
     {
         scene ??= Game.Boot();
@@ -19,12 +19,6 @@ public class HazardsTests
         timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = seconds };
         timer.timeReduceAmmount = 10;
         SceneBuilder.Set(Bg_Troubles.instance, "levelsTroubles", new List<Bg_Troubles.LevelTrouble> { new Bg_Troubles.LevelTrouble { batTrouble = bat, ghostTrouble = ghost } });
-        var row = SceneBuilder.Ui("MonsterRow", scene.canvas).gameObject.AddComponent<AchievementController>();
-        SceneBuilder.Fill(row);
-        SceneBuilder.Set(row, "m_saveId", "monsters");
-        SceneBuilder.Set(row, "m_type", AchievementsManager.AchievementType.MonsterInteraction);
-        SceneBuilder.Set(row, "m_totalStat", 50);
-        AchievementsManager.Instance.SendMessage("Start");
         foreach (var sound in new[] { SoundItem.click_bat_poof_fx, SoundItem.ghost_spook, SoundItem.tentacle_click, SoundItem.tentacle_reset, SoundItem.pc_asleep_snoring })
             Addressables.Register(sound.ToString(), AudioClip.Create(sound.ToString(), 10000, 1, 1000, false), scene.levels[0].levelName, "FXSounds");
         if (room != null) Rooms.Register(scene.levels[0], room);

@@ -44,12 +44,7 @@ public class MinigameRig
         build(this);
         Rooms.Register(level, room);
 
-        achievement = SceneBuilder.Obj("MinigamesAchievement").AddComponent<AchievementController>();
-        SceneBuilder.Fill(achievement);
-        SceneBuilder.Set(achievement, "m_saveId", "minigames");
-        SceneBuilder.Set(achievement, "m_type", AchievementsManager.AchievementType.MinigameCompleted);
-        SceneBuilder.Set(achievement, "m_totalStat", 10);
-        AchievementsManager.Instance.SendMessage("Start");
+        achievement = Game.AchievementRow(AchievementsManager.AchievementType.MinigameCompleted);
 
         Rooms.Play(scene);
         minigame = UnityEngine.Object.FindObjectsOfType<MinigameObject>(true).First(m => m.name == name);

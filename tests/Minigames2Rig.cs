@@ -27,12 +27,7 @@ public static class Mg2
         skipped = Rooms.Task("skipped", ConditionEvent.MiniGameSkipped, "Mg");
         scene.levels[0].taskCollection = new[] { won, skipped }.Concat(more).ToArray();
         Rooms.Play(scene);
-        row = SceneBuilder.Ui("MinigameAchievement", scene.canvas).gameObject.AddComponent<AchievementController>();
-        SceneBuilder.Fill(row);
-        SceneBuilder.Set(row, "m_saveId", "minigames");
-        SceneBuilder.Set(row, "m_type", AchievementsManager.AchievementType.MinigameCompleted);
-        SceneBuilder.Set(row, "m_totalStat", 10);
-        AchievementsManager.Instance.SendMessage("Start"); // the manager gathers its rows at Start, as if the row had been there
+        row = Game.AchievementRow(AchievementsManager.AchievementType.MinigameCompleted);
         var root = SceneBuilder.Obj("Mg");
         root.SetActive(false);
         mgo = root.AddComponent<MinigameObject>();
