@@ -65,8 +65,8 @@ public static class DRoom
         return go;
     }
 
-    // An asset-bar item of the level, as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
-    public static void Item(SingleLevel level, string name, int completeIndex = 1, bool draggable = false)
+    // An asset-bar item of the level (tap to select, pull out to drag), as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
+    public static void Item(SingleLevel level, string name, int completeIndex = 1)
     {
         var go = new GameObject(name, typeof(RectTransform));
         ((RectTransform)go.transform).sizeDelta = new Vector2(150f, 150f);
@@ -76,8 +76,8 @@ public static class DRoom
         item.hasCounter = completeIndex > 1;
         go.AddComponent<Animator>();
         go.AddComponent<Image>();
-        if (draggable) go.AddComponent<DraggableInventoryObject>();
-        else go.AddComponent<SelectableInventoryObject>();
+        go.AddComponent<SelectableInventoryObject>();
+        go.AddComponent<DraggableInventoryObject>();
         var counter = new GameObject("Counter", typeof(RectTransform), typeof(Image));
         counter.transform.SetParent(go.transform, false);
         item.amountText = new GameObject("Amount", typeof(RectTransform)).AddComponent<Text>();
