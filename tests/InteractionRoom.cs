@@ -8,12 +8,14 @@ using UnityEngine.UI;
 
 public static class DRoom
 {
-    // Boots, gives the first level these task collections, builds the room's content and plays the level.
     public static SingleLevel Level;
 
+    // Boots, closes the first run's language dialog, gives the first level these task collections, builds the room's
+    // content and plays the level.
     public static GameScene Play(Action<Transform> build, params TaskCollection[] tasks)
     {
         var scene = Game.Boot();
+        Host.Key(KeyCode.Escape);
         Level = scene.levels[0];
         Level.taskCollection = tasks;
         var room = Rooms.New("Room");
@@ -63,6 +65,16 @@ public static class DRoom
         go.transform.SetParent(parent.transform, false);
         go.AddComponent<SpriteRenderer>();
         return go;
+    }
+
+    // A zoom zone with its picture (it may hold the click objects of zones inside it).
+    public static Transform Zone(Transform parent, string id)
+    {
+        var zone = new GameObject(id).AddComponent<ZoomZone>();
+        zone.transform.SetParent(parent, false);
+        zone.zoomZoneId = id;
+        Child(zone, "Picture");
+        return zone.transform;
     }
 
     // An asset-bar item of the level (tap to select, pull out to drag), as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
