@@ -67,7 +67,7 @@ public class InteractionDragTests
         DRoom.Play(KeyAndLock, Rooms.Task("getKey", ConditionEvent.Collected, "Key"), task);
         Host.Tap("Key");
         Host.Run(2f);
-        Host.PressUI("Key(Clone)");
+        Host.TapUI("Key(Clone)");
         Assert.Equal("Key(Clone)", AssetBar.instance.selected.name);
         Host.Tap("Lock");
         Assert.True(DRoom.Done(task));

@@ -77,15 +77,30 @@ public static class DRoom
         return zone.transform;
     }
 
-    // An asset-bar item of the level (tap to select, pull out to drag), as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
-    public static void Item(SingleLevel level, string name, int completeIndex = 1)
+    // An asset-bar item of the level (tap to select, pull out to drag), as its prefab holds it: the counter (child 0),
+    // the amount text, the crafting mark and the items of its parts.
+    public static InventoryObjectCollection Item(SingleLevel level, string name, int completeIndex = 1, params string[] parts)
+    {
+        var item = NewItem(name, completeIndex);
+        item.hasCounter = parts.Length > 0;
+        foreach (var part in parts)
+        {
+            var partItem = NewItem(part, 1);
+            partItem.transform.SetParent(item.transform, false);
+            partItem.gameObject.SetActive(false);
+        }
+        Addressables.Register(name, item.gameObject, AddressablesHolder.AddressableType.AssetBarAssets.ToString(), level.levelName);
+        item.gameObject.SetActive(false);
+        return item;
+    }
+
+    static InventoryObjectCollection NewItem(string name, int completeIndex)
     {
         var go = new GameObject(name, typeof(RectTransform));
         ((RectTransform)go.transform).sizeDelta = new Vector2(150f, 150f);
         var item = go.AddComponent<InventoryObjectCollection>();
         item.interactableName = name;
         item.completeIndex = completeIndex;
-        item.hasCounter = completeIndex > 1;
         go.AddComponent<Animator>();
         go.AddComponent<Image>();
         go.AddComponent<SelectableInventoryObject>();
@@ -96,7 +111,13 @@ public static class DRoom
         item.amountText.transform.SetParent(counter.transform, false);
         item.mainCraftingObjectIndicator = new GameObject("CraftingMark", typeof(RectTransform));
         item.mainCraftingObjectIndicator.transform.SetParent(go.transform, false);
-        Addressables.Register(name, go, AddressablesHolder.AddressableType.AssetBarAssets.ToString(), level.levelName);
-        go.SetActive(false);
+        return item;
+    }
+
+    // A room object that goes to the asset bar when tapped, and its item.
+    public static InventoryObjectCollection Collectable(Transform room, string name, Vector2 position, int completeIndex = 1)
+    {
+        Child(Rooms.Interactable<Interfaces.Interactable.CollectableObject>(room, name, position), "Graphics");
+        return Item(Level, name, completeIndex);
     }
 }

@@ -90,19 +90,31 @@ namespace UnityEngine
             return true;
         }
 
+        // Taps the UI element of that name where it is on screen: the mouse is pressed and released there, as a finger does.
+        public static bool TapUI(string name) => PointUI(name, null, null, 0);
+
         // Presses the UI element of that name where it is on screen, drags the held mouse to X2 Y2 and releases it there.
-        public static bool DragUI(string name, float x2, float y2, int steps = 12)
+        public static bool DragUI(string name, float x2, float y2, int steps = 12) => PointUI(name, x2, y2, steps);
+
+        static bool PointUI(string name, float? x2, float? y2, int steps)
         {
             var go = Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
             if (go == null) return false;
             var p = ScreenPointOf(go);
+            Vector3 end = new Vector3(x2 ?? p.x, y2 ?? p.y, 0f);
             SetMouse(p.x, p.y);
             PointerOverUI = true;
             try { SendPointer(go, "PointerDown", p); MouseDown(p.x, p.y); }
             finally { PointerOverUI = false; }
-            for (int i = 1; i <= steps; i++) { SetMouse(Mathf.Lerp(p.x, x2, (float)i / steps), Mathf.Lerp(p.y, y2, (float)i / steps)); Frame(); }
-            SendPointer(go, "PointerUp", new Vector3(x2, y2, 0f));
-            MouseUp(x2, y2);
+            for (int i = 1; i <= steps; i++) { SetMouse(Mathf.Lerp(p.x, end.x, (float)i / steps), Mathf.Lerp(p.y, end.y, (float)i / steps)); Frame(); }
+            PointerOverUI = x2 == null;
+            try
+            {
+                SendPointer(go, "PointerUp", end);
+                if (x2 == null) SendPointer(go, "PointerClick", end);
+                MouseUp(end.x, end.y);
+            }
+            finally { PointerOverUI = false; }
             return true;
         }
 
