@@ -42,6 +42,7 @@ public static class DRoom
         var reaction = reactions.reactionEvents[reactions.reactionEvents.Count - 1];
         reaction.reactionId = id;
         reaction.reactionType = type;
+        reaction.multiEvent = new UnityEngine.Events.UnityEvent();
         return reaction;
     }
 

@@ -6,16 +6,21 @@ using Xunit;
 public class InteractionTests
 {
     [Fact]
-    public void PointerInput_PressReachesTheMinigameControllersAndTheInteractableAndPlaysTheClickParticle()
+    public void PointerInput_APressReachesTheMinigameControllersAndTheInteractableWithTheClickParticleAndSound()
     {
         int pressed = 0;
         var task = Rooms.Task("clickLamp", ConditionEvent.Clicked, "Lamp");
-        DRoom.Play(room => Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(2, 1)).gameObject.AddComponent<BG_OnClickAction>(), task);
+        DRoom.Play(room =>
+        {
+            Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(2, 1)).gameObject.AddComponent<BG_OnClickAction>();
+            DRoom.Sound(SoundItem.pc_left_click);
+        }, task);
         GameObject.Find("Lamp").GetComponent<BG_OnClickAction>().eventToInvoke.AddListener(() => pressed++);
         var p = DRoom.Screen(2, 1);
         Host.MouseDown(p.x, p.y);
         Assert.Equal(1, pressed);
         Assert.True(InputManager.instance.clickParticle.isPlaying);
+        Assert.True(DRoom.Playing(SoundItem.pc_left_click));
         Assert.True((new Vector3(2, 1, 0) - InputManager.instance.clickParticle.transform.position).magnitude < 0.01f);
         Host.MouseUp(p.x, p.y);
         Assert.True(task.tasks[0].conditions[0].completed);
@@ -76,20 +81,19 @@ public class InteractionTests
         Host.MouseUp(p.x, p.y);
         Assert.True(task.tasks[0].conditions[0].completed);
     }
-}
 
-public class CameraFlightTests
-{
     [Fact]
     public void Camera_AHintFliesToItsTargetAndADoneTaskFliesBack()
     {
-        var scene = DRoom.Play(room => Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(6, -3)), Rooms.Task("clickLamp", ConditionEvent.Clicked, "Lamp"));
-        Host.PressUI("HelpButton"); Host.Run(0.5f);
-        System.Console.WriteLine("HINT " + Host.PressUI("HintButton"));
+        var scene = DRoom.Play(room => Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(6, -3)), Rooms.Task("lamp", ConditionEvent.Clicked, "Lamp"));
+        Host.PressUI("HelpButton");
+        Host.PressUI("HintButton");
         Host.Run(2f);
-        System.Console.WriteLine("CAM " + scene.camera.transform.position + " " + scene.camera.orthographicSize);
+        Assert.Equal(new Vector3(6, -3, -10), scene.camera.transform.position);
+        Assert.Equal(3.9f, scene.camera.orthographicSize, 3);
         Host.Tap("Lamp");
         Host.Run(2f);
-        System.Console.WriteLine("CAM " + scene.camera.transform.position + " " + scene.camera.orthographicSize);
+        Assert.Equal(new Vector3(6, 0, -10), scene.camera.transform.position);
+        Assert.Equal(5.4f, scene.camera.orthographicSize, 3);
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 public class InteractionZoomZoneTests
 {
     // A drawer in the room opens its zone, which holds a box that opens a zone of its own.
-    static void Drawer(Transform room)
+    internal static void Drawer(Transform room)
     {
         Rooms.Interactable<ZoomZoneClickObject>(room, "Drawer", new Vector2(4, -2)).zoomZoneId = "DrawerZone";
         var zone = DRoom.Zone(room, "DrawerZone");

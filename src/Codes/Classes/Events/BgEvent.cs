@@ -189,6 +189,9 @@ public class BgEventController : MonoBehaviour
             {
                 InputManager.instance.DisableInputs();
             }
+            if (eSys.events[i].reactionId != null)
+                for (int j = 0; j < eSys.events[i].reactionId.Length; j++)
+                    ReactionController.instance.InvokeReaction(eSys.events[i].reactionId[j]);
 
             eSys.events[i].eventToInvoke.Invoke();
         }
