@@ -1,6 +1,5 @@
 // Area D: the interaction wiring of the main scene: the background's interactables and the asset bar's parts
 // (viewport, content with its slots, scroll bar, highlight, fade panel, close button for zoom zones).
-using System.Linq;
 using Interfaces.Interactable;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,7 @@ using Xunit;
 public class InteractionObjectTests
 {
     [Fact]
-    public void Click_AScriptedClickOnEnableClicksItsObject()
+    public void Click_ScriptedClicksOnEnableClickTheirObjectOrOpenItsZone()
     {
         var flip = DRoom.Task("flip", ConditionEvent.Clicked, "flipped", "Switch");
         var lamp = Rooms.Task("lamp", ConditionEvent.Clicked, "Lamp");
@@ -18,6 +18,10 @@ public class InteractionObjectTests
             var clicker = new GameObject("Clicker").AddComponent<BGSimulateClick>();
             clicker.transform.SetParent(room, false);
             clicker.fakeClickObject = Rooms.Interactable<ClickEventObject>(room, "Lamp", new Vector2(2, 1)).gameObject;
+            var opener = clicker.gameObject.AddComponent<BG_Open_ZZ>();
+            opener.clickObject = Rooms.Interactable<ZoomZoneClickObject>(room, "Hatch", new Vector2(4, 1));
+            ((ZoomZoneClickObject)opener.clickObject).zoomZoneId = "HatchZone";
+            DRoom.Zone(room, "HatchZone");
             clicker.gameObject.SetActive(false);
             DRoom.Reaction(clicker.gameObject, "flipped", ReactionObject.ReactionType.Toggle);
         }, flip, lamp);
@@ -25,6 +29,7 @@ public class InteractionObjectTests
         Host.Run(0.5f);
         Assert.True(DRoom.Done(flip));
         Assert.True(DRoom.Done(lamp));
+        Assert.Equal("HatchZone", ZoomZoneController.instance.GetOpenedZoomZoneId());
     }
 
     [Fact]

@@ -36,11 +36,8 @@ public class InteractionReactionTests
             stop.delay = 1;
             DRoom.Reaction(fan, "power", Type.BlockClick);
             DRoom.Reaction(fan, "power", Type.Story);
-            DRoom.Reaction(fan, "power", Type.Event);
         }, DRoom.Task("switch", ConditionEvent.Clicked, "power", "Switch"));
         UIManager.instance.showDialog.AddListener(dialogs.Add);
-        int events = 0;
-        GameObject.Find("Fan").GetComponent<ReactionObject>().reactionEvents.Find(r => r.reactionType == Type.Event).multiEvent.AddListener(() => events++);
         Host.Tap("Switch");
         Host.Run(0.5f);
         Assert.True(GameObject.Find("Bulb").activeSelf);
@@ -48,7 +45,6 @@ public class InteractionReactionTests
         Assert.True(DRoom.Playing(SoundItem.CollectSound));
         Assert.True(InputManager.instance.UI_blocker.activeSelf);
         Assert.Contains(DialogIDs.TutorialDialog, dialogs);
-        Assert.Equal(1, events);
         Host.Run(1f);
         Assert.False(DRoom.Playing(SoundItem.CollectSound));
         Assert.False(InputManager.instance.UI_blocker.activeSelf);

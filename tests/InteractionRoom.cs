@@ -103,7 +103,6 @@ public static class DRoom
         item.interactableName = name;
         item.completeIndex = completeIndex;
         go.AddComponent<Animator>();
-        go.AddComponent<Image>();
         go.AddComponent<SelectableInventoryObject>();
         go.AddComponent<DraggableInventoryObject>();
         var counter = new GameObject("Counter", typeof(RectTransform), typeof(Image));

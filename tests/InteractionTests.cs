@@ -23,7 +23,7 @@ public class InteractionTests
         Assert.True(DRoom.Playing(SoundItem.pc_left_click));
         Assert.True((new Vector3(2, 1, 0) - InputManager.instance.clickParticle.transform.position).magnitude < 0.01f);
         Host.MouseUp(p.x, p.y);
-        Assert.True(task.tasks[0].conditions[0].completed);
+        Assert.True(DRoom.Done(task));
     }
 
     [Fact]
@@ -34,11 +34,11 @@ public class InteractionTests
         InputManager.instance.DisableInputsForDuration(1f);
         Assert.True(InputManager.instance.UI_blocker.activeSelf);
         Host.Tap("Lamp");
-        Assert.False(task.tasks[0].conditions[0].completed);
+        Assert.False(DRoom.Done(task));
         Host.Run(1f);
         Assert.False(InputManager.instance.UI_blocker.activeSelf);
         Host.Tap("Lamp");
-        Assert.True(task.tasks[0].conditions[0].completed);
+        Assert.True(DRoom.Done(task));
     }
 
     [Fact]
@@ -79,7 +79,7 @@ public class InteractionTests
         Host.MouseDown(p.x, p.y);
         for (int i = 0; i < 8; i++) { Host.SetMouse(p.x + (i % 2 == 0 ? 40 : -40), p.y); Host.Frame(); }
         Host.MouseUp(p.x, p.y);
-        Assert.True(task.tasks[0].conditions[0].completed);
+        Assert.True(DRoom.Done(task));
     }
 
     [Fact]
