@@ -8,12 +8,14 @@ using UnityEngine.UI;
 
 public static class DRoom
 {
-    // Boots, gives the first level these task collections, builds the room's content and plays the level.
     public static SingleLevel Level;
 
+    // Boots, closes the first run's language dialog, gives the first level these task collections, builds the room's
+    // content and plays the level.
     public static GameScene Play(Action<Transform> build, params TaskCollection[] tasks)
     {
         var scene = Game.Boot();
+        Host.Key(KeyCode.Escape);
         Level = scene.levels[0];
         Level.taskCollection = tasks;
         var room = Rooms.New("Room");
@@ -40,6 +42,7 @@ public static class DRoom
         var reaction = reactions.reactionEvents[reactions.reactionEvents.Count - 1];
         reaction.reactionId = id;
         reaction.reactionType = type;
+        reaction.multiEvent = new UnityEngine.Events.UnityEvent();
         return reaction;
     }
 
@@ -65,26 +68,56 @@ public static class DRoom
         return go;
     }
 
-    // An asset-bar item of the level, as its prefab holds it: the counter (child 0), the amount text and the crafting mark.
-    public static void Item(SingleLevel level, string name, int completeIndex = 1, bool draggable = false)
+    // A zoom zone with its picture (it may hold the click objects of zones inside it).
+    public static Transform Zone(Transform parent, string id)
+    {
+        var zone = new GameObject(id).AddComponent<ZoomZone>();
+        zone.transform.SetParent(parent, false);
+        zone.zoomZoneId = id;
+        Child(zone, "Picture");
+        return zone.transform;
+    }
+
+    // An asset-bar item of the level (tap to select, pull out to drag), as its prefab holds it: the counter (child 0),
+    // the amount text, the crafting mark and the items of its parts.
+    public static InventoryObjectCollection Item(SingleLevel level, string name, int completeIndex = 1, params string[] parts)
+    {
+        var item = NewItem(name, completeIndex);
+        item.hasCounter = parts.Length > 0;
+        foreach (var part in parts)
+        {
+            var partItem = NewItem(part, 1);
+            partItem.transform.SetParent(item.transform, false);
+            partItem.gameObject.SetActive(false);
+        }
+        Addressables.Register(name, item.gameObject, AddressablesHolder.AddressableType.AssetBarAssets.ToString(), level.levelName);
+        item.gameObject.SetActive(false);
+        return item;
+    }
+
+    static InventoryObjectCollection NewItem(string name, int completeIndex)
     {
         var go = new GameObject(name, typeof(RectTransform));
         ((RectTransform)go.transform).sizeDelta = new Vector2(150f, 150f);
         var item = go.AddComponent<InventoryObjectCollection>();
         item.interactableName = name;
         item.completeIndex = completeIndex;
-        item.hasCounter = completeIndex > 1;
         go.AddComponent<Animator>();
-        go.AddComponent<Image>();
-        if (draggable) go.AddComponent<DraggableInventoryObject>();
-        else go.AddComponent<SelectableInventoryObject>();
+        go.AddComponent<SelectableInventoryObject>();
+        go.AddComponent<DraggableInventoryObject>();
         var counter = new GameObject("Counter", typeof(RectTransform), typeof(Image));
         counter.transform.SetParent(go.transform, false);
         item.amountText = new GameObject("Amount", typeof(RectTransform)).AddComponent<Text>();
         item.amountText.transform.SetParent(counter.transform, false);
         item.mainCraftingObjectIndicator = new GameObject("CraftingMark", typeof(RectTransform));
         item.mainCraftingObjectIndicator.transform.SetParent(go.transform, false);
-        Addressables.Register(name, go, AddressablesHolder.AddressableType.AssetBarAssets.ToString(), level.levelName);
-        go.SetActive(false);
+        return item;
+    }
+
+    // A room object that goes to the asset bar when tapped, and its item.
+    public static InventoryObjectCollection Collectable(Transform room, string name, Vector2 position, int completeIndex = 1)
+    {
+        Child(Rooms.Interactable<Interfaces.Interactable.CollectableObject>(room, name, position), "Graphics");
+        return Item(Level, name, completeIndex);
     }
 }
