@@ -1,7 +1,6 @@
-// Level flow (area C): the level-done, level-lost, all-levels-completed, choose-level and no-internet dialogs, the
+// Level flow (area C): the level-done, level-lost, all-levels-completed and choose-level dialogs, the
 // level analytics on the buttons, the gameplay timer's levels, the per-room HUD widgets and the finish-level cleanup.
 using System.Collections.Generic;
-using Bezier.BezierAnimation;
 using Economy.Rewards;
 using Spine.Unity;
 using TMPro;
@@ -49,30 +48,15 @@ public static partial class SceneBuilder
         hud.timer = timer.timerText.gameObject;
         hud.timer.SetActive(false);
 
-        // The finish-level cleanup runs on the level's finish or skip.
+        // The finish-level cleanup runs on the level's finish or skip (a reaction outside the level: its listener adds it).
         var finish = Object.FindObjectOfType<Bg_FinishLevelEvents>(true);
         var cleanup = finish.gameObject.AddComponent<ReactionObject>();
+        finish.gameObject.AddComponent<AddReactionObjectListener>();
         foreach (var id in new[] { "Finish level", "Level Skipped" })
         {
             var reaction = new ReactionObject.ReactionEvent { reactionId = id, reactionType = ReactionObject.ReactionType.Event, multiEvent = new UnityEvent() };
             reaction.multiEvent.AddListener(finish.StopTimerAndTroubles);
             cleanup.reactionEvents.Add(reaction);
-        }
-
-        // The level hazards that the timer and the cleanup stop: a bat on its path and the ghost (the hazards' own
-        // scene may give them more).
-        var troubles = Object.FindObjectOfType<Bg_Troubles>(true);
-        if (troubles.bezierPath.Count == 0)
-        {
-            var hazards = Ui("Hazards", scene.canvas);
-            troubles.bat = Ui("Bat", hazards).gameObject;
-            Ui("BatGraphic", troubles.bat.transform, false);
-            var path = Ui("BatPath", hazards).gameObject.AddComponent<BezierCurveTransformAnimation>();
-            for (int i = 0; i < 4; i++) Ui("Point" + i, path.transform);
-            troubles.bezierPath.Add(path);
-            var ghost = Ui("Ghost", hazards, false).gameObject.AddComponent<BgGhostTrouble>();
-            Fill(ghost);
-            troubles.ghost = ghost.gameObject;
         }
 
         // Level done: the title, the reward and the buttons; next and continue start the next level.
@@ -133,19 +117,6 @@ public static partial class SceneBuilder
         tileButton.levelTexts.Add(Ui("LevelNumber", tile.transform).gameObject.AddComponent<TextMeshProUGUI>());
         tile.gameObject.AddComponent<Bg_EventButtonListener>().start = true;
         choose.levelButtonTemplate = Host.MakePrefab(tile.gameObject);
-
-        // A level that fails to load, and the content wall (the download dialogs may come with the dialogs' own scene).
-        if (!scene.dialogs.ContainsKey(DialogIDs.NoInternetLevelDialog)) Dialog<NoInternetDialog>(scene, DialogIDs.NoInternetLevelDialog, true);
-        if (!scene.dialogs.ContainsKey(DialogIDs.AdditionalContentConnectToInternetDialog)) Dialog<NoInternetDialog>(scene, DialogIDs.AdditionalContentConnectToInternetDialog, true);
-        if (!scene.dialogs.ContainsKey(DialogIDs.AdditionalContentClearSpaceDialog)) Dialog<Image>(scene, DialogIDs.AdditionalContentClearSpaceDialog, true);
-        foreach (var id in new[] { DialogIDs.AdditionalContentWifiDialog, DialogIDs.AdditionalContentMobileDataDialog })
-        {
-            if (scene.dialogs.ContainsKey(id)) continue;
-            DownloadDialog download = id == DialogIDs.AdditionalContentWifiDialog ? Dialog<DownloadOnWifiDialog>(scene, id, true) : Dialog<DownloadOnMobileDataDialog>(scene, id, true);
-            download.myId = id;
-            for (int i = 0; i < 3; i++) download.parts.Add(Ui("Part" + i, download.transform, false).gameObject);
-            Fill(download);
-        }
     }
 
     static RewardableItem Reward(int coins)

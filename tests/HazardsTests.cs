@@ -5,7 +5,6 @@ using Interfaces.Inventory;
 using Interfaces.Tasks;
 using SELDELOR.Achievements;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 
 public class HazardsTests
@@ -19,8 +18,6 @@ public class HazardsTests
         timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = seconds };
         timer.timeReduceAmmount = 10;
         SceneBuilder.Set(Bg_Troubles.instance, "levelsTroubles", new List<Bg_Troubles.LevelTrouble> { new Bg_Troubles.LevelTrouble { batTrouble = bat, ghostTrouble = ghost } });
-        foreach (var sound in new[] { SoundItem.click_bat_poof_fx, SoundItem.ghost_spook, SoundItem.tentacle_click, SoundItem.tentacle_reset, SoundItem.pc_asleep_snoring })
-            Addressables.Register(sound.ToString(), AudioClip.Create(sound.ToString(), 10000, 1, 1000, false), scene.levels[0].levelName, "FXSounds");
         if (room != null) Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
         LevelManager.instance.LevelLoadEvents(1, true, false, false, false);
@@ -111,20 +108,13 @@ public class HazardsTests
         Assert.True(ghost.ghost.gameObject.activeInHierarchy);
     }
 
-    // A collectable of the room (child 0 its graphics, child 1 its asset bar sprite) with its slot in the asset bar.
-    static CollectableObject Collectable(Transform room, string name, Vector2 position)
+    // A collectable of the room (child 0 its graphics, child 1 its asset bar sprite) with its item of the level's asset bar.
+    static CollectableObject Collectable(SingleLevel level, Transform room, string name, Vector2 position)
     {
         var item = Rooms.Interactable<CollectableObject>(room, name, position);
         new GameObject("Graphics").AddComponent<SpriteRenderer>().transform.SetParent(item.transform, false);
         new GameObject("ToAssetbar").transform.SetParent(item.transform, false);
-        var slot = SceneBuilder.Ui(name, AssetBar.instance.ContentObj.transform, false).gameObject;
-        var collection = slot.AddComponent<InventoryObjectCollection>();
-        collection.interactableName = name;
-        SceneBuilder.Ui("Counter", slot.transform);
-        collection.mainCraftingObjectIndicator = SceneBuilder.Ui("CraftingIndicator", slot.transform).gameObject;
-        slot.AddComponent<Animator>();
-        slot.AddComponent<DraggableInventoryObject>();
-        slot.AddComponent<SelectableInventoryObject>();
+        DRoom.Item(level, name);
         return item;
     }
 
@@ -137,8 +127,8 @@ public class HazardsTests
         scene.levels[0].taskCollection = new[] { Rooms.Task("collectCoin", ConditionEvent.Collected, "Coin"), collect, use };
         var room = Rooms.New("Room");
         var tentacle = room.gameObject.AddComponent<Bg_Level_Tentacle>();
-        Collectable(room, "Coin", new Vector2(-2, 1));
-        var key = Collectable(room, "Key", new Vector2(2, 1));
+        Collectable(scene.levels[0], room, "Coin", new Vector2(-2, 1));
+        var key = Collectable(scene.levels[0], room, "Key", new Vector2(2, 1));
         var particle = new GameObject("KeyParticle").AddComponent<ParticleSystem>();
         particle.transform.SetParent(room, false);
         tentacle.items = new[] { new Bg_Level_Tentacle.Item { item = key.gameObject, collectTaskCollection = collect, useTaskCollection = use, itemParticle = particle } };
@@ -149,8 +139,8 @@ public class HazardsTests
         Host.Run(3f);
         Assert.True(collect.isFinished);
 
-        Assert.True(Host.RunUntil(() => !collect.isFinished, 12f));
-        Assert.True(Playing(SoundItem.tentacle_click));
+        Assert.True(Host.RunUntil(() => Playing(SoundItem.tentacle_click), 12f));
+        Assert.True(Host.RunUntil(() => !collect.isFinished, 2f));
         Assert.True(key.gameObject.activeSelf && key.isActive);
         Assert.Equal(new Vector3(2, 1, 0), key.transform.position);
         Assert.Same(Bg_Level_Tentacle.instance.transform, key.transform.parent);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 
 public class HazardsVisualTests
@@ -26,7 +25,6 @@ public class HazardsVisualTests
     public void Snoring_PlaysThePcSnoreAfter02s()
     {
         Game.Start();
-        Addressables.Register("pc_asleep_snoring", AudioClip.Create("pc_asleep_snoring", 3000, 1, 1000, false), "Room_01_01", "FXSounds");
         SoundManager.instance.LoadSoundsForLevel("Room_01_01");
         Host.Run(0.2f);
         var snoring = new GameObject("Pc").AddComponent<Bg_Snoring>();

@@ -10,7 +10,6 @@ using Bezier.BezierAnimation;
 using Economy;
 using Interfaces;
 using Interfaces.Interactable;
-using Interfaces.Inventory;
 using Interfaces.Tasks;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -23,20 +22,6 @@ public class LevelFlowTests : IDisposable
     public void Dispose() => Host.Reset();
 
     // ---- helpers ----
-    static GameScene Boot(string data = null)
-    {
-        var scene = Game.Boot(data);
-        if (SkinMnager.Instance == null)
-        {
-            // The skins' scene is not built yet here: a bare skin manager that counts the completed levels.
-            var skins = SceneBuilder.Add<SkinMnager>("SkinMnager");
-            skins.skinLevelUnlock = new[] { 1 };
-            SceneBuilder.Fill(skins);
-            Host.Frame();
-        }
-        return scene;
-    }
-
     // A room with a lamp; clicking it completes a task whose collection fires the reaction (by default the level's finish).
     static TaskCollection LampRoom(SingleLevel level, string reaction = "Finish level", Action<Transform> more = null)
     {
@@ -48,18 +33,6 @@ public class LevelFlowTests : IDisposable
         more?.Invoke(room);
         Rooms.Register(level, room);
         return task;
-    }
-
-    // An item of the level in the asset bar: its counter (child 0) with the amount, and the crafting mark.
-    static InventoryObjectCollection BarItem(string name)
-    {
-        var go = SceneBuilder.Ui(name, AssetBar.instance.ContentObj.transform, false).gameObject;
-        go.AddComponent<Animator>();
-        var item = go.AddComponent<InventoryObjectCollection>();
-        item.interactableName = name;
-        item.amountText = SceneBuilder.Ui("Counter", go.transform).gameObject.AddComponent<UnityEngine.UI.Text>();
-        item.mainCraftingObjectIndicator = SceneBuilder.Ui("CraftingMark", go.transform).gameObject;
-        return item;
     }
 
     // What the room's inspector wired to a reaction: a ReactionObject whose event calls the action.
@@ -121,7 +94,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void SpawnActiveLevel_InstantiatesTheRoomRunsTheLevelSetupAndLogsTheStart()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var task = LampRoom(scene.levels[0]);
         Rooms.Play(scene);
         var room = Holder(AddressablesHolder.AddressableType.InteractableAssets).GetChild(0);
@@ -135,7 +108,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void SpawnActiveLevel_ALateBindingAtlasOfTheRoomLoadsFromTheCatalog()
     {
-        Boot();
+        Game.Boot();
         var atlas = new UnityEngine.U2D.SpriteAtlas { name = "Room_01_01_Atlas" };
         Addressables.Register(atlas.name, atlas);
         UnityEngine.U2D.SpriteAtlas given = null;
@@ -147,11 +120,12 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void FailedLoad_ShowsTheNoInternetDialogAndRetriesAfter5Seconds()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         LampRoom(scene.levels[0]);
-        Addressables.FailNext = 1;
+        Addressables.FailNext = int.MaxValue; // offline: the level's sounds and its room fail to load
         Host.PressUI("PlayButton");
         Until(() => scene.IsOpen(DialogIDs.NoInternetLevelDialog));
+        Addressables.FailNext = 0;
         var holder = Holder(AddressablesHolder.AddressableType.InteractableAssets);
         Host.Run(1f);
         Assert.Equal(0, holder.childCount);
@@ -164,7 +138,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void TaskConditions_CountDownFireTheReactionsActivateTheDependentCollectionAndUndo()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var lamp = LampRoom(scene.levels[0], "LampDone");
         var condition = lamp.tasks[0].conditions[0];
         condition.amount = 2;
@@ -206,17 +180,18 @@ public class LevelFlowTests : IDisposable
     [InlineData(ConditionEvent.OpenZoomZone)]
     public void TaskConditions_EachEventCompletesItsCondition(ConditionEvent conditionEvent)
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var task = Rooms.Task("task", conditionEvent, "Item", "Spot");
         task.tasks[0].conditions[0].reactionID = "Done";
         scene.levels[0].taskCollection = new[] { task };
         var room = Rooms.New("Room");
         var item = Rooms.Interactable<DroppableObject>(room, "Item", new Vector2(2, 1));
         item.gameObject.AddComponent<CollectableObject>();
-        var inventory = BarItem("Item");
+        DRoom.Item(scene.levels[0], "Item");
         var spot = Rooms.Interactable<DropSpotObject>(room, "Spot", new Vector2(-2, 1));
         Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
+        var inventory = AssetBar.instance.GetAssetInAssetbar("Item");
         string reaction = null;
         ReactionController.instance.hint.AddListener((id, type) => reaction ??= id);
         item = UnityEngine.Object.FindObjectOfType<DroppableObject>();
@@ -246,7 +221,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void Drops_AGoodDropFiresDropIsGoodAndConsumesOrKeepsTheItem_ABadOneReturnsIt()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var key = Rooms.Task("dropKey", ConditionEvent.DroppedOn, "Key", "Door");
         var chair = Rooms.Task("dropChair", ConditionEvent.DroppedOn, "Chair", "Door");
         scene.levels[0].taskCollection = new[] { key, chair };
@@ -256,8 +231,9 @@ public class LevelFlowTests : IDisposable
         Rooms.Interactable<DropSpotObject>(room, "Door", new Vector2(-2, 1));
         Rooms.Interactable<DropSpotObject>(room, "Window", new Vector2(-4, 1));
         Rooms.Register(scene.levels[0], room);
-        var barKey = BarItem("Key");
+        DRoom.Item(scene.levels[0], "Key");
         Rooms.Play(scene);
+        var barKey = AssetBar.instance.GetAssetInAssetbar("Key");
         var drops = new List<string>();
         var events = InteractableObjectEvents.instance;
         events.dropIsGood.AddListener((item, spot) => drops.Add(item.name + ">" + spot.name));
@@ -282,7 +258,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void AutoCollect_ATaskStepMovesTheItemIntoTheAssetBar()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         var lamp = LampRoom(level, "GiveKey", room =>
         {
@@ -292,8 +268,9 @@ public class LevelFlowTests : IDisposable
         });
         var collect = Rooms.Task("collectKey", ConditionEvent.Collected, "Key");
         level.taskCollection = new[] { lamp, collect };
-        var barKey = BarItem("Key");
+        DRoom.Item(level, "Key");
         Rooms.Play(scene);
+        var barKey = AssetBar.instance.GetAssetInAssetbar("Key");
         var key = UnityEngine.Object.FindObjectOfType<CollectableObject>(true);
         On("GiveKey", key.AutoCollect);
 
@@ -310,7 +287,7 @@ public class LevelFlowTests : IDisposable
     public void FinishLevel_CompletesItActivatesTheNextAndShowsLevelDone_TheNextRunShowsLevel2()
     {
         string data = Game.NewDataFolder();
-        var scene = Boot(data);
+        var scene = Game.Boot(data);
         Sound(scene.levels[0], SoundItem.win_stinger_fx);
         Finish(scene);
         Assert.False(scene.IsOpen(DialogIDs.GamePlayMenu));
@@ -322,7 +299,7 @@ public class LevelFlowTests : IDisposable
         Assert.Contains("Room_01_01", File.ReadAllText(Application.persistentDataPath + "/skin.dat"));
         Assert.True(Logged("lv_1_finished_win"));
 
-        scene = Boot(data);
+        scene = Game.Boot(data);
         Assert.Equal("Level 2", MainMenuScreen.instance.selectedLelvel.text);
         Assert.Same(scene.levels[1], LevelManager.instance.singleLevel);
     }
@@ -330,7 +307,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void SkipLevel_MarksItSkippedSpendsASkipAndLevelDoneSaysSkipped()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         int skips = EconomyManager.instance.inventory.skipsBalance;
         Rooms.Play(scene);
         Host.PressUI("HelpButton");
@@ -347,7 +324,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void LevelDone_GrantsTheRewardOnCloseAndContinueStartsTheNextLevel()
     {
-        var scene = Finish(Boot());
+        var scene = Finish(Game.Boot());
         int coins = Coins;
         Host.PressUI("ContinueButton");
         Assert.Equal(coins + 25, Coins);
@@ -359,7 +336,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void LevelDone_ARewardedVideoDoublesTheRewardAndHomeShowsTheMainMenu()
     {
-        var scene = Finish(Boot());
+        var scene = Finish(Game.Boot());
         int coins = Coins;
         Ads.AdsManager.instance.PlayVideoForItem(null, AdPlacementSettings.Location.LevelEnd);
         Host.Run(4f);
@@ -374,10 +351,10 @@ public class LevelFlowTests : IDisposable
     public void LevelDone_AReplayedLevelGivesTheSmallerRewardScoresNothingAndContinueReturnsToTheLevelChoice()
     {
         string data = Game.NewDataFolder();
-        var scene = Boot(data);
+        var scene = Game.Boot(data);
         scene.levels[0].SetLevelState(SingleLevel.LevelState.Completed);
         scene.levels[1].SetLevelActive();
-        scene = Boot(data);
+        scene = Game.Boot(data);
         LampRoom(scene.levels[0]);
         Host.PressUI("LevelsButton");
         Host.PressUI("Level 1 btn");
@@ -397,11 +374,11 @@ public class LevelFlowTests : IDisposable
     public void AllLevelsCompleted_TheLastLevelsFinishOpensThatDialog()
     {
         string data = Game.NewDataFolder();
-        var scene = Boot(data);
+        var scene = Game.Boot(data);
         scene.levels[0].SetLevelState(SingleLevel.LevelState.Completed);
         scene.levels[1].SetLevelState(SingleLevel.LevelState.Completed);
         scene.levels[2].SetLevelActive();
-        scene = Finish(Boot(data), 2);
+        scene = Finish(Game.Boot(data), 2);
         Host.PressUI("ContinueButton");
         Until(() => scene.IsOpen(DialogIDs.AllLevelsCompletedDialog));
         Assert.True(LevelOrder.allLevelsFinished);
@@ -410,11 +387,10 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void FinishLevelCleanup_ReturnsTheCameraStopsTheTimerAndTheBatAndCountsMisclicks()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         Bg_GameplayTimer.instance.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 100 };
         LampRoom(scene.levels[0]);
         Rooms.Play(scene);
-        UnityEngine.Object.FindObjectOfType<Background>().GetComponent<InteractableCollection>().GetInteractables(); // as the interaction scene saved it
         Host.Click(200, 900);
         Host.Click(300, 900);
         scene.camera.transform.position = new Vector3(1, 1, -10);
@@ -432,7 +408,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void GameplayTimer_CountsDownTicksUnder10SecondsAndStopsWhileSettingsAreOpen()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var timer = Bg_GameplayTimer.instance;
         timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 14 };
         Sound(scene.levels[0], SoundItem.time_clock_tick);
@@ -453,7 +429,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void TimeUp_OpensLevelLostWhoseRestartAndHomeWork()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var timer = Bg_GameplayTimer.instance;
         timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 3 };
         Sound(scene.levels[0], SoundItem.time_is_up);
@@ -480,10 +456,10 @@ public class LevelFlowTests : IDisposable
     public void ChooseLevel_TilesShowTheLevelStatesAndATapOnAnOpenOneStartsIt()
     {
         string data = Game.NewDataFolder();
-        var scene = Boot(data);
+        var scene = Game.Boot(data);
         scene.levels[0].SetLevelState(SingleLevel.LevelState.Skipped);
         scene.levels[1].SetLevelActive();
-        scene = Boot(data);
+        scene = Game.Boot(data);
         Host.PressUI("LevelsButton");
         Host.Run(0.5f);
         Assert.Equal(new[] { "Skipped", "Active", "Locked" }, new[] { 1, 2, 3 }.Select(TileState));
@@ -499,7 +475,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void NextPreviousAndLeave_SpawnTheAdjacentLevelAndHomeReturnsToTheActiveOne()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         Rooms.Play(scene);
         Host.PressUI("NextLevelButton");
         Until(() => Loaded(scene.levels[1]));
@@ -518,9 +494,9 @@ public class LevelFlowTests : IDisposable
     public void LevelOrder_AJsonOrderInPlayerPrefsReordersTheLevels()
     {
         string data = Game.NewDataFolder();
-        Boot(data);
+        Game.Boot(data);
         PlayerPrefs.SetString("DefaultLevelOrder", "{\"levelNames\":[\"Room_01_03\",\"Room_01_01\",\"Room_01_02\"]}");
-        Boot(data);
+        Game.Boot(data);
         Assert.Equal(new[] { "Room_01_03", "Room_01_01", "Room_01_02" }, Enumerable.Range(0, 3).Select(i => LevelOrder.instance.defaultLevels[i].levelName));
         Assert.Equal(new[] { "Room_01_01", "Room_01_03", "Room_01_02" }, LevelOrder.instance.finalLevels.Select(l => l.levelName));
     }
@@ -528,7 +504,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void TestFlags_UnlockAllLevelsCompletesThemAndLockAllAfterFirstLocksThem()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var order = LevelOrder.instance;
         order.unlockAllLevels = true;
         order.FetchLevelOrderCompleted();
@@ -549,7 +525,7 @@ public class LevelFlowTests : IDisposable
     [InlineData(true, NetworkReachability.ReachableViaLocalAreaNetwork, true, DialogIDs.AdditionalContentClearSpaceDialog)]
     public void ContentWall_PlayShowsTheAdditionalContentDialogThatFits(bool internet, NetworkReachability reachability, bool lowStorage, DialogIDs dialog)
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         using var site = new LocalSite();
         var assets = AssetManagementController.instance;
         if (internet) SceneBuilder.Set(assets, "testAdrress", site.url);
@@ -566,7 +542,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void ContentDownload_BehindTheWallOnWifiDownloadsTheOnlineLevels()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         using var site = new LocalSite();
         var assets = AssetManagementController.instance;
         SceneBuilder.Set(assets, "testAdrress", site.url);
@@ -586,7 +562,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void ActivateTask_ReArmsTheDropSpotAndItsTask()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         var level = scene.levels[0];
         var drop = Rooms.Task("dropBook", ConditionEvent.DroppedOn, "Book", "Shelf");
         var lamp = LampRoom(level, "RearmShelf", room =>
@@ -617,7 +593,7 @@ public class LevelFlowTests : IDisposable
     [Fact]
     public void RoomHudWidgets_ShowFromTheRoomAndResetWhenTheRoomGoes()
     {
-        var scene = Boot();
+        var scene = Game.Boot();
         LampRoom(scene.levels[0], "Heat", room =>
         {
             var go = new GameObject("HudUi");

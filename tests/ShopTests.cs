@@ -240,7 +240,7 @@ public class ShopTests
         {
             string data = Game.NewDataFolder();
             Game.Boot(data);
-            Assert.True(Host.RunUntil(() => PlayerPrefs.HasKey("currency_fetch_success_time_prefs_key"), 5f));
+            Assert.True(Host.RunUntil(() => { System.Threading.Thread.Sleep(10); return PlayerPrefs.HasKey("currency_fetch_success_time_prefs_key"); }, 5f)); // the server answers in real time
             Assert.Equal(rates, PlayerPrefs.GetString("json_currency_prefs_key"));
             Host.PressUI("MainMenuShopButton");
             UnityPurchasing.AllowNextPurchaseForTest();
