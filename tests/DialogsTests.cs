@@ -16,16 +16,8 @@ public class DialogsTests
     static bool Active(string name) => GameObject.Find(name) != null;
     static string Snapshot => MixerController.instance.audioMixer.currentSnapshot.name;
 
-    // The main menu alone on a first run: the language dialog closed. Game.Start's static reset leaves the static
-    // initializers unrun (sound and music off, LevelManager.IsFirstPlay false), so the first run's sound state and
-    // world music are set here as a fresh process has them.
-    static GameScene Menu()
-    {
-        var scene = Game.Boot();
-        Host.RunUntil(() => scene.IsOpen(DialogIDs.ChooseLanguageDialog));
-        Host.PressUI("CloseLanguageButton");
-        return scene;
-    }
+    // The main menu alone.
+    static GameScene Menu() => Game.Boot();
 
     static string Printed(Action action)
     {
@@ -295,7 +287,7 @@ public class DialogsTests
     public void ChooseLanguage_FirstRunPickSetsTheLanguageTextsAndFontsForThisAndTheNextRun()
     {
         string data = Game.NewDataFolder();
-        var scene = Game.Boot(data);
+        var scene = Game.Boot(data, languageChosen: false);
         Assert.True(Host.RunUntil(() => scene.IsOpen(DialogIDs.ChooseLanguageDialog), 1f));
         Host.Frame();
         Host.PressUI("LanguageButton_de");

@@ -14,12 +14,13 @@ public static class Game
 {
     public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
 
-    public static GameScene Start(string dataFolder = null, bool seenIntro = false)
+    public static GameScene Start(string dataFolder = null, bool seenIntro = false, bool languageChosen = false)
     {
         Host.Reset();
         Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", dataFolder ?? NewDataFolder());
         PlayerPrefs.Reload();
         if (seenIntro) PlayerPrefs.SetString("introShown", "introShown");
+        if (languageChosen) PlayerPrefs.SetInt("Language", 1);
         Addressables.Clear();
         LocalizationSettings.Clear();
         Application.quitRequested = false;
@@ -45,10 +46,11 @@ public static class Game
         => UnityEngine.Object.FindObjectsOfType<SELDELOR.Achievements.AchievementController>(true)
             .First(a => a.AchiType == type && a.ConditionType == SELDELOR.Achievements.AchievementsManager.AchievementCondition.None);
 
-    // The start up to the main menu, once the first loading splash is gone, for a player who has seen the intro.
-    public static GameScene Boot(string dataFolder = null)
+    // The start up to the main menu, once the first loading splash is gone, for a player who has seen the intro and
+    // (unless told otherwise) chosen a language.
+    public static GameScene Boot(string dataFolder = null, bool languageChosen = true)
     {
-        var scene = Start(dataFolder, seenIntro: true);
+        var scene = Start(dataFolder, seenIntro: true, languageChosen: languageChosen);
         Host.RunUntil(() => scene.IsOpen(DialogIDs.MainMenu) && !LoadingPanel.instance.isFirstLoading, 10f);
         return scene;
     }

@@ -60,7 +60,7 @@ public class HintTests
     }
 
     [Fact]
-    public void HoldHint_WhileThePointerIsDownTheHandHidesAndTheHintWaitsForTheRelease()
+    public void HoldHint_WhileThePointerIsDownOrADialogIsOpenTheHandHidesAndTheHintWaits()
     {
         var (scene, room) = Level(("Lamp", new Vector2(6, 2)));
         Rooms.Play(scene);
@@ -80,6 +80,12 @@ public class HintTests
         Host.MouseUp(100, 100);
         Host.Run(1.5f);
         Assert.Equal(room.Find("Lamp").position, Hand.position);
+
+        Host.PressUI("SettingsButton");
+        Assert.False(HintHandController.instance.IsHintEnabled());
+        Assert.NotEqual(room.Find("Lamp").position, Hand.position);
+        Host.PressUI("CloseButton");
+        Assert.True(HintHandController.instance.IsHintEnabled());
     }
 
     [Fact]

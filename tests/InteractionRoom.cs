@@ -10,12 +10,10 @@ public static class DRoom
 {
     public static SingleLevel Level;
 
-    // Boots, closes the first run's language dialog, gives the first level these task collections, builds the room's
-    // content and plays the level.
+    // Boots, gives the first level these task collections, builds the room's content and plays the level.
     public static GameScene Play(Action<Transform> build, params TaskCollection[] tasks)
     {
         var scene = Game.Boot();
-        Host.Key(KeyCode.Escape);
         Level = scene.levels[0];
         Level.taskCollection = tasks;
         var room = Rooms.New("Room");

@@ -35,8 +35,6 @@ public class StartTests
     {
         var scene = Game.Boot();
         Host.Key(KeyCode.Escape);
-        Assert.False(scene.IsOpen(DialogIDs.ChooseLanguageDialog));
-        Host.Key(KeyCode.Escape);
         Assert.True(scene.IsOpen(DialogIDs.QuitGameDialog));
         Host.PressUI("NoButton");
         Assert.False(scene.IsOpen(DialogIDs.QuitGameDialog));

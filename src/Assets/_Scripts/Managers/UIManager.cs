@@ -230,6 +230,7 @@ public class UIManager : MonoBehaviour
 	    if (!blockGameplayDialogs.Contains(dialogId))
 	    {
 		    blockGameplayDialogs.Add(dialogId);
+		    HintManager.instance.StopAndHoldHint(HintManager.HintBlockReason.DialogOpen);
 	    }
 	    gameplayBlocker.SetActive(true);
     }
@@ -239,7 +240,7 @@ public class UIManager : MonoBehaviour
     }
     public void UnblockGameplay(DialogIDs dialogId)
     {
-	    blockGameplayDialogs.Remove(dialogId);
+	    if (blockGameplayDialogs.Remove(dialogId)) HintManager.instance.RemoveBlockReason(HintManager.HintBlockReason.DialogOpen);
 	    if (blockGameplayDialogs.Count == 0)
 	    {
 		    gameplayBlocker.SetActive(false);
