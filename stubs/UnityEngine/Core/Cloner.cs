@@ -140,8 +140,7 @@ namespace UnityEngine
                 foreach (var item in (IList)v) list.Add(CopyValue(item, map, seen));
                 return list;
             }
-            if (type.IsValueType && !type.IsDefined(typeof(SerializableAttribute), false)) return v;
-            if (!type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType) return v;
+            if (!type.IsDefined(typeof(SerializableAttribute), false)) return v;
             var clone = type.IsValueType || type.GetConstructor(Fields, null, Type.EmptyTypes, null) == null
                 ? RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
             if (!type.IsValueType) seen[v] = clone;

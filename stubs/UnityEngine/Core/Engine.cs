@@ -217,7 +217,6 @@ namespace UnityEngine
         {
             UseMainThreadContext();
             Time.Advance(dt);
-            Input.BeginFrame();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime)
             {

@@ -99,7 +99,6 @@ namespace UnityEngine
         }
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
-        internal static void BeginFrame() { }
         internal static void EndFrame()
         {
             lastMouse = mouse;
