@@ -189,14 +189,12 @@ public class DialogsTests
         Host.PressUI("HelpButton");
         Assert.True(Active("HintButton") && Active("SkipButton") && !Active("HintMissingButton"));
         EconomyManager.instance.SpendHint();
-        EconomyManager.refreshInventory.Invoke();
         Assert.True(Active("HintMissingButton") && !Active("HintButton"));
 
         GameplayScreen.instance.MiniGameOpen();
         Assert.True(HelpDialog.instance.helpSections[2].activeSelf && !HelpDialog.instance.helpSections[0].activeSelf);
         Assert.True(Active("SkipMiniGameButton") && !Active("SkipMiniGameMissingButton"));
         EconomyManager.instance.SpendSkip();
-        EconomyManager.refreshInventory.Invoke();
         Assert.True(Active("SkipMiniGameMissingButton") && !Active("SkipMiniGameButton"));
         GameplayScreen.instance.MiniGameClose();
         Assert.True(HelpDialog.instance.helpSections[0].activeSelf && !HelpDialog.instance.helpSections[2].activeSelf);

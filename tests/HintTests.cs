@@ -143,6 +143,9 @@ public class HintTests
         Assert.True(level.taskCollection[0].tasks[0].conditions[0].completed);
         Assert.Equal(0, Inventory.skipsBalance);
         Assert.Contains("\"skipsBalance\":0", PlayerPrefs.GetString("LocalUserInventory"));
+        Assert.Contains(DialogIDs.HelpDialog, UIManager.instance.openedDialogs);
+        Assert.False(Host.PressUI("SkipMiniGameButton"));
+        Assert.NotNull(GameObject.Find("SkipMiniGameMissingButton"));
 
         Host.PressUI("skipMiniGameVideoButton");
         Host.Run(1f);

@@ -179,6 +179,7 @@ namespace Economy
             if (inventory.TryToSpendSkips(1))
             {
                 numberOfSkipsOnLevel++;
+                refreshInventory.Invoke();
             }
         }
 
@@ -199,6 +200,7 @@ namespace Economy
                 Debug.Log("<color=cyan> Test Hint SpendHint </color>");
                 SELDELOR.Achievements.AchievementsManager.Instance.CompleteActions(SELDELOR.Achievements.AchievementsManager.AchievementType.UseHint, 1);
                 numberOfHintsOnLevel++;
+                refreshInventory.Invoke();
             }
         }
 
