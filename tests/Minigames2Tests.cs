@@ -79,28 +79,22 @@ public class Minigames2Tests
     [Fact]
     public void MoveBoxes_MovingABoxThatMayStayIsNotEnoughMovingEveryBoxThatMustMoveWins()
     {
-        var root = Root();
-        var mg = root.gameObject.AddComponent<BG_Boxes_Move>();
-        mg.canPlay = true;
-        (mg.up, mg.down, mg.left, mg.right) = Limits(root);
-        bool finished = false;
-        mg.finish.eventToInvoke.AddListener(() => finished = true);
-        var boxes = new List<BG_Boxes_Move.Box>();
-        for (int i = 0; i < 3; i++)
+        var rig = new MinigameRig("Boxes", typeof(BG_Boxes_Move), r =>
         {
-            var box = Piece(root, "Box" + i, 3 * i - 3, 0, 1.5f);
-            box.AddComponent<SpriteRenderer>();
-            boxes.Add(new BG_Boxes_Move.Box { box = box, mustMove = i > 0 });
-        }
-        SceneBuilder.Set(mg, "boxes", boxes);
-        Open(root);
+            var mg = (BG_Boxes_Move)r.game;
+            mg.canPlay = true;
+            (mg.up, mg.down, mg.left, mg.right) = Limits(r.pieces);
+            SceneBuilder.Set(mg, "boxes", Enumerable.Range(0, 3).Select(i => new BG_Boxes_Move.Box { box = r.Piece("Box" + i, 3 * i - 3, 0), mustMove = i > 0 }).ToList());
+        });
+        rig.Open();
+        Assert.Equal(3f, rig.Find("Box2").transform.localPosition.x);
+        Vector3 To(float x) => rig.pieces.TransformPoint(new Vector3(x, 3));
 
-        Drag(boxes[0].box, new Vector3(-3, 3));
-        Drag(boxes[1].box, new Vector3(0, 3));
-        Assert.False(finished || Finished);
-        Drag(boxes[2].box, new Vector3(3, 3));
-        Assert.True(finished);
-        Won();
+        Drag(rig.Find("Box0"), To(-3));
+        Drag(rig.Find("Box1"), To(0));
+        rig.AssertNotWon();
+        Drag(rig.Find("Box2"), To(3));
+        rig.AssertWon();
     }
 
     [Theory]

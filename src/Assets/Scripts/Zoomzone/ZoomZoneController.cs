@@ -241,19 +241,19 @@ public class ZoomZoneController : MonoBehaviour
     IEnumerator OpenAnimation(ZoomZone zoomZone, Vector3 targetPosition)
     {
         Vector3 targetScale = zoomZone.defaultScale * (CameraMoveController.instance.mainCam.orthographicSize / CameraMoveController.instance.GetStartOrtographicSize());
+        // the zone takes its scale at once, so that what its children's Start sets in world space keeps its place in the zone
+        zoomZone.transform.localScale = targetScale;
         float lerpValue = 0;
         while (lerpValue < animationTime)
         {
             float t = EasingFunction.EaseOutCubic(0, 1, lerpValue / animationTime);
             zoomZone.transform.position = Vector3.Lerp(zoomZone.openedFrom, targetPosition, t);
-            zoomZone.transform.localScale = Vector3.Lerp(Vector3.zero, targetScale, t);
             zoomZone.SetAlpha(t);
             lerpValue += Time.deltaTime;
             yield return null;
         }
 
         zoomZone.transform.position = targetPosition;
-        zoomZone.transform.localScale = targetScale;
         zoomZone.SetAlpha(1);
         zoomZone.currentAnimation = null;
         zoomZoneAnimationFinished.Invoke();
