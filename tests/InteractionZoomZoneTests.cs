@@ -70,14 +70,14 @@ public class InteractionZoomZoneTests
     }
 
     [Fact]
-    public void ZoomZone_AHintLeadsToTheZoneOfItsTask()
+    public void ZoomZone_AHintLeadsThroughTheZonesOfItsTaskToItsObject()
     {
         var task = Rooms.Task("pen", ConditionEvent.Clicked, "Pen");
-        task.tasks[0].zoomZone = "DrawerZone";
+        task.tasks[0].zoomZone = "BoxZone";
         var scene = DRoom.Play(room =>
         {
             Drawer(room);
-            Rooms.Interactable<ClickEventObject>(room.Find("DrawerZone"), "Pen", new Vector2(-1, -1));
+            Rooms.Interactable<ClickEventObject>(room.Find("DrawerZone/BoxZone"), "Pen", new Vector2(-1, -1));
         }, task);
         var hand = HintHandController.instance.transform;
         Host.PressUI("HelpButton");
@@ -85,5 +85,12 @@ public class InteractionZoomZoneTests
         Host.Run(1.5f);
         Assert.Equal(new Vector3(4, -2, -10), scene.camera.transform.position);
         Assert.Equal(new Vector3(4, -2, 0), hand.position);
+
+        Host.Tap("Drawer");
+        Host.Run(1.5f);
+        Assert.Equal(GameObject.Find("Box").transform.position, hand.position);
+        Host.Tap("Box");
+        Host.Run(1.5f);
+        Assert.Equal(GameObject.Find("Pen").transform.position, hand.position);
     }
 }

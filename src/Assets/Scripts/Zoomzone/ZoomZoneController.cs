@@ -257,6 +257,8 @@ public class ZoomZoneController : MonoBehaviour
         zoomZone.SetAlpha(1);
         zoomZone.currentAnimation = null;
         zoomZoneAnimationFinished.Invoke();
+        // a hint on its way through nested zones shows its next step
+        CheckCurrentZoomZone();
     }
 
     IEnumerator CloseAnimation(ZoomZone zoomZone)
