@@ -100,7 +100,7 @@ public static partial class SceneBuilder
         // Gameplay settings: restart (through its confirm dialog) and Home, which also leaves the gameplay menu.
         Button("RestartButton", settings.transform, null, open: DialogIDs.ConfirmRestartDialog, close: DialogIDs.SettingsGameplay);
         var restart = Dialog<RestartLevelDialog>(scene, DialogIDs.ConfirmRestartDialog, true, DialogIDs.GamePlayMenu);
-        Button("RestartYesButton", restart.transform, restart.YesButton);
+        Button("RestartYesButton", restart.transform, restart.YesButton).gameObject.AddComponent<Bg_EventButtonListener>().restart = true;
         Button("RestartNoButton", restart.transform, null, close: DialogIDs.ConfirmRestartDialog);
         var home = settings.transform.Find("HomeButton");
         home.GetComponent<ButtonAction>().closeDialogs.Add(DialogIDs.GamePlayMenu);

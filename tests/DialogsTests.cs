@@ -159,15 +159,21 @@ public class DialogsTests
     [Fact]
     public void RestartLevel_ConfirmRespawnsTheCurrentLevel()
     {
-        var scene = Rooms.Play(Menu());
+        var scene = Menu();
+        var timer = Bg_GameplayTimer.instance;
+        timer.timerLvls[0] = new Bg_GameplayTimer.TimeLvl { timer = true, timerStartingValues = 60 };
+        Rooms.Play(scene);
         HazardsAtRest();
         int starts = 0;
         LevelManager.levelStarted.AddListener(() => starts++);
+        Host.Run(5f);
         Host.PressUI("SettingsButton");
         Host.PressUI("RestartButton");
         Assert.True(scene.IsOpen(DialogIDs.ConfirmRestartDialog));
         Host.PressUI("RestartYesButton");
         Assert.False(scene.IsOpen(DialogIDs.ConfirmRestartDialog));
+        Assert.Equal(60f, timer.currentTime);
+        Assert.Equal(1, PlayerPrefs.GetInt("ftu_lv_1_finished_restart"));
         Assert.True(LoadingPanel.instance.loading);
         Assert.True(Host.RunUntil(() => !LoadingPanel.instance.loading, 5f));
         Assert.Equal(1, starts);
