@@ -140,7 +140,9 @@ public static partial class SceneBuilder
         var card = button.gameObject.AddComponent<T>();
         Set(card, "purchasableItem", item);
         Fill(card);
-        Set(card, "cardTitle", null);
+        var title = ScriptableObject.CreateInstance<ScriptableText>();
+        title.key = item.itemType.ToString();
+        Set(card, "cardTitle", title);
         if (card is CoinsShopCard coinsCard)
         {
             coinsCard.ribbons = new List<GameObject> { Ui("BestValue", card.transform, false).gameObject, Ui("Free", card.transform, false).gameObject, Ui("SpecialOffer", card.transform, false).gameObject };

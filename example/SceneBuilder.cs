@@ -38,7 +38,9 @@ public static partial class SceneBuilder
     public static GameScene Build()
     {
         var scene = new GameScene();
-        foreach (var (code, text) in new[] { ("en", "Level"), ("de", "Stufe"), ("ar", "مستوى") }) LocalizationSettings.AddString(code, "Level", text);
+        // The shop cards' titles, keyed by their item type, in each language.
+        foreach (var (code, titles) in new[] { ("en", new[] { "Coins", "Hints", "Skips" }), ("de", new[] { "Münzen", "Hinweise", "Überspringen" }), ("ar", new[] { "عملات", "تلميحات", "تخطي" }) })
+            for (int i = 0; i < titles.Length; i++) LocalizationSettings.AddString(code, ((Economy.Items.PurchasableItem.ItemType)i).ToString(), titles[i]);
         Host.BeginScene();
 
         var cam = Obj("Main Camera").AddComponent<Camera>();

@@ -296,17 +296,20 @@ public class DialogsTests
         Host.Frame();
         Host.PressUI("LanguageButton_de");
         Assert.Equal("de", PlayerPrefs.GetString("bg_language"));
-        var text = ScriptableObject.CreateInstance<ScriptableText>();
-        text.key = "Level";
-        Assert.Equal("Stufe", text.textData);
-        Assert.Equal("مستوى", LocalizationManager.Instance.GetStringByLocale("Level", "ar"));
+        Assert.Equal("عملات", LocalizationManager.Instance.GetStringByLocale("Coins", "ar"));
         Assert.Equal("Font_de", MainMenuScreen.instance.selectedLelvel.font.name);
         Assert.True(GameObject.Find("LanguageButton_de").GetComponent<LanguageButton>().activeState.activeSelf);
         Assert.False(GameObject.Find("LanguageButton_en").GetComponent<LanguageButton>().activeState.activeSelf);
 
+        Host.Run(4f);
+        Assert.True(Host.PressUI("MainMenuShopButton"));
+        Assert.Equal("Münzen", GameObject.Find("coins_250Card").GetComponent<CoinsShopCard>().cardNameText.text);
+
         scene = Game.Boot(data);
         Assert.False(scene.IsOpen(DialogIDs.ChooseLanguageDialog));
-        Assert.Equal("Stufe", LocalizationManager.Instance.GetLocalizedValue("Level"));
+        Host.PressUI("MainMenuShopButton");
+        Host.PressUI("SkipsTab");
+        Assert.Equal("Überspringen", GameObject.Find("skips_1Card").GetComponent<SkipsShopCard>().cardNameText.text);
     }
 
     [Fact]
