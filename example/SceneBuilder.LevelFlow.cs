@@ -85,7 +85,7 @@ public static partial class SceneBuilder
         Button("LevelLostHomeButton", lost.transform, lost.HomeButtonClicked, close: DialogIDs.LevelLost).gameObject.AddComponent<Bg_EventButtonListener>().leave = true;
 
         var allDone = Dialog<Image>(scene, DialogIDs.AllLevelsCompletedDialog, true);
-        Button("PlayAgainButton", allDone.transform, levelOrder.LoadFinalLevelAgain, close: DialogIDs.AllLevelsCompletedDialog);
+        Button("PlayAgainButton", allDone.transform, levelOrder.LoadFinalLevelAgain, open: DialogIDs.MainMenu, close: DialogIDs.AllLevelsCompletedDialog);
         Button("AllLevelsHomeButton", allDone.transform, null, open: DialogIDs.MainMenu, close: DialogIDs.AllLevelsCompletedDialog);
 
         // Choose level: a grid of level tiles in a horizontal scroll view with arrows.

@@ -382,6 +382,15 @@ public class LevelFlowTests : IDisposable
         Host.PressUI("ContinueButton");
         Until(() => scene.IsOpen(DialogIDs.AllLevelsCompletedDialog));
         Assert.True(LevelOrder.allLevelsFinished);
+
+        Host.PressUI("PlayAgainButton");
+        Host.Run(0.5f);
+        Until(() => Loaded(scene.levels[2]));
+        Assert.Equal(new[] { DialogIDs.MainMenu }, UIManager.instance.openedDialogs);
+        Host.PressUI("PlayButton");
+        Until(() => scene.IsOpen(DialogIDs.GamePlayMenu) && Loaded(scene.levels[2]));
+        Host.Tap("Lamp");
+        Until(() => scene.IsOpen(DialogIDs.LevelDone));
     }
 
     [Fact]
