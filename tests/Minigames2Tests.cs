@@ -86,6 +86,8 @@ public class Minigames2Tests
             (mg.up, mg.down, mg.left, mg.right) = Limits(r.pieces);
             SceneBuilder.Set(mg, "boxes", Enumerable.Range(0, 3).Select(i => new BG_Boxes_Move.Box { box = r.Piece("Box" + i, 3 * i - 3, 0), mustMove = i > 0 }).ToList());
         });
+        bool finished = false;
+        ((BG_Boxes_Move)rig.game).finish.eventToInvoke.AddListener(() => finished = true);
         rig.Open();
         Assert.Equal(3f, rig.Find("Box2").transform.localPosition.x);
         Vector3 To(float x) => rig.pieces.TransformPoint(new Vector3(x, 3));
@@ -93,7 +95,9 @@ public class Minigames2Tests
         Drag(rig.Find("Box0"), To(-3));
         Drag(rig.Find("Box1"), To(0));
         rig.AssertNotWon();
+        Assert.False(finished);
         Drag(rig.Find("Box2"), To(3));
+        Assert.True(finished);
         rig.AssertWon();
     }
 
