@@ -17,18 +17,26 @@ public static class Program
         {
             var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
+            string name = string.Join(" ", words, 1, words.Length - 1);
             float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
-            switch (words[0])
+            try
             {
-                case "click": Host.Click(F(1), F(2)); break;
-                case "drag": Host.Drag(F(1), F(2), F(3), F(4)); break;
-                case "tap": if (!Host.Tap(words[1])) Console.WriteLine("no object to tap: " + words[1]); break;
-                case "press": if (!Host.PressUI(string.Join(" ", words, 1, words.Length - 1))) Console.WriteLine("no UI element: " + words[1]); break;
-                case "hover": if (!Host.HoverUI(words[1])) Console.WriteLine("no UI element: " + words[1]); break;
-                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
-                case "wait": Host.Run(F(1)); break;
-                case "quit": return 0;
-                default: Console.WriteLine("unknown command: " + words[0]); break;
+                switch (words[0])
+                {
+                    case "click": Host.Click(F(1), F(2)); break;
+                    case "drag": Host.Drag(F(1), F(2), F(3), F(4)); break;
+                    case "tap": if (!Host.Tap(name)) Console.WriteLine("no object to tap: " + name); break;
+                    case "press": if (!Host.PressUI(name)) Console.WriteLine("no UI element: " + name); break;
+                    case "hover": if (!Host.HoverUI(name)) Console.WriteLine("no UI element: " + name); break;
+                    case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); break;
+                    case "wait": Host.Run(F(1)); break;
+                    case "quit": return 0;
+                    default: Console.WriteLine("unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                Console.WriteLine("bad command: " + line.Trim() + " (" + e.Message + ")");
             }
             Host.Frames(2);
         }
