@@ -16,15 +16,6 @@ public static class Game
 
     public static GameScene Start(string dataFolder = null, bool seenIntro = false, bool languageChosen = false)
     {
-        Reset(dataFolder, seenIntro, languageChosen);
-        var scene = SceneBuilder.Build();
-        Host.Run(0.5f);
-        return scene;
-    }
-
-    // A fresh process before its scene is built.
-    public static void Reset(string dataFolder = null, bool seenIntro = false, bool languageChosen = false)
-    {
         Host.Reset();
         Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", dataFolder ?? NewDataFolder());
         PlayerPrefs.Reload();
@@ -45,6 +36,9 @@ public static class Game
             il.Emit(OpCodes.Ret);
             ((Action)rerun.CreateDelegate(typeof(Action)))();
         }
+        var scene = SceneBuilder.Build();
+        Host.Run(0.5f);
+        return scene;
     }
 
     // The scene's achievement row that counts that action.

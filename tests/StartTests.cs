@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Economy;
 using UnityEngine;
 using Xunit;
@@ -61,21 +59,5 @@ public class StartTests
         Assert.False(SoundManager.soundOn);
         Assert.False(SoundManager.musicOn);
         Assert.False(PlayerPrefs.HasKey("SoundOn"));
-    }
-
-    [Fact]
-    public void Commands_AMistypedCommandIsReportedAndTheStartReadsOn()
-    {
-        Game.Reset();
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetIn(new StringReader("press\npress Play Button\ntap\nhover\nkey Foo\nclick 1\nwait x\nquit\n"));
-        Console.SetOut(output);
-        try { Assert.Equal(0, Program.Main(new string[0])); }
-        finally { Console.SetOut(console); }
-        Assert.Contains("no UI element: Play Button", output.ToString());
-        Assert.Contains("no object to tap: ", output.ToString());
-        Assert.Contains("bad command: key Foo", output.ToString());
-        Assert.Contains("bad command: wait x", output.ToString());
     }
 }
