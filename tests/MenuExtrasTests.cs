@@ -37,6 +37,13 @@ public class MenuExtrasTests
         Assert.Equal(12, animator.GetInteger("AnimationIndex"));
         Host.Run(5f);
         Assert.Contains(animator.GetInteger("AnimationIndex"), new[] { 11, 0, 1 });
+
+        // A catch during the click's 15 s cuts it short, and the cat takes clicks again once the catch is over.
+        cat.MouseCatch();
+        Assert.Equal(9, animator.GetInteger("AnimationIndex"));
+        Host.Run(4f);
+        Host.PressUI("Cat");
+        Assert.Equal(12, animator.GetInteger("AnimationIndex"));
     }
 
     [Fact]

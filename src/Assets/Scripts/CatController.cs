@@ -170,6 +170,7 @@ public class CatController : MonoBehaviour
     {
 
         StopAllCoroutines();
+        canClickCat = true;
         StartCoroutine("FishCatch1Cor");
     }
     public void FishCatch2()
@@ -179,6 +180,7 @@ public class CatController : MonoBehaviour
     public void MouseCatch()
     {
         StopAllCoroutines();
+        canClickCat = true;
         StartCoroutine("MouseCatchCor");
     }
 
