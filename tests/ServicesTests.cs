@@ -28,7 +28,6 @@ public class ServicesTests
         string data = Game.NewDataFolder();
         Game.Boot(data);
         var apple = CustomAppleGameCenterController.instance;
-        apple.UnlockAch("before_sign_in");
         apple.Initialize();
         Assert.Equal("sss", PlayerPrefs.GetString("SocialLogInCalled"));
         Assert.True(Social.localUser.authenticated);
@@ -38,7 +37,6 @@ public class ServicesTests
         Social.LoadAchievements(list => { foreach (var a in list) reported[a.id] = a.percentCompleted; });
         Assert.Equal(100, reported["tutorial_completed"]);
         Assert.Equal(33, reported["use_hint_3_times"]);
-        Assert.False(reported.ContainsKey("before_sign_in"));
         Assert.Contains("Social: ReportScore  250", ServicesRooms.Output(() => apple.PublishScoreToLeaderboard(250)));
         Assert.Contains("Social: ShowAchievementsUI", ServicesRooms.Output(apple.ShowAchievements));
 
@@ -55,6 +53,12 @@ public class ServicesTests
         Assert.Equal(3, Achievement(SingleAchievement.AchievementName.COMPLETE_10_LEVELS).stepsCompleted);
 
         Game.Boot(data);
+        // A later launch signs in again, and an unlock from before its sign-in is reported once signed in.
+        apple = CustomAppleGameCenterController.instance;
+        apple.UnlockAch("before_sign_in");
+        apple.Initialize();
+        Social.LoadAchievements(list => { foreach (var a in list) reported[a.id] = a.percentCompleted; });
+        Assert.Equal(100, reported["before_sign_in"]);
         services = GameServicesController.instance;
         Assert.True(Achievement(SingleAchievement.AchievementName.USE_HINT_3_TIMES).achievementDone);
         Assert.Equal(3, Achievement(SingleAchievement.AchievementName.COMPLETE_10_LEVELS).stepsCompleted);

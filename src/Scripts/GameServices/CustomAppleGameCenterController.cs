@@ -25,8 +25,8 @@ namespace GameServices
             if (!PlayerPrefs.HasKey("SocialLogInCalled"))
             {
                 PlayerPrefs.SetString("SocialLogInCalled", "sss");
-                Social.localUser.Authenticate(ProcessAuthentication);
             }
+            Social.localUser.Authenticate(ProcessAuthentication);
         }
         void ProcessAuthentication(bool success)
         {
@@ -74,6 +74,8 @@ namespace GameServices
         {
             if (!loggedIn)
             {
+                logAchAfterLoggedIn = true;
+                currentAchIDs = achId;
                 return;
             }
             // Unlock the achievement with 100 percent progress.
