@@ -39,6 +39,11 @@ public class TutorialTests
         var scene = PlayLampTutorial(data);
         int finished = 0;
         BG_TutorialObject.instance.GetTutorialStep(1).onFinishEvent.eventToInvoke.AddListener(() => finished++);
+        // Opened with no active step (the intro's close or a story reaction does that), the dialog gives the inputs and its button back.
+        UIManager.instance.showDialog.Invoke(DialogIDs.TutorialDialog);
+        Assert.True(Host.RunUntil(() => BG_TutorialDialog.instance.tutorialButton.interactable, 3f));
+        Assert.False(InputManager.instance.UI_blocker.activeSelf);
+        UIManager.instance.closeDialog.Invoke(DialogIDs.TutorialDialog);
         BG_TutorialObject.instance.ActivateTutorial(1);
         Assert.True(scene.IsOpen(DialogIDs.TutorialDialog));
         var dialog = BG_TutorialDialog.instance;
@@ -84,7 +89,9 @@ public class TutorialTests
         var zoom = Step(1, "Pinch to zoom", Location.TUTORIAL_DIALOG_OBJECT, 4);
         zoom.firstTarget.tapToContinue = zoom.firstTarget.isZoomTutorial = true;
         zoom.firstTarget.blockDuration = 4.5f;
-        Tutorial(room, zoom, Step(2, "Find the key", Location.TARGET_IN_ZZ, 0));
+        var find = Step(2, "Find the key", Location.TARGET_IN_ZZ, 0);
+        find.secondTarget.targetLocation = Location.TARGET_IN_ZZ;
+        Tutorial(room, zoom, find);
         Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
 
@@ -109,6 +116,8 @@ public class TutorialTests
         Assert.Equal((Vector2)GameObject.Find("CloseMarker").transform.position, (Vector2)BG_ZZCloseButton.instance.transform.position);
         Assert.Equal(GameObject.Find("Key").transform.position, BG_TutorialDialog.instance.hintHand.transform.position);
         Assert.True(Host.RunUntil(() => BG_TutorialDialog.instance.tutorialButton.interactable, 3f));
+        Host.Run(3f);
+        Assert.Equal(GameObject.Find("Key").transform.position, BG_TutorialDialog.instance.hintHand.transform.position); // the swipe ends on its second target
         Host.PressUI("TutorialButton");
         Assert.Equal(new[] { 1, 2 }, PlayerPrefsX.GetIntArray("Room_01_01_TutorialSteps"));
     }

@@ -196,7 +196,7 @@ public class BG_TutorialDialog : MonoBehaviour
         if (cutout != null && tutorialHandPosition != null)
             cutout.transform.position = tutorialHandPosition.transform.position;
 
-        if (BG_TutorialObject.instance.GetActiveTutorialStep().firstTarget.isZoomTutorial)
+        if (BG_TutorialObject.instance.GetActiveTutorialStep() != null && BG_TutorialObject.instance.GetActiveTutorialStep().firstTarget.isZoomTutorial)
         {
             yield return new WaitForSeconds(BG_TutorialObject.instance.GetActiveTutorialStep().firstTarget.blockDuration);
         }
@@ -261,7 +261,7 @@ public class BG_TutorialDialog : MonoBehaviour
                 }
                 else if (BG_TutorialObject.instance.GetActiveTutorialStep().secondTarget.targetLocation == BG_TutorialTarget.TargetLocation.TARGET_IN_ZZ)
                 {
-                    tutorialHandPosition = BG_TutorialObject.instance.GetInteractableFromZoomZone();
+                    targetPosition = BG_TutorialObject.instance.GetInteractableFromZoomZone().transform.position;
                 }
             }
 
