@@ -125,7 +125,12 @@ public class ShopTests
     {
         Game.Boot();
         Host.Run(1f);
+        // While the coins video reloads after it played, the hints and skips video cards go by their own placements.
+        EconomyManager.instance.PurchaseItem(Named<CoinsShopCard>("coins_videoCard").purchasableItem);
+        Host.Run(2.2f);
         Host.PressUI("MainMenuShopButton");
+        Host.PressUI("SkipsTab");
+        Assert.True(Named<SkipsShopCard>("skips_videoCard").gameObject.activeSelf);
         Host.PressUI("HintsTab");
         Host.PressUI("hints_videoCard");
         Host.Run(1f);

@@ -26,7 +26,7 @@ public class HintsShopCard : MonoBehaviour
     {
         if (purchasableItem.purchaseType == PurchasableItem.PurchaseType.ForVideo)
         {
-            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemCoins))
+            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemHints))
             {
                 gameObject.SetActive(false);
                 AdsManager.instance.RequestVideo(AdPlacementSettings.Location.ShopItemHints);
@@ -45,7 +45,7 @@ public class HintsShopCard : MonoBehaviour
             return;
         if (purchasableItem.purchaseType == PurchasableItem.PurchaseType.ForVideo)
         {
-            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemCoins))
+            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemHints))
             {
                 gameObject.SetActive(false);
                 AdsManager.instance.RequestVideo(AdPlacementSettings.Location.ShopItemHints);

@@ -33,7 +33,7 @@ public class SkipsShopCard : MonoBehaviour
             return;
         if (purchasableItem.purchaseType == PurchasableItem.PurchaseType.ForVideo)
         {
-            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemCoins))
+            if (!AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemSkips))
             {
                 gameObject.SetActive(false);
                 AdsManager.instance.RequestVideo(AdPlacementSettings.Location.ShopItemSkips);
