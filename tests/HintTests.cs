@@ -209,4 +209,20 @@ public class HintTests
         Host.Run(1f);
         Assert.NotEqual(at, Hand.position);
     }
+
+    [Fact]
+    public void HintPrototype_MovesOnToTheNextGroupOnceAGroupHasNothingOpen()
+    {
+        var (scene, _) = Level(("Lamp", new Vector2(6, 2)), ("Book", new Vector2(-6, -2)));
+        scene.levels[0].taskCollection[1].hintGroup = 1;
+        Rooms.Play(scene);
+        Host.Tap("Lamp");
+        Host.Run(0.5f);
+        Assert.True(scene.levels[0].taskCollection[0].isFinished);
+        var hints = new GameObject("HintController").AddComponent<HintController>();
+        Host.Frame();
+        hints.ShowHint();
+        hints.ShowHint();
+        Assert.Equal("clickBook", hints.currentTaskCollectionName);
+    }
 }

@@ -85,7 +85,7 @@ public class HintController : MonoBehaviour
    void ShowHintForCurrentTaskGroup()
    {
       TaskCollection currentTaskCollection = GetFirstUncompletedTaskCollection();
-      if (currentTaskCollection == this.currentTaskCollection)
+      if (currentTaskCollection != null && currentTaskCollection == this.currentTaskCollection)
       {
          Debug.LogError("UZEO ISTI TASK COLLECTION");
          return;
