@@ -141,6 +141,22 @@ public class ShopTests
     }
 
     [Fact]
+    public void AdPlacement_AnAdThatClosesCountsAsShownForThePlacementThatShowedIt()
+    {
+        Game.Boot();
+        var unit = ScriptableObject.CreateInstance<AdUnitId>();
+        unit.isEnabled = unit.isReady = true;
+        unit.adType = AdUnitId.AdType.RewardedVideo;
+        var placement = ScriptableObject.CreateInstance<AdPlacementSettings>();
+        placement.uniqueId = "shop_hints";
+        placement.adUnitIds = new List<AdUnitId> { unit };
+        Assert.True(placement.TryAndShowRewarded());
+        unit.AdClosed();
+        Assert.Single(placement.timesWhenShown);
+        Assert.True(PlayerPrefs.HasKey("shop_hints_times"));
+    }
+
+    [Fact]
     public void Balances_LabelsCountToTheNewBalanceWhichLoadsOnTheNextRun()
     {
         string data = Game.NewDataFolder();

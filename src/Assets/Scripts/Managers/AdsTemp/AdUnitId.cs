@@ -104,6 +104,7 @@ public class AdUnitId : ScriptableObject{
 
     public void ShowAd(AdPlacementSettings temPlacementSettings)
     {
+        currentPlacementSettings = temPlacementSettings;
     }
 
     public void HideAd()
