@@ -330,6 +330,11 @@ public class DialogsTests
         Assert.True(Sound(SoundItem.pc_yawn).isPlaying && Sound(SoundItem.pc_yawn).loop);
         zz.SetActive(false);
         Assert.False(Sound(SoundItem.pc_yawn).isPlaying);
+        play.delay = 1f;
+        zz.SetActive(true);
+        zz.SetActive(false);
+        Host.Run(1.5f);
+        Assert.False(Sound(SoundItem.pc_yawn).isPlaying);
 
         SoundManager.instance.FadeInSound(SoundItem.lms_gameplay_03, 1f);
         Host.Run(0.5f);

@@ -22,6 +22,7 @@ public class PlayStopSoundZZ : MonoBehaviour
 
     private void OnDisable()
     {
+        CancelInvoke("PlaySound");
         if (SoundManager.instance != null)
         {
             SoundManager.instance.StopSound(soundIDZZ);
