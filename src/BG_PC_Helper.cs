@@ -54,6 +54,8 @@ public class BG_PC_Helper : MiniGameInputController
     {
         base.OnEnable();
 
+        if (character != null)
+            character.state.Event += State_Event;
         SkinMnager.Instance.SetGameplaySkin(GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton);
     }
 

@@ -48,7 +48,7 @@ public class CrossPromoController : MonoBehaviour
          var url = crossPromoData.crossDatas[i].iconUrl;
          var fileName = crossPromoData.crossDatas[i].fileName;
 
-         if (!File.Exists(Constants.dirPathCrossPromo + "/" + fileName))
+         if (!File.Exists(Constants.dirPathCrossPromo + fileName + ".png"))
          {
             UnityWebRequest www = UnityWebRequestTexture.GetTexture(url);
             

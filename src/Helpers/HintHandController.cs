@@ -124,6 +124,7 @@ public class HintHandController : MonoBehaviour
         {
             StopCoroutine(currentHintHandCoroutine);
         }
+        moveToTarget = false;
         int state = (int)HandAnimationStates.Default;
         handAnimator.SetInteger(animatorParameter, state);
         myTransform.position = inactivePosition;
@@ -873,6 +874,7 @@ public class HintHandController : MonoBehaviour
         }
 
         hintActive = false;
+        moveToTarget = false;
         int state = (int) HandAnimationStates.Default;
         if (handAnimator != null)
         {

@@ -110,6 +110,7 @@ public class SkinMnager : MonoBehaviour
     internal void LevelCompleted(string levelId)
     {
         LevelData levelData = skinSaveData.levelData.Find(x => x.id.Equals(levelId));
+        bool newLevel = levelData == null;
         if (levelData == null)
         {
             levelData = new LevelData { id = levelId };
@@ -119,7 +120,7 @@ public class SkinMnager : MonoBehaviour
 
         for (int i = 0; i < skinLevelUnlock.Length; i++)
         {
-            if (skinSaveData.count == skinLevelUnlock[i])
+            if (newLevel && skinSaveData.count == skinLevelUnlock[i])
                 newSkinUnlocked.SetActive(true);
         }
 

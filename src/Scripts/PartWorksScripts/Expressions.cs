@@ -95,6 +95,7 @@ public class Expressions : MonoBehaviour
         else
         {
             //emotionless
+            if(tempCor!=null)UIManager.instance.StopCoroutine(tempCor);
             for (int i = 0; i < content.transform.childCount; i++)
             {
                 content.transform.GetChild(i).GetComponent<Image>().color = clearWhite;
