@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServices;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -28,7 +29,12 @@ public class ServicesTests
         string data = Game.NewDataFolder();
         Game.Boot(data);
         var apple = CustomAppleGameCenterController.instance;
+        // A new player, with no achievements on Game Center yet: an unlock from before sign-in is reported once signed in.
+        var onGameCenter = (Dictionary<string, double>)typeof(Social).GetField("progress", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        onGameCenter.Clear();
+        apple.UnlockAch("new_player_unlock");
         apple.Initialize();
+        Assert.Equal(100, onGameCenter["new_player_unlock"]);
         Assert.Equal("sss", PlayerPrefs.GetString("SocialLogInCalled"));
         Assert.True(Social.localUser.authenticated);
         apple.UnlockAch("tutorial_completed");

@@ -52,21 +52,21 @@ namespace GameServices
             else
             {
                 Debug.Log("Ach, Got " + achievements.Length + " achievements");
-                if (logAchAfterLoggedIn)
-                {
-                    logAchAfterLoggedIn = false;
-                    UnlockAch(currentAchIDs);
-                }
-                else if (showAchAfterLoggedIn)
-                {
-                    showAchAfterLoggedIn = false;
-                    ShowAchievements();
-                }
-                else if (showLeaderAfterLoggedIn)
-                {
-                    showLeaderAfterLoggedIn = false;
-                    ShowLeaderboard();
-                }
+            }
+            if (logAchAfterLoggedIn)
+            {
+                logAchAfterLoggedIn = false;
+                UnlockAch(currentAchIDs);
+            }
+            else if (showAchAfterLoggedIn)
+            {
+                showAchAfterLoggedIn = false;
+                ShowAchievements();
+            }
+            else if (showLeaderAfterLoggedIn)
+            {
+                showLeaderAfterLoggedIn = false;
+                ShowLeaderboard();
             }
 
         }
