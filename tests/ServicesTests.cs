@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServices;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -28,8 +29,12 @@ public class ServicesTests
         string data = Game.NewDataFolder();
         Game.Boot(data);
         var apple = CustomAppleGameCenterController.instance;
-        apple.UnlockAch("before_sign_in");
+        // A new player, with no achievements on Game Center yet: an unlock from before sign-in is reported once signed in.
+        var onGameCenter = (Dictionary<string, double>)typeof(Social).GetField("progress", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        onGameCenter.Clear();
+        apple.UnlockAch("new_player_unlock");
         apple.Initialize();
+        Assert.Equal(100, onGameCenter["new_player_unlock"]);
         Assert.Equal("sss", PlayerPrefs.GetString("SocialLogInCalled"));
         Assert.True(Social.localUser.authenticated);
         apple.UnlockAch("tutorial_completed");
@@ -38,7 +43,6 @@ public class ServicesTests
         Social.LoadAchievements(list => { foreach (var a in list) reported[a.id] = a.percentCompleted; });
         Assert.Equal(100, reported["tutorial_completed"]);
         Assert.Equal(33, reported["use_hint_3_times"]);
-        Assert.False(reported.ContainsKey("before_sign_in"));
         Assert.Contains("Social: ReportScore  250", ServicesRooms.Output(() => apple.PublishScoreToLeaderboard(250)));
         Assert.Contains("Social: ShowAchievementsUI", ServicesRooms.Output(apple.ShowAchievements));
 
@@ -55,6 +59,12 @@ public class ServicesTests
         Assert.Equal(3, Achievement(SingleAchievement.AchievementName.COMPLETE_10_LEVELS).stepsCompleted);
 
         Game.Boot(data);
+        // A later launch signs in again, and an unlock from before its sign-in is reported once signed in.
+        apple = CustomAppleGameCenterController.instance;
+        apple.UnlockAch("before_sign_in");
+        apple.Initialize();
+        Social.LoadAchievements(list => { foreach (var a in list) reported[a.id] = a.percentCompleted; });
+        Assert.Equal(100, reported["before_sign_in"]);
         services = GameServicesController.instance;
         Assert.True(Achievement(SingleAchievement.AchievementName.USE_HINT_3_TIMES).achievementDone);
         Assert.Equal(3, Achievement(SingleAchievement.AchievementName.COMPLETE_10_LEVELS).stepsCompleted);

@@ -125,7 +125,12 @@ public class ShopTests
     {
         Game.Boot();
         Host.Run(1f);
+        // While the coins video reloads after it played, the hints and skips video cards go by their own placements.
+        EconomyManager.instance.PurchaseItem(Named<CoinsShopCard>("coins_videoCard").purchasableItem);
+        Host.Run(2.2f);
         Host.PressUI("MainMenuShopButton");
+        Host.PressUI("SkipsTab");
+        Assert.True(Named<SkipsShopCard>("skips_videoCard").gameObject.activeSelf);
         Host.PressUI("HintsTab");
         Host.PressUI("hints_videoCard");
         Host.Run(1f);
@@ -133,6 +138,22 @@ public class ShopTests
         Host.Run(1.5f);
         Assert.Equal(2, Inventory.hintsBalance);
         Assert.False(Ads.AdsManager.instance.IsRewardedVideoReady(AdPlacementSettings.Location.ShopItemHints));
+    }
+
+    [Fact]
+    public void AdPlacement_AnAdThatClosesCountsAsShownForThePlacementThatShowedIt()
+    {
+        Game.Boot();
+        var unit = ScriptableObject.CreateInstance<AdUnitId>();
+        unit.isEnabled = unit.isReady = true;
+        unit.adType = AdUnitId.AdType.RewardedVideo;
+        var placement = ScriptableObject.CreateInstance<AdPlacementSettings>();
+        placement.uniqueId = "shop_hints";
+        placement.adUnitIds = new List<AdUnitId> { unit };
+        Assert.True(placement.TryAndShowRewarded());
+        unit.AdClosed();
+        Assert.Single(placement.timesWhenShown);
+        Assert.True(PlayerPrefs.HasKey("shop_hints_times"));
     }
 
     [Fact]
