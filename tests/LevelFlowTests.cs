@@ -145,6 +145,9 @@ public class LevelFlowTests : IDisposable
         condition.reactionID = "LampOn";
         condition.canBeUnfinished = true;
         lamp.tasks[0].reactionID = "LampTask";
+        var auto = Rooms.Task("auto", ConditionEvent.Clicked, "Auto");
+        auto.reactionID = "AutoDone";
+        lamp.autoFinishTasks.Add(new AutoFinishTasks { autoFinishTask = auto });     // finished along with the lamp, by its own reaction
         var next = Rooms.Task("next", ConditionEvent.Clicked, "Other");
         next.dependentTasks.Add(lamp);
         scene.levels[0].taskCollection = new[] { lamp, next };
@@ -157,12 +160,30 @@ public class LevelFlowTests : IDisposable
         Assert.False(condition.completed);
         Host.Tap("Lamp");
         Assert.True(condition.completed && lamp.isFinished && next.isActive);
-        Assert.Equal(new[] { "LampOn:Normal", "LampTask:Normal", "LampDone:Normal" }, reactions);
+        Assert.Equal(new[] { "LampOn:Normal", "LampTask:Normal", "LampDone:Normal", "AutoDone:Normal" }, reactions);
 
         Host.Tap("Lamp");
         Assert.False(condition.completed);
         Assert.False(lamp.isFinished || next.isActive);
         Assert.Equal("LampOn:Undone", reactions.Last());
+    }
+
+    [Fact]
+    public void TaskConditions_ARestartedLevelClearsItsNonFlowConditions()
+    {
+        var scene = Game.Boot();
+        var lamp = LampRoom(scene.levels[0], "LampDone", room => Rooms.Interactable<ClickEventObject>(room, "Bell", new Vector2(-2, 1)));
+        var bell = new TaskCondition { conditionEvent = ConditionEvent.Clicked, interactableNames = new List<string> { "Bell" } };
+        lamp.nonFlowConditions.Add(bell);
+        Rooms.Play(scene);
+        Host.Tap("Bell");
+        Assert.True(bell.completed);
+
+        Host.PressUI("SettingsButton");
+        Host.PressUI("RestartButton");
+        Host.PressUI("RestartYesButton");
+        Until(() => Loaded(scene.levels[0]));
+        Assert.False(bell.completed);
     }
 
     [Theory]

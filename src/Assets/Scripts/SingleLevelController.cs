@@ -45,6 +45,10 @@ namespace Interfaces
                         taskCondition.completed = false;
                     }
                 }
+                foreach (TaskCondition taskCondition in taskCollection.nonFlowConditions)
+                {
+                    taskCondition.completed = false;
+                }
             }
         }
 

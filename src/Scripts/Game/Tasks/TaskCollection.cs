@@ -63,7 +63,7 @@ namespace Interfaces.Tasks
             taskCollection.isFinished = true;
 
             if (ReactionController.instance)
-                ReactionController.instance.InvokeReaction(this.reactionID, ReactionObject.CompletionType.Normal);
+                ReactionController.instance.InvokeReaction(taskCollection.reactionID, ReactionObject.CompletionType.Normal);
         }
 
         public void CheckTasks()
