@@ -18,6 +18,9 @@ public class InteractionMotionTests
             handle.startPosition = new Vector3(-2, 0, 0);
             handle.endPosition = new Vector3(2, 2, 0);
             handle.xIsPreferred = true;
+            var slider = Rooms.Interactable<DraggableOnLineObject>(room, "Slider", new Vector2(-2, -3));
+            slider.startPosition = new Vector3(-2, -3, 0);     // a level line, with xIsPreferred left off
+            slider.endPosition = new Vector3(2, -3, 0);
         });
         ReactionController.instance.hint.AddListener((id, type) => reaction ??= id);
         for (int i = 0; i < 2; i++)     // as a clickable object's drag, it pans the camera too until the camera is at its edge
@@ -30,6 +33,17 @@ public class InteractionMotionTests
         Assert.Equal(handle.position.x / 2 + 1, handle.position.y, 3);
         Assert.Equal("Handle", reaction);
         Assert.False(handle.GetComponent<Collider2D>().enabled);
+
+        reaction = null;
+        for (int i = 0; i < 2; i++)
+        {
+            var p = Host.ScreenPointOf(GameObject.Find("Slider"));
+            Host.Drag(p.x, p.y, p.x + 800, p.y + 100);
+        }
+        var slider = Find("Slider");
+        Assert.InRange(slider.GetComponent<DraggableOnLineObject>().value, 0.75f, 1f);
+        Assert.Equal(-3f, slider.position.y);
+        Assert.Equal("Slider", reaction);
     }
 
     [Fact]
@@ -100,10 +114,14 @@ public class InteractionMotionTests
             var cup = Rooms.Interactable<StayingInTimeObject>(room, "Cup", new Vector2(-4, 2));
             cup.repeatTime = 0.5f;
             cup.gameObject.AddComponent<Rigidbody2D>();
-            Rooms.Interactable<StayingOnMoveObject>(room, "Spoon", new Vector2(-4, -2)).gameObject.AddComponent<Rigidbody2D>();
+            var spoon = Rooms.Interactable<StayingOnMoveObject>(room, "Spoon", new Vector2(-4, -2));
+            spoon.minimumTimeBetweenMoves = 1f;
+            spoon.gameObject.AddComponent<Rigidbody2D>();
             Rooms.Interactable<DropSpotObject>(room, "Stove", new Vector2(2, 2));
             Rooms.Interactable<DropSpotObject>(room, "Pot", new Vector2(2, -2));
         }, inTime, onMove);
+        int stirs = 0;
+        InteractableObjectEvents.instance.interactableStayingOnMove.AddListener((item, spot) => stirs++);
         foreach (var y in new[] { 2, -2 })
         {
             Vector3 a = DRoom.Screen(-4, y), b = DRoom.Screen(2, y);
@@ -114,6 +132,7 @@ public class InteractionMotionTests
         }
         Assert.True(DRoom.Done(inTime));
         Assert.True(DRoom.Done(onMove));
+        Assert.Equal(1, stirs);     // once in its 0.6 s in the pot, a second apart at most
     }
 
     [Fact]

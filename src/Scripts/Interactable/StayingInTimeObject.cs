@@ -20,7 +20,7 @@ namespace Interfaces.Interactable
             if(triggerDS != null)
             {
                 currentDropSpotTrigger = triggerDS;
-                if (repeatTime >= 0)
+                if (repeatTime > 0)
                 {
                     InvokeRepeating("StayedInObject", 0, repeatTime);
                 }

@@ -19,6 +19,7 @@ namespace Interfaces.Interactable
             }
             if ((Time.realtimeSinceStartup - timeOfLastMove) > minimumTimeBetweenMoves)
             {
+                timeOfLastMove = Time.realtimeSinceStartup;
                 StayedInObject();
             }
         }

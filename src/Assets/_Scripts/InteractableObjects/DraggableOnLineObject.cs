@@ -53,7 +53,7 @@ namespace Interfaces.Interactable
             currentDistance = returnAbsVector2(currentDistance);
             if (currentDistance != Vector2.zero)
             {
-                if (xIsPreferred)
+                if (xIsPreferred || totalDistance.y == 0)
                 {
                     value = currentDistance.x / totalDistance.x;
                 }
@@ -115,7 +115,7 @@ namespace Interfaces.Interactable
                 return;
             Vector3 mouseEndPosition = InteractionController.instance.interactionCamera.ScreenToWorldPoint(mousePosition);
             Vector3 objectEndPosition = objectStartPosition + (mouseEndPosition - mouseStartPosition);
-            if (xIsPreferred)
+            if (xIsPreferred || lineFormula.x == 0)
             {
                 objectEndPosition.x = Mathf.Clamp(objectEndPosition.x, xLimits.x, xLimits.y);
                 objectEndPosition.y = objectEndPosition.x * (lineFormula.x) + lineFormula.y;
