@@ -203,5 +203,12 @@ public class InteractionReactionTests
         Host.Run(0.5f);
         Assert.Equal(new[] { "door", "fan", "lamp" }, relayed);
         Assert.Equal("Room(Clone)", book.parent.name);
+
+        Host.PressUI("SettingsButton");     // the restarted room's book finds the new shelf, not the destroyed one
+        Host.PressUI("RestartButton");
+        Host.PressUI("RestartYesButton");
+        Host.RunUntil(() => !LoadingPanel.instance.loading, 5f);
+        Host.Frames(2);
+        Assert.Equal("Shelf", GameObject.Find("Book").transform.parent.name);
     }
 }

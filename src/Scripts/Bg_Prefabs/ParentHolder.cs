@@ -20,4 +20,9 @@ public class ParentHolder : MonoBehaviour
     {
         parentHolders.Add(this);
     }
+
+    private void OnDestroy()
+    {
+        parentHolders.Remove(this);
+    }
 }
