@@ -29,6 +29,13 @@ public class InteractionReactionTests
             var spin = DRoom.Reaction(fan, "power", Type.Animation);
             spin.parameterType = AnimationToPerform.AnimParameterType.Bool;
             spin.parameterName = "on";
+            var speed = DRoom.Reaction(fan, "power", Type.Animation);
+            speed.parameterType = AnimationToPerform.AnimParameterType.Float;
+            speed.parameterName = "speed";
+            speed.parameterValue = "0.5";
+            fan.AddComponent<CustomAnimationObject>();
+            DRoom.Reaction(fan, "power", Type.CustomAnimation);
+            DRoom.Reaction(DRoom.Child(room, "Clock"), "power", Type.Event).delay = 1;
             DRoom.Sound(SoundItem.CollectSound);
             DRoom.Reaction(fan, "power", Type.PlaySound).soundItem = SoundItem.CollectSound;
             var stop = DRoom.Reaction(fan, "power", Type.StopSound);
@@ -38,16 +45,27 @@ public class InteractionReactionTests
             DRoom.Reaction(fan, "power", Type.Story);
         }, DRoom.Task("switch", ConditionEvent.Clicked, "power", "Switch"));
         UIManager.instance.showDialog.AddListener(dialogs.Add);
+        var clock = GameObject.Find("Clock").GetComponent<ReactionObject>();
+        int ticks = 0;
+        clock.reactionEvents[0].multiEvent.AddListener(() => ticks++);
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");     // a comma decimal separator
         Host.Tap("Switch");
+        clock.StopAllCoroutinesFunction();     // the clock's delayed event is called off, the others' delayed reactions still run
         Host.Run(0.5f);
+        System.Globalization.CultureInfo.CurrentCulture = culture;
         Assert.True(GameObject.Find("Bulb").activeSelf);
-        Assert.True(GameObject.Find("Fan").GetComponent<Animator>().GetBool("on"));
+        var fanAnimator = GameObject.Find("Fan").GetComponent<Animator>();
+        Assert.True(fanAnimator.GetBool("on"));
+        Assert.Equal(0.5f, fanAnimator.GetFloat("speed"));
+        Assert.Equal("power", fanAnimator.playingState);
         Assert.True(DRoom.Playing(SoundItem.CollectSound));
         Assert.True(InputManager.instance.UI_blocker.activeSelf);
         Assert.Contains(DialogIDs.TutorialDialog, dialogs);
         Host.Run(1f);
         Assert.False(DRoom.Playing(SoundItem.CollectSound));
         Assert.False(InputManager.instance.UI_blocker.activeSelf);
+        Assert.Equal(0, ticks);
     }
 
     [Fact]

@@ -96,6 +96,7 @@ public class ReactionObject : MonoBehaviour
     private string spineAnimationName;
     public List<ReactionEvent> reactionEvents;
     private List<Coroutine> spineAnimCoroutines = new List<Coroutine>();
+    private List<Coroutine> reactionCoroutines = new List<Coroutine>();
     private bool hasListeners = false;
     private int lastSoundPlayed = 0;
 
@@ -141,6 +142,9 @@ public class ReactionObject : MonoBehaviour
                         case ReactionType.Event:
                             MultiEvent(reactionEvents[i]);
                             break;
+                        case ReactionType.CustomAnimation:
+                            PlayCustomAnimation(reactionEvents[i]);
+                            break;
                         case ReactionType.PlaySound:
                             PlaySoundReactionEvent(reactionEvents[i]);
                             break;
@@ -170,7 +174,7 @@ public class ReactionObject : MonoBehaviour
 
     private void ToggleObject(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeToggleObject(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeToggleObject(reactionEvent)));
     }
 
     private IEnumerator InvokeToggleObject(ReactionEvent reactionEvent)
@@ -206,7 +210,7 @@ public class ReactionObject : MonoBehaviour
             return;
         }
 
-        ReactionController.instance.StartCoroutine(InvokeAnimationWithDelay(reactObj, animator));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAnimationWithDelay(reactObj, animator)));
     }
 
     IEnumerator InvokeAnimationWithDelay(ReactionEvent reactionEvent, Animator animator)
@@ -221,10 +225,10 @@ public class ReactionObject : MonoBehaviour
                 animator.SetBool(reactionEvent.parameterName, !animator.GetBool(reactionEvent.parameterName));
                 break;
             case AnimParameterType.Integer:
-                animator.SetInteger(reactionEvent.parameterName, Int32.Parse(reactionEvent.parameterValue));
+                animator.SetInteger(reactionEvent.parameterName, Int32.Parse(reactionEvent.parameterValue, System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case AnimParameterType.Float:
-                animator.SetFloat(reactionEvent.parameterName, float.Parse(reactionEvent.parameterValue));
+                animator.SetFloat(reactionEvent.parameterName, float.Parse(reactionEvent.parameterValue, System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case AnimParameterType.String:
                 animator.Play(reactionEvent.parameterName, -1, 0);
@@ -234,7 +238,7 @@ public class ReactionObject : MonoBehaviour
 
     private void MultiEvent(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeMultiEvent(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeMultiEvent(reactionEvent)));
     }
 
     IEnumerator InvokeMultiEvent(ReactionEvent reactionEvent)
@@ -246,7 +250,7 @@ public class ReactionObject : MonoBehaviour
     
     private void PlayCustomAnimation(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeCustomAnimation(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeCustomAnimation(reactionEvent)));
     }
 
     IEnumerator InvokeCustomAnimation(ReactionEvent reactionEvent)
@@ -264,12 +268,12 @@ public class ReactionObject : MonoBehaviour
 
     private void PlaySoundReactionEvent(ReactionEvent reactObj)
     {
-        ReactionController.instance.StartCoroutine(InvokeSoundWithDelay(reactObj));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeSoundWithDelay(reactObj)));
     }
 
     private void StopSound(ReactionEvent reactObj)
     {
-        ReactionController.instance.StartCoroutine(InvokeStopSoundWithDelay(reactObj));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeStopSoundWithDelay(reactObj)));
     }
 
     IEnumerator InvokeStopSoundWithDelay(ReactionEvent reactionEvent)
@@ -293,7 +297,7 @@ public class ReactionObject : MonoBehaviour
 
     private void SendMessageEvent(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeSendMessageEvent(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeSendMessageEvent(reactionEvent)));
     }
 
     IEnumerator InvokeSendMessageEvent(ReactionEvent reactionEvent)
@@ -307,7 +311,7 @@ public class ReactionObject : MonoBehaviour
 
     private void BlockClickEvent(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeBlockClickEvent(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeBlockClickEvent(reactionEvent)));
     }
 
     IEnumerator InvokeBlockClickEvent(ReactionEvent reactionEvent)
@@ -318,7 +322,7 @@ public class ReactionObject : MonoBehaviour
 
     private void BlockCloseZoomZone(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeBlockCloseZoomZone(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeBlockCloseZoomZone(reactionEvent)));
     }
 
     IEnumerator InvokeBlockCloseZoomZone(ReactionEvent reactionEvent)
@@ -329,7 +333,7 @@ public class ReactionObject : MonoBehaviour
 
     private void ShowStory(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeShowStory(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeShowStory(reactionEvent)));
     }
 
     IEnumerator InvokeShowStory(ReactionEvent reactionEvent)
@@ -343,6 +347,12 @@ public class ReactionObject : MonoBehaviour
     {
         Debug.Log("STOP COROUTINES!!!!");
         StopAllCoroutines();
+        // the reactions' coroutines run on the ReactionController, so this object's ones are stopped there
+        foreach (Coroutine reactionCoroutine in reactionCoroutines)
+        {
+            ReactionController.instance.StopCoroutine(reactionCoroutine);
+        }
+        reactionCoroutines.Clear();
     }
 
     private void PlaySpineAnimation(ReactionEvent reactObj)
@@ -369,7 +379,8 @@ public class ReactionObject : MonoBehaviour
         ClearNullCoroutines();
         
         var tempCor = ReactionController.instance.StartCoroutine(InvokeSpineAnimationWithDelay(reactObj));
-        ReactionController.instance.StartCoroutine(InvokeAddCoroutine(reactObj, tempCor));
+        reactionCoroutines.Add(tempCor);
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAddCoroutine(reactObj, tempCor)));
     }
 
     private void ClearNullCoroutines()
@@ -426,7 +437,7 @@ public class ReactionObject : MonoBehaviour
 
     private void CloseLastZoomZone(ReactionEvent reactionEvent)
     {
-        ReactionController.instance.StartCoroutine(InvokeCloseLastZoomZone(reactionEvent));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeCloseLastZoomZone(reactionEvent)));
     }
 
     IEnumerator InvokeCloseLastZoomZone(ReactionEvent reactionEvent)
