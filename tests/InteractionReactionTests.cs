@@ -168,14 +168,19 @@ public class InteractionReactionTests
             var detection = goal.AddComponent<BgCollisionDetection>();
             detection.onColideWith = "Ball";
             detection.collisionEnterEvents.Add(new CollisionEvent { specificObjects = new string[0], delayTime = 0.3f, collisionEvent = new UnityEngine.Events.UnityEvent() });
+            detection.collisionStayEvents.Add(new CollisionEvent { specificObjects = new string[0], collisionEvent = new UnityEngine.Events.UnityEvent() });
         });
-        int hits = 0;
+        int hits = 0, stays = 0;
         GameObject.Find("Goal").GetComponent<BgCollisionDetection>().collisionEnterEvents[0].collisionEvent.AddListener(() => hits++);
+        GameObject.Find("Goal").GetComponent<BgCollisionDetection>().collisionStayEvents[0].collisionEvent.AddListener(() => stays++);
         DRoom.Drag(new Vector2(-4, -2), new Vector2(2, -2));
+        Host.Frames(2);
+        Assert.Equal(0, stays);     // the stone's stay runs nothing either
         DRoom.Drag(new Vector2(-4, 2), new Vector2(2, 2));
         Assert.Equal(0, hits);
         Host.Run(0.5f);
         Assert.Equal(1, hits);
+        Assert.True(stays > 0);
     }
 
     [Fact]

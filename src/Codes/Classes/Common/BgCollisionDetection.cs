@@ -205,6 +205,15 @@ public class BgCollisionDetection : MonoBehaviour
 
     public void OnCollisionStay2D(Collision2D collision)
     {
+        if (collision.collider.name != onColideWith)
+        {
+            return;
+        }
+
+        if (singleCollision)
+        {
+            return;
+        }
 
         if (specificInteractions)
         {
@@ -240,6 +249,15 @@ public class BgCollisionDetection : MonoBehaviour
 
     public void OnTriggerStay2D(Collider2D collision)
     {
+        if (collision.name != onColideWith)
+        {
+            return;
+        }
+
+        if (singleCollision)
+        {
+            return;
+        }
 
         if (specificInteractions)
         {
@@ -266,6 +284,8 @@ public class BgCollisionDetection : MonoBehaviour
 
     IEnumerator CollisionEvents(CollisionEvent ce, Collision2D coll)
     {
+        // read before the delay: the collision may be reused or its object destroyed by then
+        string collName = coll.gameObject.name;
         yield return new WaitForSeconds(ce.delayTime);
 
         if (ce.specificObjects.Length > 0)
@@ -275,7 +295,7 @@ public class BgCollisionDetection : MonoBehaviour
             {
                 if (specificColliders != "")
                 {
-                    if (specificColliders == coll.gameObject.name)
+                    if (specificColliders == collName)
                     {
                         ce.collisionEvent.Invoke();
                         break;
@@ -296,6 +316,8 @@ public class BgCollisionDetection : MonoBehaviour
 
     IEnumerator TriggerEvents(CollisionEvent ce, Collider2D coll)
     {
+        // read before the delay: the collider's object may be destroyed by then
+        string collName = coll.gameObject.name;
         yield return new WaitForSeconds(ce.delayTime);
 
         if (ce.specificObjects.Length > 0)
@@ -305,7 +327,7 @@ public class BgCollisionDetection : MonoBehaviour
             {
                 if (specificColliders != "")
                 {
-                    if (specificColliders == coll.gameObject.name)
+                    if (specificColliders == collName)
                     {
                         ce.collisionEvent.Invoke();
                         break;
