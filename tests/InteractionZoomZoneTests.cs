@@ -52,6 +52,17 @@ public class InteractionZoomZoneTests
         Assert.False(AssetBar.instance.closeZoomZone.activeSelf);
         Assert.True(CameraMoveController.moveEnabled);
         Assert.Equal("open close", fades);
+
+        Host.Tap("Drawer");     // reopened while it is still closing, it keeps its sprites' own materials
+        Host.Run(0.5f);
+        Host.PressUI("closeZoomZone");
+        Host.Frames(2);
+        Host.Tap("Drawer");
+        Host.Run(0.5f);
+        Assert.True(zz.isSomethingOpened());
+        Host.PressUI("closeZoomZone");
+        Host.Run(0.5f);
+        Assert.NotSame(zz.defaultMaterial, picture.material);
     }
 
     [Fact]

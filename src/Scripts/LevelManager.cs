@@ -299,6 +299,7 @@ public class LevelManager : MonoBehaviour
 			Debug.Log("loading.. locations failed");
 			allLoaded = false;
 		}
+		else
 		for (int i = 0; i < locations.Result.Count; i++)
 		{
 			if (!instantiatedObjectNames.Contains(locations.Result[i].ToString()))

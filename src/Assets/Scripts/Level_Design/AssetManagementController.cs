@@ -181,11 +181,15 @@ public class AssetManagementController : MonoBehaviour
         {
             level.SetDownloadState(SingleLevel.DownloadState.Downloaded);
             Debug.Log("downloadSuccess");
+            Addressables.Release(handle);
+            Addressables.Release(downloadDependencies);
         }
         else
         {
             Debug.Log("downloadFailed");
             downloadFailed = true;
+            Addressables.Release(handle);
+            Addressables.Release(downloadDependencies);
             yield break;
         }
     }

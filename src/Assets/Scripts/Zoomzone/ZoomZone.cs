@@ -20,6 +20,11 @@ public class ZoomZone : MonoBehaviour
 
     public void Opened(Material zoomZoneMaterial)
     {
+        // reopened before its close animation ended: its sprites still hold the zoom material, so their own comes back first
+        foreach (KeyValuePair<SpriteRenderer, Material> original in originalMaterials)
+        {
+            original.Key.material = original.Value;
+        }
         originalMaterials.Clear();
         SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>(true);
         for (int i = 0; i < spriteRenderers.Length; i++)
