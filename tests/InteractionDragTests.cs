@@ -75,6 +75,27 @@ public class InteractionDragTests
     }
 
     [Fact]
+    public void Drop_TappingATargetThatIsCollectableToo_TheSelectedItemsDropBlocksTheCollect()
+    {
+        var task = Rooms.Task("fill", ConditionEvent.DroppedOn, "Key", "Basket");
+        var getBasket = Rooms.Task("getBasket", ConditionEvent.Collected, "Basket");
+        DRoom.Play(room =>
+        {
+            KeyAndLock(room);
+            var basket = Rooms.Interactable<CollectableObject>(room, "Basket", new Vector2(2, -2));
+            DRoom.Child(basket, "Graphics");
+            basket.gameObject.AddComponent<DropSpotObject>();
+            DRoom.Item(DRoom.Level, "Basket");
+        }, Rooms.Task("getKey", ConditionEvent.Collected, "Key"), task, getBasket);
+        Host.Tap("Key");
+        Host.Run(2f);
+        Host.TapUI("Key(Clone)");
+        Host.Tap("Basket");
+        Assert.True(DRoom.Done(task));
+        Assert.False(DRoom.Done(getBasket));
+    }
+
+    [Fact]
     public void Drop_ADroppableObjectRunsItsReactionsOnEnteringAndLeavingATarget()
     {
         var reactions = new System.Collections.Generic.List<string>();

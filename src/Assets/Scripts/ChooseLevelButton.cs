@@ -75,6 +75,7 @@ public class ChooseLevelButton : MonoBehaviour
         }
 
         gameObject.SetActive(true);
+        GetComponent<Button>().onClick.RemoveListener(ClickedOnLevel);
         GetComponent<Button>().onClick.AddListener(ClickedOnLevel);
     }
     private void SetState(int index)

@@ -98,12 +98,14 @@ public class LevelDoneDialog : MonoBehaviour
                 catSpineAnim.transform.parent.gameObject.SetActive(true);
                 wonAnimation.SetActive(true);
                 levelDoneTextMeshPro.gameObject.SetActive(true);
+                levelDoneTextMeshProWithoutAd.gameObject.SetActive(true);
                 levelSkippedTextMeshPro.gameObject.SetActive(false);
                 break;
             case LevelDoneState.NthTime:
                 catSpineAnim.transform.parent.gameObject.SetActive(true);
                 wonAnimation.SetActive(true);
                 levelDoneTextMeshPro.gameObject.SetActive(true);
+                levelDoneTextMeshProWithoutAd.gameObject.SetActive(true);
                 levelSkippedTextMeshPro.gameObject.SetActive(false);
                 break;
             default:

@@ -173,7 +173,7 @@ public class BgEventController : MonoBehaviour
             while (elapsed < eSys.events[i].delayTime)
             {
                 elapsed += Time.deltaTime;
-                if (eSys.obj != null && !eSys.obj.activeInHierarchy)
+                if (eSys.invokeWhileObjectIsActive && eSys.obj != null && !eSys.obj.activeInHierarchy)
                 {
                     yield break;
                 }

@@ -55,7 +55,7 @@ namespace Interfaces.Interactable
             InteractableObjectEvents.instance.interactableClicked.Invoke(this);
         }
 
-        private bool CheckDropClickConflict()
+        protected bool CheckDropClickConflict()
         {
             DropSpotObject dropSpot = GetComponent<DropSpotObject>();
 

@@ -23,6 +23,8 @@ namespace Interfaces.Interactable
 
         public override void InteractableClicked()
         {
+            if (CheckDropClickConflict())
+                return;
             base.InteractableClicked();
             InteractableObjectEvents.instance.interactableCollected.Invoke(this);
         }
@@ -73,7 +75,7 @@ namespace Interfaces.Interactable
                 sr.sortingLayerName = "UI";
             }
 
-            startPosition = transform.localPosition;
+            startPosition = transform.position;
             targetPosition = AssetBar.instance.GetPos(gameObject);
 
             var tmpInvnetoryObject = AssetBar.instance.GetAssetInAssetbar(gameObject).GetComponent<Inventory.InventoryObjectCollection>();
