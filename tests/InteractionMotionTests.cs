@@ -132,7 +132,7 @@ public class InteractionMotionTests
         }
         Assert.True(DRoom.Done(inTime));
         Assert.True(DRoom.Done(onMove));
-        Assert.Equal(1, stirs);     // once in its 0.6 s in the pot, a second apart at most
+        Assert.Equal(1, stirs);     // once in its 0.6 s in the pot: stays are at least a second apart
     }
 
     [Fact]
