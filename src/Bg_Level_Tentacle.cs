@@ -63,7 +63,7 @@ public class Bg_Level_Tentacle : MonoBehaviour
                 {
                     for (int i = 0; i < items.Length; i++)
                     {
-                        if (items[i].collectTaskCollection.isFinished == true)
+                        if (items[i].collectTaskCollection.isFinished == true && items[i].useTaskCollection.isFinished == false)
                         {
                             itemIndex = i;
                             break;
@@ -135,6 +135,10 @@ public class Bg_Level_Tentacle : MonoBehaviour
                                 }
                             }
                         }
+                    }
+                    else
+                    {
+                        itemIndex = -1;
                     }
                 }
             yield return null;

@@ -40,13 +40,13 @@ public class Bg_Spider : MonoBehaviour
 
     public void WinCheck()
     {
-        if (legsCutted == 8)
+        if (legsCutted == 8 && !legsOver)
         {
             legsOver = true;
             ReactionController.instance.InvokeReaction("leggsCutted");
             legsOverEvent.InvokeEvents();
         }
-        if (eyesClosed == 4)
+        if (eyesClosed == 4 && !eyesOver)
         {
             eyesOver = true;
             ReactionController.instance.InvokeReaction("eyesCutted");

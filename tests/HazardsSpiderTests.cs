@@ -50,6 +50,8 @@ public class HazardsSpiderTests
         game.spray = Tool(room, "spray", new Vector2(-6, 2)).gameObject;
         Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
+        int legsOver = 0;
+        ReactionController.instance.hint.AddListener((id, type) => { if (id == "leggsCutted") legsOver++; });
 
         DragWorld(new Vector2(-6, 0), new Vector2(5, 0));
         Assert.Equal(8, Bg_Spider.Instance.legsCutted);
@@ -58,6 +60,7 @@ public class HazardsSpiderTests
         DragWorld(new Vector2(-6, 2), new Vector2(3, 2));
         Assert.Equal(4, Bg_Spider.Instance.eyesClosed);
         Assert.True(Bg_Spider.Instance.eyes[3].GetComponent<Animator>().GetBool("spray"));
+        Assert.Equal(1, legsOver);
         Assert.False(task.isFinished);
         Host.Run(1.5f);
         Assert.True(Bg_Spider.Instance.spider.GetComponent<Animator>().GetBool("fallback"));
@@ -111,6 +114,11 @@ public class HazardsSpiderTests
         Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
         game = Object.FindObjectOfType<Bg_TvAndSpider>();
+        game.circle[0].neighbour = new[] { new Bg_TvAndSpider.Neighbour { neighbour = game.circle[1].circle.transform, neighbourRotation = 10 } };
+        game.circle[1].correctAngle = 200;
+        int eyesKnobCorrect = 0;
+        game.circle[1].onCorrect = new BgEventSystem { events = new[] { new BgEvent { eventToInvoke = new UnityEngine.Events.UnityEvent() } } };
+        game.circle[1].onCorrect.events[0].eventToInvoke.AddListener(() => eyesKnobCorrect++);
         int finished = 0;
         InteractableObjectEvents.instance.completeMinigame.AddListener(o => finished++);
 
@@ -127,6 +135,7 @@ public class HazardsSpiderTests
         Assert.True(game.spiderEyes[3].GetBool("spray"));
         Assert.True(game.spiderLegs[7].GetBool("cut"));
         Assert.Equal(0f, game.circle[0].currentAngle);
+        Assert.Equal(1, eyesKnobCorrect);
         Assert.True(game.spider.GetBool("fallback"));
         Assert.True(task.isFinished);
         Assert.Equal(1, finished);

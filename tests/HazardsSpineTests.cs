@@ -128,6 +128,17 @@ public class HazardsSpineTests
         actions.EnableSlotThatWasPermanentlyDisabled("hat");
         actions.EnableAll();
         Assert.Equal("hat", hat.Attachment.Name);
+        Assert.Equal(1f, hat.A);
+
+        var ui = new GameObject("ParrotUI");
+        ui.SetActive(false);
+        var graphic = ui.AddComponent<SkeletonGraphic>();
+        graphic.skeletonDataAsset = parrot.skeletonDataAsset;
+        ui.SetActive(true);
+        EP.Utils.SpineHelper.EP_SetAnimationAtPercent(graphic, new EP.Utils.SpineHelper.SpineAnimation { animation = "fly" }, 0.5f);
+        Assert.Equal(0.25f, graphic.AnimationState.GetCurrent(0).TrackTime);
+        BgSpineHelper.BG_SetAnimationAtPercent(graphic, new BgSpineHelper.SpineAnimation { animation = "land" }, 0.5f);
+        Assert.Equal(0.25f, graphic.AnimationState.GetCurrent(0).TrackTime);
     }
 
     [Fact]

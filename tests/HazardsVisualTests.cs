@@ -60,6 +60,12 @@ public class HazardsVisualTests
         waver.usePosProp = waver.positionX = true;
         waver.positionOffset = new Vector2(1, 0);
         waver.onEnable = Reaction("waverOn");
+        var dial = Child<UnityEngine.UI.Image>(room, "Dial", new Vector2(0, -3)).gameObject.AddComponent<BGWaver>();
+        dial.playOnStart = false;
+        dial.rotateFullCircle = dial.alpha = true;
+        dial.addAngle = 2;
+        dial.usePosProp = dial.positionY = dial.randomPosition = true;
+        dial.minMaxPosY = new Vector2(1, 1);
         var gear = Rooms.Interactable<BgTransform>(room, "Gear", new Vector2(3, 0));
         gear.playOnStart = gear.rotateToDegree = gear.scaleTo = gear.moveFor = true;
         gear.rotateToDegreeDegree = 90;
@@ -76,7 +82,8 @@ public class HazardsVisualTests
         ReactionController.instance.hint.AddListener((id, type) => reactions.Add(id));
         Rooms.Register(scene.levels[0], room);
         Rooms.Play(scene);
-        waver = Object.FindObjectOfType<BGWaver>();
+        waver = GameObject.Find("Waver").GetComponent<BGWaver>();
+        dial = GameObject.Find("Dial").GetComponent<BGWaver>();
         gear = GameObject.Find("Gear").GetComponent<BgTransform>();
         lever = GameObject.Find("Lever").GetComponent<BgTransform>();
         Host.Run(1f);
@@ -84,6 +91,8 @@ public class HazardsVisualTests
         Assert.Equal(90f, gear.transform.localEulerAngles.z, 1);
         Assert.Equal(2f, gear.transform.localScale.x, 2);
         Assert.Equal(1f, gear.transform.localPosition.y, 2);
+        gear.RotateObjectToAngle(45);
+        Assert.Equal(45f, gear.transform.localEulerAngles.z, 1);
 
         waver.Play();
         Host.Run(1f);
@@ -95,15 +104,49 @@ public class HazardsVisualTests
         Assert.Equal(1f, waver.transform.localScale.x, 1);
         Assert.Equal(330f, waver.transform.localEulerAngles.z, 0);
         Assert.Equal(1f, waver.GetComponent<SpriteRenderer>().color.a, 1);
+        waver.pause = 0.5f;
+        Host.Run(1.1f);
         waver.ResetWaver();
         Host.Run(0.5f);
         Assert.Equal(Quaternion.identity, waver.transform.localRotation);
         Assert.Equal(new Vector3(0, 3, 0), waver.transform.localPosition);
+        Host.Run(0.5f);
+        Assert.Equal(Quaternion.identity, waver.transform.localRotation);
+        waver.pause = 0;
+        waver.Play();
+        waver.UpdateRotate(30, 0.5f, 5);
+        Host.Run(1f);
+        Assert.InRange(waver.transform.localEulerAngles.z, 320f, 345f);
+
+        dial.Play();
+        dial.Play();
+        float z = dial.transform.localEulerAngles.z;
+        Host.Frame();
+        Assert.Equal(z + 2, dial.transform.localEulerAngles.z, 1);
+        Host.Run(2.5f);
+        dial.ResetWaver();
+        Host.Run(0.5f);
+        Assert.Equal(Quaternion.identity, dial.transform.localRotation);
+        Assert.Equal(new Vector3(0, -3, 0), dial.transform.localPosition);
+        Assert.Equal(1f, dial.GetComponent<UnityEngine.UI.Image>().color.a);
+        dial.RotateOnce(360);
+        Host.Run(0.5f);
+        Assert.InRange(dial.transform.localEulerAngles.z, 170f, 190f);
+        Host.Run(0.6f);
+        dial.SetFullCircleRotation(7.3f);
+        Host.Frame();
+        dial.StopFullRotateAt(90);
+        Host.Run(2f);
+        Assert.Equal(90f, dial.transform.localEulerAngles.z, 1);
 
         var from = Camera.main.WorldToScreenPoint(new Vector3(-3, 0));
         var to = Camera.main.WorldToScreenPoint(new Vector3(4, 2));
         Host.Drag(from.x, from.y, to.x, to.y);
         Assert.Equal(new Vector3(-1, 0, 0), lever.transform.position);
+        gear.rotateFullCircle = gear.rotateFullCircleDontStop = true;
+        gear.RotateFullCircle();
+        Host.Frame();
+        Assert.Equal(45f, gear.transform.localEulerAngles.z, 1);
     }
 
     [Fact]

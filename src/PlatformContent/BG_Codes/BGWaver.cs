@@ -187,6 +187,8 @@ public class BGWaver : MonoBehaviour
         {
             rotateFullCircle = value;
 
+            if (fullCircleRotation != null)
+                StopCoroutine(fullCircleRotation);
             if (rotateFullCircle)
                 fullCircleRotation = StartCoroutine(CircleRotationCo());
         }
@@ -199,6 +201,10 @@ public class BGWaver : MonoBehaviour
         if(spriteRenderer)
         {
             originalColor      = spriteRenderer.color;
+        }
+        else if (GetComponent<Image>())
+        {
+            originalColor      = GetComponent<Image>().color;
         }
         originalRotation    = transform.localRotation;
         originalPos         = transform.localPosition;
@@ -225,6 +231,10 @@ public class BGWaver : MonoBehaviour
             if(spriteRenderer)
             {
                 spriteRenderer.color = originalColor;
+            }
+            else if (GetComponent<Image>())
+            {
+                GetComponent<Image>().color = originalColor;
             }
         }
 
@@ -308,6 +318,10 @@ public class BGWaver : MonoBehaviour
             {
                 spriteRenderer.color = originalColor;
             }
+            else if (GetComponent<Image>())
+            {
+                GetComponent<Image>().color = originalColor;
+            }
         }
 
         if (useScaleProp)
@@ -318,6 +332,8 @@ public class BGWaver : MonoBehaviour
 
     public void Play()
     {
+        reset = false;
+        Stop();
         if (scaleX || scaleY)
         {
             SetScale();
@@ -373,6 +389,11 @@ public class BGWaver : MonoBehaviour
             DG.Tweening.TweenExtensions.Kill(rotateTweener);
             rotateTweener = null;
         }
+        if (fullCircleRotation != null)
+        {
+            StopCoroutine(fullCircleRotation);
+            fullCircleRotation = null;
+        }
     }
 
     // ROTATE OVERRIDES
@@ -405,12 +426,12 @@ public class BGWaver : MonoBehaviour
         float elapsed = 0f;
         float rotTime = Mathf.Abs(360 / angle);
         Quaternion startRot = transform.localRotation;
-        Quaternion endRot = startRot * Quaternion.Euler(0f, 0f, angle > 0 ? 360 : -360);
+        float endAngle = angle > 0 ? 360 : -360;
 
         while (elapsed < rotTime)
         {
             elapsed += Time.deltaTime;
-            transform.localRotation = Quaternion.Lerp(startRot, endRot, elapsed / rotTime);
+            transform.localRotation = startRot * Quaternion.Euler(0f, 0f, Mathf.Lerp(0f, endAngle, elapsed / rotTime));
             yield return null;
         }
     }
@@ -441,13 +462,14 @@ public class BGWaver : MonoBehaviour
             zRot += 360f;
         }
 
-        while (zRot != degree)
+        while (Mathf.Abs(Mathf.DeltaAngle(zRot, degree)) > Mathf.Abs(addAngle))
         {
             zRot = (zRot + addAngle) % 360;
 
             transform.rotation = Quaternion.Euler(0f, 0f, zRot);
             yield return null;
         }
+        transform.rotation = Quaternion.Euler(0f, 0f, degree);
     }
 
     IEnumerator CircleRotationCo(bool useAddAngle = true, float newAngle = 0f)
@@ -468,7 +490,7 @@ public class BGWaver : MonoBehaviour
         rotateUpdatedPeriod = newSpeed * (1- rotateTweener.ElapsedPercentage());
 
         rotateReturnCount = returnSwingCount;
-        rotateReturnPeriod = Mathf.Abs(period - rotateUpdatedValue) / rotateReturnCount;
+        rotateReturnPeriod = Mathf.Abs(period - newSpeed) / rotateReturnCount;
         rotateReturnValue = Mathf.Abs(angleOffset - rotateUpdatedValue) / rotateReturnCount;
         rotateFalling = true;
 
@@ -583,7 +605,7 @@ public class BGWaver : MonoBehaviour
 
             rotateCall.eventToInvoke.AddListener(() =>
             {
-                SetRotate();
+                if (rotateTweener != null) SetRotate();
             });
 
             BgEventController.Instance.InvokeEvents(rotateCall);
@@ -709,7 +731,8 @@ public class BGWaver : MonoBehaviour
 
         if(!randomPosition) return;
         
-        positionIn = transform.DOLocalMove(originalPos + new Vector3(Random.Range(minMaxPosX.x, minMaxPosX.y), Random.Range(minMaxPosY.x, minMaxPosY.y)), period);
+        DG.Tweening.TweenExtensions.Kill(positionSequence);
+        SetPosition();
     }
 
     void SetAlpha()

@@ -270,7 +270,7 @@ namespace EP.Utils
 			EP_FreezeGraphic(graph, freeze);
 			
 			TrackEntry e = graph.AnimationState.SetAnimation(0, animation.animation, animation.loop);
-			e.TrackTime = e.TrackEnd * percent;
+			e.TrackTime = e.AnimationEnd * percent;
 
 			graph.Update(0f);
 		}

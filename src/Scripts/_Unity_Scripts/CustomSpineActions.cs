@@ -93,6 +93,7 @@ public class CustomSpineActions : MonoBehaviour
             if (editParts[i] == nameOfSlot)
             {
                 mySkeletonAnimation.skeleton.FindSlot(editParts[i]).Attachment = attachments[i];
+                mySkeletonAnimation.skeleton.FindSlot(editParts[i]).A = 1;
                 return;
             }
         }
@@ -107,6 +108,7 @@ public class CustomSpineActions : MonoBehaviour
                 continue;
 
             mySkeletonAnimation.skeleton.FindSlot(editParts[i]).Attachment = attachments[i];
+            mySkeletonAnimation.skeleton.FindSlot(editParts[i]).A = 1;
         }
     }
 

@@ -268,7 +268,7 @@ public class BgSpriteFader : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
 
-            if (disableAfterFadeOut == true) gameObject.SetActive(false);
+            if (disableAfterFadeOut == true) { currentState = State.Idle; gameObject.SetActive(false); }
         }
         currentState = State.Idle;
     }

@@ -98,13 +98,13 @@ public class BgGhostTrouble : MonoBehaviour
             newGhost.GetComponent<BgGhostTrouble>().ghost.GetComponent<SkeletonGraphic>().AnimationState.
                     SetAnimation(0, "ghost_idle_angry_click", false);
 
-            StartCoroutine(GhostAnim());
+            StartCoroutine(GhostAnim(newGhost));
 
         }
 
     }
 
-    IEnumerator GhostAnim()
+    IEnumerator GhostAnim(GameObject newGhost)
     {
         yield return new WaitForSeconds(1.2f);
         ghost.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, "ghost_idle_angry", true);

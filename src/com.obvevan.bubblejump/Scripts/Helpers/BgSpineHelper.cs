@@ -296,7 +296,7 @@ namespace SELDELOR.Utils
 
             TrackEntry entry = graph.AnimationState.SetAnimation(0, animation.animation, animation.loop);
 
-            entry.TrackTime = entry.TrackEnd * percent;
+            entry.TrackTime = entry.AnimationEnd * percent;
 
             graph.Update(0.0f);
         }

@@ -290,6 +290,10 @@ public class BgTransform : Interfaces.Interactable.InteractableObject
         Quaternion startRotation = transform.localRotation; // Start rotation
         int rotatedTime = 0;
         float halfTime = rotateFullCircleTime / 2;
+        if (rotateFullCircleTime <= 0)
+        {
+            yield break; // Full turns end where they start, so there is nothing to show if time is less than or equal to 0
+        }
         while (rotateFullCircleDontStop || rotatedTime < numberOfRotations) // Repeat while dontStop flag is set or rotations remain
         {
             float elapsed = 0f; // Elapsed time
@@ -528,6 +532,6 @@ public class BgTransform : Interfaces.Interactable.InteractableObject
 
     public void RotateObjectToAngle(float angle)
     {
-        transform.localRotation = new Quaternion(transform.localRotation.x, transform.localRotation.y, angle, transform.localRotation.w);
+        transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, angle);
     }
 }
