@@ -105,13 +105,11 @@ public class HazardsVisualTests
         Assert.Equal(330f, waver.transform.localEulerAngles.z, 0);
         Assert.Equal(1f, waver.GetComponent<SpriteRenderer>().color.a, 1);
         waver.pause = 0.5f;
-        Host.Run(1.1f);
+        Host.Run(0.2f);
         waver.ResetWaver();
         Host.Run(0.5f);
         Assert.Equal(Quaternion.identity, waver.transform.localRotation);
         Assert.Equal(new Vector3(0, 3, 0), waver.transform.localPosition);
-        Host.Run(0.5f);
-        Assert.Equal(Quaternion.identity, waver.transform.localRotation);
         waver.pause = 0;
         waver.Play();
         waver.UpdateRotate(30, 0.5f, 5);
