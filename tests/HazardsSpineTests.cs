@@ -139,6 +139,10 @@ public class HazardsSpineTests
         Assert.Equal(0.25f, graphic.AnimationState.GetCurrent(0).TrackTime);
         BgSpineHelper.BG_SetAnimationAtPercent(graphic, new BgSpineHelper.SpineAnimation { animation = "land" }, 0.5f);
         Assert.Equal(0.25f, graphic.AnimationState.GetCurrent(0).TrackTime);
+        EP.Utils.SpineHelper.EP_SkipToLastFrameSpine(graphic);
+        Assert.Equal(0.495f, graphic.AnimationState.GetCurrent(0).TrackTime, 3);
+        BgSpineHelper.BG_SkipToLastFrameSpine(graphic);
+        Assert.Equal(0.495f, graphic.AnimationState.GetCurrent(0).TrackTime, 3);
     }
 
     [Fact]

@@ -306,7 +306,7 @@ namespace EP.Utils
 
 		public static void EP_SkipToLastFrameSpine(SkeletonGraphic spine)
 		{
-			spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).TrackEnd * 0.99f;
+			spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).AnimationEnd * 0.99f;
 			spine.Update(0f);
 		}
     }

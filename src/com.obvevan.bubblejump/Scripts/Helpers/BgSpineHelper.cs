@@ -327,7 +327,7 @@ namespace SELDELOR.Utils
 
         public static void BG_SkipToLastFrameSpine(SkeletonGraphic spine)
         {
-            spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).TrackEnd * 0.99f;
+            spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).AnimationEnd * 0.99f;
             spine.Update(0.0f);
         }
     }
