@@ -270,7 +270,7 @@ namespace EP.Utils
 			EP_FreezeGraphic(graph, freeze);
 			
 			TrackEntry e = graph.AnimationState.SetAnimation(0, animation.animation, animation.loop);
-			e.TrackTime = e.TrackEnd * percent;
+			e.TrackTime = e.AnimationEnd * percent;
 
 			graph.Update(0f);
 		}
@@ -306,7 +306,7 @@ namespace EP.Utils
 
 		public static void EP_SkipToLastFrameSpine(SkeletonGraphic spine)
 		{
-			spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).TrackEnd * 0.99f;
+			spine.AnimationState.GetCurrent(0).TrackTime = spine.AnimationState.GetCurrent(0).AnimationEnd * 0.99f;
 			spine.Update(0f);
 		}
     }
