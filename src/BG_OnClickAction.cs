@@ -9,7 +9,7 @@ public class BG_OnClickAction : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        if (hitObject.transform.gameObject == gameObject.transform.gameObject)
+        if (hitObject && hitObject.transform.gameObject == gameObject.transform.gameObject)
         {
             Debug.Log("Hit Object: " + hitObject.transform.gameObject.name);
             eventToInvoke.Invoke();

@@ -74,6 +74,14 @@ public class MinigameRig
         AssertNoException();
     }
 
+    // Where the room's art is narrower than the screen, CameraMoveController centres the camera on it, and a press beside
+    // the art hits no collider.
+    public static void ClickBesideTheArt()
+    {
+        UnityEngine.Object.FindObjectOfType<Background>().GetComponent<BoxCollider2D>().size = new Vector2(16f, 10.8f);
+        Host.Click(10, 540);
+    }
+
     // After the level loads, the room's objects are the copies made from the registered room.
     public GameObject Find(string pieceName) => pieces.GetComponentsInChildren<Transform>(true).First(t => t.name == pieceName).gameObject;
 

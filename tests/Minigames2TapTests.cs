@@ -217,6 +217,8 @@ public class Minigames2TapTests
         }
         Open(root);
 
+        MinigameRig.ClickBesideTheArt();
+        NoErrors();
         TapEach(0.1f, mg.bones[0].boneStart, mg.bones[0].boneStart);
         Host.Run(1.5f);
         Assert.True(mg.bones[0].bonePlaced.activeSelf);

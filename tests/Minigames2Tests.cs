@@ -67,6 +67,7 @@ public class Minigames2Tests
             mg.flies.Add(new Bg_Flies_mg.Fly { fly = fly, spotType = (Bg_Flies_mg.Spot)i });
         }
         SceneBuilder.Set(mg, "spots", spots);
+        root.position = new Vector3(1, 0);
         Open(root);
 
         Drag(mg.flies[0].fly, spots[1].spot.transform.position);

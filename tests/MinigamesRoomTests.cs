@@ -343,6 +343,8 @@ public class MinigamesRoomTests
         });
         rig.Find("Needle").GetComponent<BG_OnClickAction>().eventToInvoke.AddListener(((Bg_VoodooDoll)rig.game).NeedlePicked);
         rig.Open();
+        MinigameRig.ClickBesideTheArt();
+        rig.AssertNoException();
         Taps("Needle", "Doll");
         Host.Run(3f);
         Assert.False(rig.Find("Needle").GetComponent<Collider2D>().enabled);

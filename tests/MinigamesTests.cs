@@ -43,6 +43,8 @@ public class MinigamesTests
     {
         var rig = Keypad(keypad, number);
         rig.Open();
+        MinigameRig.ClickBesideTheArt();
+        rig.AssertNoException();
         Taps("Reel0", 2);
         rig.AssertNotWon();
         // a drag down by almost two digits settles the reel on the nearest digit
@@ -112,9 +114,21 @@ public class MinigamesTests
             string next = hand == rig.Find("Left").transform.position ? "Left" : "Right";
             Assert.False(rig.Find(next == "Left" ? "Right" : "Left").GetComponent<Collider2D>().enabled);
             Assert.Equal("LLRLRRRLLR"[i], next[0]);
+            if (i == 3)
+            {
+                // a press beside the art shows the same next button again
+                MinigameRig.ClickBesideTheArt();
+                rig.AssertNoException();
+                Host.Run(1f);
+                Assert.Equal(rig.Find(next).transform.position, HintHandController.instance.transform.position);
+            }
             Host.Tap(next);
         }
         rig.AssertWon();
+        // closing the zone leaves no handler of the hint on the press event
+        Host.PressUI("ExitZoomZoneButton");
+        Host.Run(1f);
+        Assert.Null(MiniGameInputController.pressedEvent);
     }
 
     static MinigameRig MailBox(bool hint = false) => new MinigameRig("MailBox", typeof(MailBox2_5), rig =>
@@ -140,6 +154,8 @@ public class MinigamesTests
         foreach (char c in "RLLRLRRRLL") Host.Tap(c == 'L' ? "Left" : "Right");
         rig.AssertNotWon();
         Assert.True(rig.Find("Normal").activeSelf);
+        MinigameRig.ClickBesideTheArt();
+        rig.AssertNotWon();
         Host.Tap("Right");
         rig.AssertWon();
     }
@@ -210,6 +226,8 @@ public class MinigamesTests
         Host.Run(0.5f);
         Assert.Equal(2, rig.Find("Dial0").GetComponent<RoundButton2_5>().currentValue);
         Taps("Dial1", 8, 0.4f);
+        rig.AssertNotWon();
+        MinigameRig.ClickBesideTheArt();
         rig.AssertNotWon();
         Taps("Dial1", 1, 0.4f);
         rig.AssertWon();

@@ -82,6 +82,7 @@ public class Room_11_05_keypadNumbers : MonoBehaviour
         if(Mathf.Abs(yDiff) > .1f && clickEnabled) {
             StopCoroutine("AnimateClick");
             tempCor = null;
+            counter = 0;
             clickEnabled = false;
         }
 

@@ -126,7 +126,10 @@ public class MG_pairs : MiniGameInputController
     public IEnumerator DeselectSecond(GameObject deselectObj)
     {
         yield return new WaitForSeconds(0.4f);
-        deselectObj.gameObject.transform.GetChild(0).gameObject.SetActive(false);
+        if (deselectObj != firstClicked && deselectObj != secondClicked)
+        {
+            deselectObj.gameObject.transform.GetChild(0).gameObject.SetActive(false);
+        }
     }
 
     void Remove() //da ih ukloni iz liste nakon sto su tacni, pokrene animaciju za unistavanje i da onda proveri da li je igrac pobjedio

@@ -46,7 +46,7 @@ public class Keypad_Room_02_01 : MiniGameInputController
     public override void Pressed(Vector3 position, RaycastHit2D hitObject)
     {
         base.Pressed(position, hitObject);
-        if (finished)
+        if (finished || !hitObject)
         {
             return;
         }

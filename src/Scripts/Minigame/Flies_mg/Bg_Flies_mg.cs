@@ -197,7 +197,7 @@ public class Bg_Flies_mg : MiniGameInputController
 
 		flies[selectedIndex].fly.GetComponent<Collider2D>().enabled = false;
 
-		flies[selectedIndex].fly.transform.DOMove(flies[selectedIndex].startPosition, 1).SetEase(Ease.Linear);
+		flies[selectedIndex].fly.transform.DOLocalMove(flies[selectedIndex].startPosition, 1).SetEase(Ease.Linear);
 
 		yield return new WaitForSeconds(1.1f);
 

@@ -15,6 +15,7 @@ public abstract class MiniGameInputController : MonoBehaviour
 
     public virtual void OnDisable()
     {
+        pressedEvent -= Test;
         InputManager.instance.miniGameInputControllers.Remove(this);
     }
 

@@ -78,6 +78,7 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
         {
             StopCoroutine("AnimateClick");
             tempCor = null;
+            counter = 0;
             clickEnabled = false;
         }
 

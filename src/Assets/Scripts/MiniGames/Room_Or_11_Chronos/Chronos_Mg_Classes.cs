@@ -20,7 +20,7 @@ public class Mg_Bones : MiniGameInputController
         base.Pressed(position, hitObject);
         for (int i = 0; i < bones.Count; i++)
         {
-            if (hitObject.transform.name == bones[i].boneStart.transform.name && bones[i].done == false)
+            if (hitObject && hitObject.transform.name == bones[i].boneStart.transform.name && bones[i].done == false)
             {
                 if (zoom)
                 {
@@ -56,7 +56,7 @@ public class Mg_Bones : MiniGameInputController
       bonesCollected = 0;
       for (int i = 0; i < bones.Count; i++)
       {
-          if (bones[i].done)
+          if (bones[i].done && !bones[i].boneStart.activeSelf)
           {
               bonesCollected+=1;
           }

@@ -76,6 +76,7 @@ public class KeypadNumbers_Room_02_01 : MonoBehaviour
         {
             StopCoroutine("AnimateClick");
             tempCor = null;
+            counter = 0;
             clickEnabled = false;
         }
         

@@ -77,6 +77,7 @@ public class KeypadNumbers_Room_02_02 : MonoBehaviour
         {
             StopCoroutine("AnimateClick");
             tempCor = null;
+            counter = 0;
             clickEnabled = false;
         }
         

@@ -123,6 +123,7 @@ public class MinigameObject : InteractableObject
 
     public void KeypadButtonHintsFun()
     {
+        MiniGameInputController.pressedEvent -= KeypadWithButtonsHint;
         MiniGameInputController.pressedEvent += KeypadWithButtonsHint;        
         lateKeypadButtonHintsFun = LateKeypadButtonHintsFun();
         StartCoroutine(lateKeypadButtonHintsFun);
@@ -160,7 +161,7 @@ public class MinigameObject : InteractableObject
         
         for (int i = 0; i < keypadButtons.hintButtons.Count; i++)
         {
-            if (hit.transform.gameObject.name == keypadButtons.hintButtons[i].hintButton.gameObject.name)
+            if (hit && hit.transform.gameObject.name == keypadButtons.hintButtons[i].hintButton.gameObject.name)
             {
                 if (!keypadButtons.hintButtons[i].isClicked)
                 {

@@ -44,7 +44,7 @@ public class Room_11_05_Keypad : MiniGameInputController
     public override void Pressed(Vector3 position, RaycastHit2D hitObject)
     {
         base.Pressed(position, hitObject);
-        if (finished)
+        if (finished || !hitObject)
         {
             return;
         }

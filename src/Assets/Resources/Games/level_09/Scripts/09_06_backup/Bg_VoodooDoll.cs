@@ -40,7 +40,7 @@ public class Bg_VoodooDoll : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        if (needlePicked)
+        if (needlePicked || !hitObject)
             return;
 
         if (clickDoll.transform.name == hitObject.transform.name && handDown)

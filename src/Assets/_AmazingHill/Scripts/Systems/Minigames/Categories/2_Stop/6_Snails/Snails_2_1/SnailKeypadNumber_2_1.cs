@@ -79,6 +79,7 @@ public class SnailKeypadNumber_2_1 : MonoBehaviour
             {
                 StopCoroutine("AnimateClick");
                 tempCor = null;
+                counter = 0;
                 clickEnabled = false;
             }
         }

@@ -45,7 +45,7 @@ public class SnailKeypad_2_1 : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        if (finished == true)
+        if (finished == true || !hitObject)
             return;
 
         keypadNumber = hitObject.transform.GetComponent<SnailKeypadNumber_2_1>();

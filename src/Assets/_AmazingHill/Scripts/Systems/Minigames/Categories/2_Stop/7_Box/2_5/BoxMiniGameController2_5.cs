@@ -18,7 +18,7 @@ public class BoxMiniGameController2_5 : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        tempBlock = hitObject.transform.GetComponent<RoundButton2_5>();
+        tempBlock = hitObject ? hitObject.transform.GetComponent<RoundButton2_5>() : null;
 
         if (tempBlock != null)
         {

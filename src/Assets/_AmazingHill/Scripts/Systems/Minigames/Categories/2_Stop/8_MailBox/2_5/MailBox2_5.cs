@@ -13,7 +13,7 @@ public class MailBox2_5 : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        tempBlock = hitObject.transform.GetComponent<Button2_5>();
+        tempBlock = hitObject ? hitObject.transform.GetComponent<Button2_5>() : null;
 
         if (tempBlock != null)
         {
