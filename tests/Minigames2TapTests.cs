@@ -204,15 +204,15 @@ public class Minigames2TapTests
     }
 
     [Fact]
-    public void Bones_ATappedBoneFliesToItsSlotOnceAllPlacedWin()
+    public void Bones_ATappedBoneFliesToItsSlotOnceAllPlacedNotBeforeWin()
     {
         var root = Root();
         var mg = root.gameObject.AddComponent<Mg_Bones>();
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
-            var bone = Piece(root, "Bone" + i, 4 * i - 2, -2);
+            var bone = Piece(root, "Bone" + i, 3 * i - 3, -2);
             bone.AddComponent<SpriteRenderer>();
-            mg.bones.Add(new Mg_Bones.Bones { boneStart = bone, boneEnd = Piece(root, "Slot" + i, 4 * i - 2, 2, 0), bonePlaced = Piece(root, "Placed" + i, 4 * i - 2, 2, 0) });
+            mg.bones.Add(new Mg_Bones.Bones { boneStart = bone, boneEnd = Piece(root, "Slot" + i, 3 * i - 3, 2, 0), bonePlaced = Piece(root, "Placed" + i, 3 * i - 3, 2, 0) });
             mg.bones[i].bonePlaced.SetActive(false);
         }
         Open(root);
@@ -223,7 +223,12 @@ public class Minigames2TapTests
         Host.Run(1.5f);
         Assert.True(mg.bones[0].bonePlaced.activeSelf);
         Assert.False(mg.bones[0].boneStart.activeSelf || Finished);
-        TapEach(1.6f, mg.bones[1].boneStart);
+        // a bone placed while the last one still flies is no win yet
+        TapEach(0.3f, mg.bones[1].boneStart, mg.bones[2].boneStart);
+        Host.Run(1f);
+        Assert.True(mg.bones[1].bonePlaced.activeSelf);
+        Assert.False(Finished);
+        Host.Run(0.3f);
         Won();
     }
 

@@ -120,7 +120,12 @@ public class Bg_Flies_mg : MiniGameInputController
 		{
 			if (flies[i].fly.transform.name == hitObject.transform.name)
 			{
-				StopCoroutine(HintCorutine(hintIndex));
+				if (hintCor != null)
+				{
+					StopCoroutine(hintCor);
+					flies[hintIndex].hintFly.SetActive(false);
+					flies[hintIndex].hintNet.SetActive(false);
+				}
 
 				flies[i].fly.GetComponent<Animator>().enabled = false;
 
@@ -248,7 +253,7 @@ public class Bg_Flies_mg : MiniGameInputController
 			if (flies[i].done==false)
 			{
 				hintIndex = i;
-				StartCoroutine(HintCorutine(hintIndex));
+				hintCor = StartCoroutine(HintCorutine(hintIndex));
 
 				return;
 			}
@@ -256,6 +261,7 @@ public class Bg_Flies_mg : MiniGameInputController
     }
 
 	int hintIndex;
+	Coroutine hintCor;
 	IEnumerator HintCorutine(int index)
     {
 		HintManager.instance.MgSpendHint();
