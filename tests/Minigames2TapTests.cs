@@ -67,7 +67,7 @@ public class Minigames2TapTests
     [InlineData(typeof(BgMinigamePairs), true)]
     [InlineData(typeof(MG_pairs), false)]
     [InlineData(typeof(MG_pairs), true)]
-    public void MatchPairs_AWrongPairIsLetGoMatchedPairsGoAllGoneWinsOrTheSkipFinishes(Type type, bool skip)
+    public void MatchPairs_AWrongPairIsLetGoAPartTakenAgainKeepsItsMarkMatchedPairsGoAllGoneWinsOrTheSkipFinishes(Type type, bool skip)
     {
         var root = Root();
         dynamic mg = root.gameObject.AddComponent(type);
@@ -87,6 +87,11 @@ public class Minigames2TapTests
         Host.Run(0.5f);
         Assert.False(first[0].transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal(2, mg.firstPairs.Count);
+        // a part let go and taken again at once keeps its mark
+        TapEach(0.3f, second[1], second[1], second[1]);
+        Host.Run(0.3f);
+        Assert.True(second[1].transform.GetChild(0).gameObject.activeSelf);
+        TapEach(0.5f, second[1]);
         TapEach(0.3f, first[0], second[0]);
         Host.Run(0.5f);
         Assert.Equal(Vector3.forward, first[0].transform.localScale);

@@ -135,7 +135,7 @@ public class MinigamesTests
             Host.Tap(next);
         }
         rig.AssertWon();
-        // closing the zone leaves no handler of the hint on the press event
+        // closing the zone leaves no handler of the hint nor of the disabled minigame on the press event
         Host.PressUI("ExitZoomZoneButton");
         Host.Run(1f);
         Assert.Null(MiniGameInputController.pressedEvent);

@@ -110,7 +110,9 @@ public class BgMinigamePairs : MiniGameInputController
     }
     public IEnumerator DeselectSecond(GameObject deselectObj){
         yield return new WaitForSeconds(0.4f);
-        deselectObj.gameObject.transform.GetChild(0).gameObject.SetActive(false);
+        if(deselectObj != firstClicked && deselectObj != secondClicked){
+            deselectObj.gameObject.transform.GetChild(0).gameObject.SetActive(false);
+        }
     }
     private void Remove()
     {
