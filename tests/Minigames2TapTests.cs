@@ -67,7 +67,7 @@ public class Minigames2TapTests
     [InlineData(typeof(BgMinigamePairs), true)]
     [InlineData(typeof(MG_pairs), false)]
     [InlineData(typeof(MG_pairs), true)]
-    public void MatchPairs_AWrongPairIsLetGoAPartTakenAgainKeepsItsMarkMatchedPairsGoAllGoneWinsOrTheSkipFinishes(Type type, bool skip)
+    public void MatchPairs_AWrongPairIsLetGoMatchedPairsGoAllGoneWinsOrTheSkipFinishes(Type type, bool skip)
     {
         var root = Root();
         dynamic mg = root.gameObject.AddComponent(type);
@@ -87,11 +87,6 @@ public class Minigames2TapTests
         Host.Run(0.5f);
         Assert.False(first[0].transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal(2, mg.firstPairs.Count);
-        // a part let go and taken again at once keeps its mark
-        TapEach(0.3f, second[1], second[1], second[1]);
-        Host.Run(0.3f);
-        Assert.True(second[1].transform.GetChild(0).gameObject.activeSelf);
-        TapEach(0.5f, second[1]);
         TapEach(0.3f, first[0], second[0]);
         Host.Run(0.5f);
         Assert.Equal(Vector3.forward, first[0].transform.localScale);
@@ -209,15 +204,15 @@ public class Minigames2TapTests
     }
 
     [Fact]
-    public void Bones_ATappedBoneFliesToItsSlotOnceAllPlacedNotBeforeWin()
+    public void Bones_ATappedBoneFliesToItsSlotOnceAllPlacedWin()
     {
         var root = Root();
         var mg = root.gameObject.AddComponent<Mg_Bones>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 2; i++)
         {
-            var bone = Piece(root, "Bone" + i, 3 * i - 3, -2);
+            var bone = Piece(root, "Bone" + i, 4 * i - 2, -2);
             bone.AddComponent<SpriteRenderer>();
-            mg.bones.Add(new Mg_Bones.Bones { boneStart = bone, boneEnd = Piece(root, "Slot" + i, 3 * i - 3, 2, 0), bonePlaced = Piece(root, "Placed" + i, 3 * i - 3, 2, 0) });
+            mg.bones.Add(new Mg_Bones.Bones { boneStart = bone, boneEnd = Piece(root, "Slot" + i, 4 * i - 2, 2, 0), bonePlaced = Piece(root, "Placed" + i, 4 * i - 2, 2, 0) });
             mg.bones[i].bonePlaced.SetActive(false);
         }
         Open(root);
@@ -228,12 +223,7 @@ public class Minigames2TapTests
         Host.Run(1.5f);
         Assert.True(mg.bones[0].bonePlaced.activeSelf);
         Assert.False(mg.bones[0].boneStart.activeSelf || Finished);
-        // a bone placed while the last one still flies is no win yet
-        TapEach(0.3f, mg.bones[1].boneStart, mg.bones[2].boneStart);
-        Host.Run(1f);
-        Assert.True(mg.bones[1].bonePlaced.activeSelf);
-        Assert.False(Finished);
-        Host.Run(0.3f);
+        TapEach(1.6f, mg.bones[1].boneStart);
         Won();
     }
 

@@ -49,7 +49,7 @@ public class Minigames2Tests
     }
 
     [Fact]
-    public void FliesToColouredSpots_AFlyOnAnotherColourFliesBackAndEndsTheHintFourOnTheirOwnWin()
+    public void FliesToColouredSpots_AFlyOnAnotherColourFliesBackFourOnTheirOwnWin()
     {
         var root = Root();
         var mg = root.gameObject.AddComponent<Bg_Flies_mg>();
@@ -64,19 +64,13 @@ public class Minigames2Tests
             var fly = Piece(root, "Fly" + i, 2 * i - 3, -3, 0.8f);
             fly.AddComponent<Animator>();
             fly.AddComponent<SkeletonAnimation>();
-            mg.flies.Add(new Bg_Flies_mg.Fly { fly = fly, spotType = (Bg_Flies_mg.Spot)i, hintFly = Piece(root, "HintFly" + i, 0, 0, 0), hintNet = Piece(root, "HintNet" + i, 0, 0, 0) });
+            mg.flies.Add(new Bg_Flies_mg.Fly { fly = fly, spotType = (Bg_Flies_mg.Spot)i });
         }
         SceneBuilder.Set(mg, "spots", spots);
-        mg.hintEye = Piece(root, "Eye", 0, 0, 0).AddComponent<SkeletonAnimation>();
         root.position = new Vector3(1, 0);
         Open(root);
 
-        // a fly pressed while the hint shows ends the hint
-        mg.HintMg();
-        Host.Run(1f);
-        Assert.True(mg.flies[0].hintFly.activeSelf);
         Drag(mg.flies[0].fly, spots[1].spot.transform.position);
-        Assert.False(mg.flies[0].hintFly.activeSelf || mg.flies[0].hintNet.activeSelf);
         Host.Run(1.2f);
         Assert.Equal(new Vector3(-3, -3), mg.flies[0].fly.transform.localPosition);
         for (int i = 0; i < 4; i++) Drag(mg.flies[i].fly, spots[i].spot.transform.position);

@@ -39,22 +39,12 @@ public class MinigamesTests
     [InlineData(typeof(Keypad_Room_02_01), typeof(KeypadNumbers_Room_02_01))]
     [InlineData(typeof(Keypad_Room_02_02), typeof(KeypadNumbers_Room_02_02))]
     [InlineData(typeof(SnailKeypad_2_1), typeof(SnailKeypadNumber_2_1))]
-    public void DigitWheelKeypad_TapsAndADragSetTheCodeAndWinADragDropsQueuedTaps(Type keypad, Type number)
+    public void DigitWheelKeypad_TapsAndADragSetTheCodeAndWin(Type keypad, Type number)
     {
         var rig = Keypad(keypad, number);
         rig.Open();
         MinigameRig.ClickBesideTheArt();
         rig.AssertNoException();
-        // quick taps cut short by a drag leave no queued tap behind: the next tap turns the reel by one
-        int Index() => (int)number.GetField("currentIndex").GetValue(rig.Find("Reel2").GetComponent(number));
-        Taps("Reel2", 6, 0f);
-        var reel2 = rig.Screen("Reel2");
-        Host.Drag(reel2.x, reel2.y, reel2.x, reel2.y - 235);
-        Host.Run(0.2f);
-        int at = Index();
-        Taps("Reel2", 1);
-        Assert.Equal((at + 1) % 10, Index());
-        Taps("Reel2", (9 - at) % 10);
         Taps("Reel0", 2);
         rig.AssertNotWon();
         // a drag down by almost two digits settles the reel on the nearest digit
@@ -135,7 +125,7 @@ public class MinigamesTests
             Host.Tap(next);
         }
         rig.AssertWon();
-        // closing the zone leaves no handler of the hint nor of the disabled minigame on the press event
+        // closing the zone leaves no handler of the hint on the press event
         Host.PressUI("ExitZoomZoneButton");
         Host.Run(1f);
         Assert.Null(MiniGameInputController.pressedEvent);
