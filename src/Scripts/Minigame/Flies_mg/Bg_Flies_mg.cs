@@ -120,7 +120,12 @@ public class Bg_Flies_mg : MiniGameInputController
 		{
 			if (flies[i].fly.transform.name == hitObject.transform.name)
 			{
-				StopCoroutine(HintCorutine(hintIndex));
+				if (hintCor != null)
+				{
+					StopCoroutine(hintCor);
+					flies[hintIndex].hintFly.SetActive(false);
+					flies[hintIndex].hintNet.SetActive(false);
+				}
 
 				flies[i].fly.GetComponent<Animator>().enabled = false;
 
@@ -197,7 +202,7 @@ public class Bg_Flies_mg : MiniGameInputController
 
 		flies[selectedIndex].fly.GetComponent<Collider2D>().enabled = false;
 
-		flies[selectedIndex].fly.transform.DOMove(flies[selectedIndex].startPosition, 1).SetEase(Ease.Linear);
+		flies[selectedIndex].fly.transform.DOLocalMove(flies[selectedIndex].startPosition, 1).SetEase(Ease.Linear);
 
 		yield return new WaitForSeconds(1.1f);
 
@@ -248,7 +253,7 @@ public class Bg_Flies_mg : MiniGameInputController
 			if (flies[i].done==false)
 			{
 				hintIndex = i;
-				StartCoroutine(HintCorutine(hintIndex));
+				hintCor = StartCoroutine(HintCorutine(hintIndex));
 
 				return;
 			}
@@ -256,6 +261,7 @@ public class Bg_Flies_mg : MiniGameInputController
     }
 
 	int hintIndex;
+	Coroutine hintCor;
 	IEnumerator HintCorutine(int index)
     {
 		HintManager.instance.MgSpendHint();
