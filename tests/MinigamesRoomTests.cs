@@ -207,6 +207,8 @@ public class MinigamesRoomTests
             SceneBuilder.Set(r.game, "m_swapDuration", 0.3f);
         });
         rig.Open();
+        DragTo(rig.Find("Picture2"), rig.Find("Picture3"));
+        Assert.Equal(Vector3.one, rig.Find("Picture3").transform.localScale);
         Taps("Picture2", "Picture3");
         Host.Run(0.5f);
         Assert.Equal(1f, rig.Find("Picture3").transform.localPosition.x);
@@ -273,9 +275,13 @@ public class MinigamesRoomTests
                 typeof(Bg_Pictures_08_05).GetField(name).SetValue(game, limit);
             }
         });
+        int letGo = 0;
+        var onLetGo = ((Bg_Pictures_08_05)rig.game).onLetGo = new BgEventSystem { events = new[] { new BgEvent { eventToInvoke = new UnityEngine.Events.UnityEvent() } } };
+        onLetGo.events[0].eventToInvoke.AddListener(() => letGo++);
         rig.Open();
         DragTo(rig.Find("Picture0"), rig.Find("Frame1"));
         Assert.Equal(rig.Find("MirrorFrame1").transform.position, rig.Find("MirrorPicture0").transform.position);
+        Assert.Equal(0, letGo);
         rig.AssertNotWon();
         DragTo(rig.Find("Picture0"), rig.Find("Frame0"));
         DragTo(rig.Find("Picture1"), rig.Find("Frame1"));

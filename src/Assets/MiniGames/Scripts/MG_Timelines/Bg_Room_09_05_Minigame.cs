@@ -60,7 +60,7 @@ public class Bg_Room_09_05_Minigame : MiniGameInputController
 
         if (!canPlay) return;
 
-        if (!releasedObject || releasedObject != m_pressedObject) return;
+        if (!releasedObject || releasedObject.transform != m_pressedObject.transform) return;
         int id = System.Array.FindIndex(m_pictures, x => x.pic == releasedObject.transform);
         if (id == -1) return;
 

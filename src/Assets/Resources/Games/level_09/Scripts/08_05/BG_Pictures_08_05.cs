@@ -151,17 +151,16 @@ public class Bg_Pictures_08_05 : MiniGameInputController
 
                 WinCheck();
                 
-                break;
-            }
-            else
-            {
-                onLetGo.InvokeEvents();
-                bG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,-1);
-                Pictures picture = pictures[selectedIndex];
-                picture.occupiedSpotIndex = -1;
-                pictures[selectedIndex] = picture;
+                selectedElement = null;
+                return;
             }
         }
+
+        onLetGo.InvokeEvents();
+        bG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,-1);
+        Pictures letGoPicture = pictures[selectedIndex];
+        letGoPicture.occupiedSpotIndex = -1;
+        pictures[selectedIndex] = letGoPicture;
 
         selectedElement = null;
     }
