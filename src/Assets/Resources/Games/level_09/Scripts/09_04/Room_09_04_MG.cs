@@ -14,6 +14,7 @@ public class Room_09_04_MG : MiniGameInputController
     public GameObject powerButton;
 
     public Transform pin;
+    int PinAngle => Mathf.RoundToInt(pin.eulerAngles.z) % 360;
     public SkeletonAnimation vinyl;
     private string currentVinyl;
     
@@ -33,7 +34,7 @@ public class Room_09_04_MG : MiniGameInputController
     {
         base.Pressed(position, hitObject);
 
-        if (!canPlay)
+        if (!canPlay || !hitObject)
             return;
        
        
@@ -41,7 +42,7 @@ public class Room_09_04_MG : MiniGameInputController
         {
            
             onButtonLeftRight.InvokeEvents();
-            if(pin.eulerAngles.z != 0)
+            if(PinAngle != 0)
             {
                 stopBadSound.InvokeEvents();
                 leftButtonGlow.SetActive(true);
@@ -53,7 +54,7 @@ public class Room_09_04_MG : MiniGameInputController
         {
             
             onButtonLeftRight.InvokeEvents();
-            if(pin.eulerAngles.z != 12)
+            if(PinAngle != 12)
             {
                 stopBadSound.InvokeEvents();
                 rightButtonGlow.SetActive(true);
@@ -148,7 +149,7 @@ public class Room_09_04_MG : MiniGameInputController
 
     void WinCheck()
     {
-        if(currentVinyl == "blue" && (pin.eulerAngles.z == 6) && turnOn)
+        if(currentVinyl == "blue" && (PinAngle == 6) && turnOn)
         {
               playGoodSound.InvokeEvents();
 
@@ -170,13 +171,13 @@ public class Room_09_04_MG : MiniGameInputController
 
     public void HintMg()
     {
-        if(pin.eulerAngles.z != 6)
+        if(PinAngle != 6)
         {
-            if(pin.eulerAngles.z == 12)
+            if(PinAngle == 12)
             {
                 HintHandController.instance.ShowPointerClickOnPosition(leftButton, false,false);
             }
-            else if(pin.eulerAngles.z == 0)
+            else if(PinAngle == 0)
             {
                 HintHandController.instance.ShowPointerClickOnPosition(rightButton, false,false);
             }
