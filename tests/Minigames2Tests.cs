@@ -30,9 +30,10 @@ public class Minigames2Tests
         mg.spider = Piece(root, "Spider", 4, 0, 0).AddComponent<SkeletonAnimation>();
         mg.spiderSpot = Trigger<Bg_SpiderCollider>(root, "SpiderSpot", 4, 0, 2).GetComponent<Collider2D>();
         (mg.up, mg.down, mg.left, mg.right) = Limits(root);
+        var swarm = Piece(root, "Swarm", -1, 0, 0).transform;
         for (int i = 0; i < 2; i++)
         {
-            var fly = Piece(root, "Fly" + i, -3, 2 * i - 1, 0.8f);
+            var fly = Piece(swarm, "Fly" + i, -3, 2 * i - 1, 0.8f);
             fly.AddComponent<Animator>();
             mg.flies.Add(new Bg_Flies_Room_13_03.Fly { fly = fly });
         }

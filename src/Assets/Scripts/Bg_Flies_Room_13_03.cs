@@ -144,7 +144,7 @@ public class Bg_Flies_Room_13_03 : MiniGameInputController
         Debug.Log("<color=cyan> Return </color>");
         clickedFly = false;
         flies[selectedIndex].fly.GetComponent<Collider2D>().enabled = false;
-        flies[selectedIndex].fly.transform.DOMove(flies[selectedIndex].startPosition, 1f).SetEase(Ease.Linear);
+        flies[selectedIndex].fly.transform.DOLocalMove(flies[selectedIndex].startPosition, 1f).SetEase(Ease.Linear);
         InputManager.instance.EnableInputs();
         yield return new WaitForSeconds(1.1f);
         flies[selectedIndex].fly.GetComponent<Collider2D>().enabled = true;
