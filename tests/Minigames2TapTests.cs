@@ -45,6 +45,9 @@ public class Minigames2TapTests
         var lamp = Button(root, "Lamp", 0, 0, tv.FinishTvMg);
         Open(root);
 
+        TapEach(0.4f, k1);
+        Assert.True(tv.sharps[1].sharp.activeSelf);
+        NoErrors();
         TapEach(0.4f, k0, k0, k0);
         Assert.True(tv.channels[3].channel.activeSelf);
         Assert.False(tasks[0].skipHint);
@@ -52,7 +55,7 @@ public class Minigames2TapTests
         TapEach(0.4f, k0);
         Assert.True(tasks[0].skipHint);
         Assert.False(k1.GetComponent<Collider2D>().enabled);
-        TapEach(0.4f, k0, k0, k1, k1);
+        TapEach(0.4f, k0, k0, k1);
         Assert.True(tasks[2].skipHint);
         TapEach(0.4f, k1);
         Assert.True(tv.sharps[3].sharp.activeSelf);

@@ -66,6 +66,7 @@ public class Bg_TvChanels_12_04 : MonoBehaviour
         collectLamp = System.Array.Find(LevelManager.instance.singleLevel.taskCollection, x => x.name.Equals(collectLamp.name));
         dropLamp = System.Array.Find(LevelManager.instance.singleLevel.taskCollection, x => x.name.Equals(dropLamp.name));
         clickLamp = System.Array.Find(LevelManager.instance.singleLevel.taskCollection, x => x.name.Equals(clickLamp.name));
+        activeChanelIndex = System.Array.FindIndex(channels, x => x.active);
 
     }
 
