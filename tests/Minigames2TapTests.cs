@@ -128,15 +128,15 @@ public class Minigames2TapTests
         mg.canPlay = true;
         mg.animSequence = Piece(root, "Lamps", 0, 0, 0);
         mg.animSequence.AddComponent<Animator>();
-        var lamps = Enumerable.Range(0, 3).Select(i => Part(root, "Lamp" + i, 3 * i - 3, 0)).ToArray();
+        var lamps = Enumerable.Range(0, 4).Select(i => Part(root, "Lamp" + i, 3 * i - 4.5f, 0)).ToArray();
         mg.sequence = lamps.Select(l => new BgLampSequence.Sequence { sequenceObj = l, sequencePress = l.transform.GetChild(0).gameObject }).ToArray();
-        mg.correctSequence = lamps.Select(l => new BgLampSequence.CorrectCombinatio { obj = l }).ToArray();
+        mg.correctSequence = lamps.Take(3).Select(l => new BgLampSequence.CorrectCombinatio { obj = l }).ToArray();
         Open(root);
 
         TapEach(0.5f, lamps[1]);
         Assert.Equal(0, mg.clicked);
         Assert.True(lamps[1].transform.GetChild(0).gameObject.activeSelf);
-        TapEach(0.5f, lamps);
+        TapEach(0.1f, lamps);
         Assert.False(mg.animSequence.activeSelf);
         Won();
     }

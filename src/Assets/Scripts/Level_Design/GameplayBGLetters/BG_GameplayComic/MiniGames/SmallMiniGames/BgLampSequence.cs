@@ -164,7 +164,7 @@ public class BgLampSequence : MiniGameInputController
     public override void Pressed(Vector3 position, RaycastHit2D hitObject)
     {
         base.Pressed(position, hitObject);
-        if (canPlay)
+        if (canPlay && hitObject)
         {
             for (int i = 0; i < sequence.Length; i++)
             {
@@ -191,7 +191,7 @@ public class BgLampSequence : MiniGameInputController
     private IEnumerator WaitForWinCheck()
     {
         yield return new WaitForSeconds(0.4f);
-        WinCheck();
+        if (canPlay) WinCheck();
     }
 
     public void WinCheck()
@@ -199,7 +199,7 @@ public class BgLampSequence : MiniGameInputController
         int winCheck = 0;
         int i = 0;
         int j = 1;
-        while (i < clicked)
+        while (i < clicked && i < correctSequence.Length)
         {
             if (j == correctSequence[i].combNum)
             {
