@@ -94,7 +94,7 @@ public class Minigames2TapTests
         Host.Run(0.5f);
         Assert.Equal(Vector3.forward, first[0].transform.localScale);
         Assert.False(Finished);
-        if (skip) { Skip(); return; }
+        if (skip) { Skip(); Assert.Equal(Vector3.forward, second[1].transform.localScale); return; }
         TapEach(0.3f, second[1], first[1]);
         Host.RunUntil(() => Finished, 1f);
         Won();

@@ -195,11 +195,11 @@ public class BgMinigamePairs : MiniGameInputController
         base.MiniGameSkipped(miniGameId);
         if (MinigameController.instance.IsMiniGameActive())
         {
-            for (int i = 0; i < firstPairs.Count - 1; i++)
+            for (int i = 0; i < firstPairs.Count; i++)
             {
                 StartCoroutine(RemovePartAnimation(firstPairs[i]));
             }
-            for (int i = 0; i < secondPairs.Count - 1; i++)
+            for (int i = 0; i < secondPairs.Count; i++)
             {
                 StartCoroutine(RemovePartAnimation(secondPairs[i]));
             }
