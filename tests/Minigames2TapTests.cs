@@ -116,7 +116,11 @@ public class Minigames2TapTests
         Assert.Equal(0, mg.clicked);
         Assert.False(tiles[0].transform.GetChild(0).gameObject.activeSelf);
         if (skip) { Skip(); return; }
-        TapEach(0.5f, tiles);
+        TapEach(0.1f, tiles[0], tiles[1], tiles[2], tiles[2]);
+        Host.Run(0.4f);
+        Assert.Equal(0, mg.clicked);
+        TapEach(0.1f, tiles);
+        Host.RunUntil(() => Finished, 1f);
         Won();
     }
 

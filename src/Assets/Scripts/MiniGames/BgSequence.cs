@@ -77,7 +77,7 @@ public class BgSequence : MiniGameInputController
     {
         base.Pressed(position, hitObject);
         Debug.Log("<color=cyan>Pressed</color>");
-        if (canPlay == true)
+        if (canPlay == true && hitObject)
         {
             Debug.Log("<color=cyan> Pressed, 1.timer= "+ time + "</color>");
             time = 0;
@@ -111,13 +111,13 @@ public class BgSequence : MiniGameInputController
     IEnumerator WaitForWinCheck()
     {
         yield return new WaitForSeconds(0.4f);
-        WinCheck();
+        if (canPlay) WinCheck();
     }
     public void WinCheck()
     {
         Debug.Log("<color=cyan> Usao u WinCheck </color>");
         int winCount = 0;
-        if (clicked == correctSequence.Length)
+        if (clicked >= correctSequence.Length)
         {
             int j = 0;
             int k = 1;
