@@ -238,7 +238,7 @@ public class Minigames2TapTests
         var root = Root();
         var mg = root.gameObject.AddComponent<Bg_Room_11_03_Minigame>();
         Type towerType = typeof(Bg_Room_11_03_Minigame).GetNestedType("HanoiTower", BindingFlags.NonPublic), ringType = typeof(Bg_Room_11_03_Minigame).GetNestedType("HanoiRing", BindingFlags.NonPublic);
-        var layout = new[] { new[] { "A", "A", "B" }, new[] { "B", "B" }, new string[0] };
+        var layout = new[] { new[] { "A", "A", "B" }, new[] { "B", "B", "A" }, new string[0] };
         var towers = new List<object>();
         var rings = new List<Transform>();
         for (int t = 0; t < 3; t++)
@@ -261,10 +261,12 @@ public class Minigames2TapTests
         Open(root);
 
         Tap(GameObject.Find("Tower1"));
-        Assert.Equal(new Vector3(1.2f, 1.2f, 1), rings[4].localScale);
+        Assert.Equal(new Vector3(1.2f, 1.2f, 1), rings[5].localScale);
         Tap(GameObject.Find("Tower0"));
-        Assert.Equal(Vector3.one, rings[4].localScale);
-        TapEach(0.1f, GameObject.Find("Tower0"), GameObject.Find("Tower1"));
+        Assert.Equal(Vector3.one, rings[5].localScale);
+        TapEach(1f, GameObject.Find("Tower1"), GameObject.Find("Tower2"), GameObject.Find("Tower0"), GameObject.Find("Tower1"));
+        Assert.False(Finished);
+        TapEach(0.1f, GameObject.Find("Tower2"), GameObject.Find("Tower0"));
         Host.RunUntil(() => Finished, 2f);
         Assert.Equal("Slot2", rings[2].parent.name);
         Assert.Equal("Tower1", rings[2].parent.parent.name);

@@ -153,9 +153,9 @@ public class Bg_Room_11_03_Minigame : MiniGameInputController
         bool _completed = true;
         foreach (HanoiTower _t in tower)
         {
-            for (int i=1; i<_t.ring.Count; i++)
+            for (int i=0; i<_t.ring.Count; i++)
             {
-                if (_t.ring[i].type != _t.ring[0].type)
+                if (_t.ring[i].type != _t.ring[0].type || _t.ring.Count != m_sameRings)
                 {
                     _completed = false;
                     break;
