@@ -315,9 +315,12 @@ public class Minigames2TapTests
         type.GetField("isUsingSelfController").SetValue(mg, true);
         var c = new[] { Piece(root, "Circle0", -2, 0, 1.5f), Piece(root, "Circle1", 2, 0, 1.5f) };
         Type ct = type.GetNestedType("CircleAngle"), nt = type.GetNestedType("Neighbour");
+        int c1Correct = 0;
+        var onC1Correct = new BgEventSystem { events = new[] { new BgEvent { eventToInvoke = new UnityEvent() } } };
+        onC1Correct.events[0].eventToInvoke.AddListener(() => c1Correct++);
         type.GetField("circle").SetValue(mg, Mg2.Array(ct,
             New(ct, "circle", c[0], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 180f, "degreePerSec", 360f, "neighbour", Mg2.Array(nt, New(nt, "neighbour", c[1].transform, "neighbourRotation", 90f))),
-            New(ct, "circle", c[1], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 270f, "degreePerSec", 360f)));
+            New(ct, "circle", c[1], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 270f, "degreePerSec", 360f, "onCorrect", onC1Correct)));
         Open(root);
 
         TapEach(0.5f, c[1]);
@@ -327,6 +330,7 @@ public class Minigames2TapTests
         Tap(c[0]);
         Host.RunUntil(() => Finished, 1f);
         Assert.Equal(270f, c[1].transform.localEulerAngles.z, 1);
+        Assert.Equal(1, c1Correct);
         Won();
     }
 

@@ -158,13 +158,14 @@ public class BG_Tap_Pipes : MiniGameInputController
                 circle[index].currentAngle= 360 + circle[index].currentAngle;
             }
         }
-        if (circle[index].currentAngle == circle[index].correctAngle || circle[index].currentAngle == circle[index].correctAngleSecond)
+        int checkId = isNeighbour ? childId : index;
+        if (circle[checkId].currentAngle == circle[checkId].correctAngle || circle[checkId].currentAngle == circle[checkId].correctAngleSecond)
         {
-            circle[index].onCorrect.InvokeEvents();
+            circle[checkId].onCorrect.InvokeEvents();
         }
         else
         {
-            circle[index].onWrong.InvokeEvents();
+            circle[checkId].onWrong.InvokeEvents();
         }
 
         rotationCheck[rotId] = true;

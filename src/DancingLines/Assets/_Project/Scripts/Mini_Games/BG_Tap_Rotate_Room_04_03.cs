@@ -155,13 +155,14 @@ public class BG_Tap_Rotate_Room_04_03 : MiniGameInputController
                 circle[index].currentAngle= 360 + circle[index].currentAngle;
             }
         }
-        if (circle[index].currentAngle == circle[index].correctAngle)
+        int checkId = isNeighbour ? childId : index;
+        if (circle[checkId].currentAngle == circle[checkId].correctAngle)
         {
-            circle[index].onCorrect.InvokeEvents();
+            circle[checkId].onCorrect.InvokeEvents();
         }
         else
         {
-            circle[index].onWrong.InvokeEvents();
+            circle[checkId].onWrong.InvokeEvents();
         }
 
         rotationCheck[rotId] = true;
