@@ -181,11 +181,11 @@ public class Minigames2Tests
         SceneBuilder.Set(mg, "elements", elements);
         Open(root);
 
-        Drag(elements[0].element, new Vector3(-2, 2));
-        Assert.True(elements[0].Done);
         Drag(elements[1].element, new Vector3(2, 2));
         Assert.False(elements[1].Done);
         Tap(elements[1].element);
+        Drag(elements[0].element, new Vector3(-2, 2));
+        Assert.True(elements[0].Done);
         Host.RunUntil(() => Finished, 1f);
         Assert.True(elements[1].Done);
         Won();

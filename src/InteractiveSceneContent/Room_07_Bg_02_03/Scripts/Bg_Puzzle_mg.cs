@@ -206,21 +206,21 @@ public class Bg_Puzzle_mg : MiniGameInputController
             yield return null;
         }
 
-        if (Vector3.Distance(elements[selectedIndex].element.transform.position, elements[selectedIndex].spot.transform.position) < .4f)
+        if (Vector3.Distance(elements[index].element.transform.position, elements[index].spot.transform.position) < .4f)
         {
-            if (elements[selectedIndex].correctRotationId == elements[selectedIndex].RotationId)
+            if (elements[index].correctRotationId == elements[index].RotationId)
             {
                 dropOnCorrectPosition.InvokeEvents();
 
-                elements[selectedIndex].element.transform.DOMove(elements[selectedIndex].spot.transform.position, .3f);
+                elements[index].element.transform.DOMove(elements[index].spot.transform.position, .3f);
 
-                elements[selectedIndex].element.GetComponent<Collider2D>().enabled = false;
+                elements[index].element.GetComponent<Collider2D>().enabled = false;
 
-                elements[selectedIndex].element.GetComponent<SpriteRenderer>().sortingOrder = 0;
+                elements[index].element.GetComponent<SpriteRenderer>().sortingOrder = 0;
 
-                elements[selectedIndex].element.transform.GetChild(0).gameObject.SetActive(false);
+                elements[index].element.transform.GetChild(0).gameObject.SetActive(false);
 
-                elements[selectedIndex].Done = true;
+                elements[index].Done = true;
             }
 
 
