@@ -344,6 +344,7 @@ public class Minigames2TapTests
         gramophone.vinyl.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
         gramophone.vinyl.skeletonDataAsset.skins.AddRange(new[] { "purple", "orange", "blue" });
         mg.sequence = Enumerable.Range(0, 3).Select(i => new Bg_Vinyls_Sequence.Sequence { sequenceObj = Piece(root, "Record" + i, 0, 0, 0), correctCombNum = i + 1 }).ToArray();
+        mg.dropHint = Piece(root, "DropHint", 0, 1, 0);
         bool restarted = false;
         ReactionController.instance.hint.AddListener((id, type) => restarted |= id == "restartMg_07_01");
         Open(root);
@@ -353,6 +354,12 @@ public class Minigames2TapTests
         Drop(1, "orange");
         Assert.True(restarted);
         Assert.Equal(0, gramophone.dropped);
+        // A hint (its two calls) after a vinyl dropped out of order, before its check: the order starts over, the hint shows.
+        gramophone.SetCombNum(2);
+        mg.CheckHint();
+        mg.CheckHint();
+        Assert.Equal(0, gramophone.dropped);
+        Assert.NotNull(HintHandController.instance.dragingObjectsHandCoroutine);
         Drop(0, "purple");
         Drop(1, "orange");
         Drop(2, "blue");

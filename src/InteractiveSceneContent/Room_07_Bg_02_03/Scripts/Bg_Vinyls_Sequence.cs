@@ -115,9 +115,9 @@ public class Bg_Vinyls_Sequence : MiniGameInputController
             }
         }
 
-        HintManager.instance.MgSpendHint();
 		if (numberOfsteps == indexStep)
         {
+            HintManager.instance.MgSpendHint();
 			
 
 			if (hint != null)
@@ -135,6 +135,7 @@ public class Bg_Vinyls_Sequence : MiniGameInputController
         {
 			RestartMg();
 
+			winCheck++;
 			CheckHint();
         }
 		
