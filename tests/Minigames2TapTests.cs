@@ -45,6 +45,9 @@ public class Minigames2TapTests
         var lamp = Button(root, "Lamp", 0, 0, tv.FinishTvMg);
         Open(root);
 
+        TapEach(0.4f, k1);
+        Assert.True(tv.sharps[1].sharp.activeSelf);
+        NoErrors();
         TapEach(0.4f, k0, k0, k0);
         Assert.True(tv.channels[3].channel.activeSelf);
         Assert.False(tasks[0].skipHint);
@@ -52,7 +55,7 @@ public class Minigames2TapTests
         TapEach(0.4f, k0);
         Assert.True(tasks[0].skipHint);
         Assert.False(k1.GetComponent<Collider2D>().enabled);
-        TapEach(0.4f, k0, k0, k1, k1);
+        TapEach(0.4f, k0, k0, k1);
         Assert.True(tasks[2].skipHint);
         TapEach(0.4f, k1);
         Assert.True(tv.sharps[3].sharp.activeSelf);
@@ -91,7 +94,7 @@ public class Minigames2TapTests
         Host.Run(0.5f);
         Assert.Equal(Vector3.forward, first[0].transform.localScale);
         Assert.False(Finished);
-        if (skip) { Skip(); return; }
+        if (skip) { Skip(); Assert.Equal(Vector3.forward, second[1].transform.localScale); return; }
         TapEach(0.3f, second[1], first[1]);
         Host.RunUntil(() => Finished, 1f);
         Won();
@@ -113,7 +116,11 @@ public class Minigames2TapTests
         Assert.Equal(0, mg.clicked);
         Assert.False(tiles[0].transform.GetChild(0).gameObject.activeSelf);
         if (skip) { Skip(); return; }
-        TapEach(0.5f, tiles);
+        TapEach(0.1f, tiles[0], tiles[1], tiles[2], tiles[2]);
+        Host.Run(0.4f);
+        Assert.Equal(0, mg.clicked);
+        TapEach(0.1f, tiles);
+        Host.RunUntil(() => Finished, 1f);
         Won();
     }
 
@@ -125,15 +132,15 @@ public class Minigames2TapTests
         mg.canPlay = true;
         mg.animSequence = Piece(root, "Lamps", 0, 0, 0);
         mg.animSequence.AddComponent<Animator>();
-        var lamps = Enumerable.Range(0, 3).Select(i => Part(root, "Lamp" + i, 3 * i - 3, 0)).ToArray();
+        var lamps = Enumerable.Range(0, 4).Select(i => Part(root, "Lamp" + i, 3 * i - 4.5f, 0)).ToArray();
         mg.sequence = lamps.Select(l => new BgLampSequence.Sequence { sequenceObj = l, sequencePress = l.transform.GetChild(0).gameObject }).ToArray();
-        mg.correctSequence = lamps.Select(l => new BgLampSequence.CorrectCombinatio { obj = l }).ToArray();
+        mg.correctSequence = lamps.Take(3).Select(l => new BgLampSequence.CorrectCombinatio { obj = l }).ToArray();
         Open(root);
 
         TapEach(0.5f, lamps[1]);
         Assert.Equal(0, mg.clicked);
         Assert.True(lamps[1].transform.GetChild(0).gameObject.activeSelf);
-        TapEach(0.5f, lamps);
+        TapEach(0.1f, lamps);
         Assert.False(mg.animSequence.activeSelf);
         Won();
     }
@@ -233,7 +240,7 @@ public class Minigames2TapTests
         var root = Root();
         var mg = root.gameObject.AddComponent<Bg_Room_11_03_Minigame>();
         Type towerType = typeof(Bg_Room_11_03_Minigame).GetNestedType("HanoiTower", BindingFlags.NonPublic), ringType = typeof(Bg_Room_11_03_Minigame).GetNestedType("HanoiRing", BindingFlags.NonPublic);
-        var layout = new[] { new[] { "A", "A", "B" }, new[] { "B", "B" }, new string[0] };
+        var layout = new[] { new[] { "A", "A", "B" }, new[] { "B", "B", "A" }, new string[0] };
         var towers = new List<object>();
         var rings = new List<Transform>();
         for (int t = 0; t < 3; t++)
@@ -256,10 +263,12 @@ public class Minigames2TapTests
         Open(root);
 
         Tap(GameObject.Find("Tower1"));
-        Assert.Equal(new Vector3(1.2f, 1.2f, 1), rings[4].localScale);
+        Assert.Equal(new Vector3(1.2f, 1.2f, 1), rings[5].localScale);
         Tap(GameObject.Find("Tower0"));
-        Assert.Equal(Vector3.one, rings[4].localScale);
-        TapEach(0.1f, GameObject.Find("Tower0"), GameObject.Find("Tower1"));
+        Assert.Equal(Vector3.one, rings[5].localScale);
+        TapEach(1f, GameObject.Find("Tower1"), GameObject.Find("Tower2"), GameObject.Find("Tower0"), GameObject.Find("Tower1"));
+        Assert.False(Finished);
+        TapEach(0.1f, GameObject.Find("Tower2"), GameObject.Find("Tower0"));
         Host.RunUntil(() => Finished, 2f);
         Assert.Equal("Slot2", rings[2].parent.name);
         Assert.Equal("Tower1", rings[2].parent.parent.name);
@@ -308,9 +317,12 @@ public class Minigames2TapTests
         type.GetField("isUsingSelfController").SetValue(mg, true);
         var c = new[] { Piece(root, "Circle0", -2, 0, 1.5f), Piece(root, "Circle1", 2, 0, 1.5f) };
         Type ct = type.GetNestedType("CircleAngle"), nt = type.GetNestedType("Neighbour");
+        int c1Correct = 0;
+        var onC1Correct = new BgEventSystem { events = new[] { new BgEvent { eventToInvoke = new UnityEvent() } } };
+        onC1Correct.events[0].eventToInvoke.AddListener(() => c1Correct++);
         type.GetField("circle").SetValue(mg, Mg2.Array(ct,
             New(ct, "circle", c[0], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 180f, "degreePerSec", 360f, "neighbour", Mg2.Array(nt, New(nt, "neighbour", c[1].transform, "neighbourRotation", 90f))),
-            New(ct, "circle", c[1], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 270f, "degreePerSec", 360f)));
+            New(ct, "circle", c[1], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 270f, "degreePerSec", 360f, "onCorrect", onC1Correct)));
         Open(root);
 
         TapEach(0.5f, c[1]);
@@ -320,6 +332,7 @@ public class Minigames2TapTests
         Tap(c[0]);
         Host.RunUntil(() => Finished, 1f);
         Assert.Equal(270f, c[1].transform.localEulerAngles.z, 1);
+        Assert.Equal(1, c1Correct);
         Won();
     }
 
@@ -333,6 +346,7 @@ public class Minigames2TapTests
         gramophone.vinyl.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
         gramophone.vinyl.skeletonDataAsset.skins.AddRange(new[] { "purple", "orange", "blue" });
         mg.sequence = Enumerable.Range(0, 3).Select(i => new Bg_Vinyls_Sequence.Sequence { sequenceObj = Piece(root, "Record" + i, 0, 0, 0), correctCombNum = i + 1 }).ToArray();
+        mg.dropHint = Piece(root, "DropHint", 0, 1, 0);
         bool restarted = false;
         ReactionController.instance.hint.AddListener((id, type) => restarted |= id == "restartMg_07_01");
         Open(root);
@@ -342,6 +356,12 @@ public class Minigames2TapTests
         Drop(1, "orange");
         Assert.True(restarted);
         Assert.Equal(0, gramophone.dropped);
+        // A hint (its two calls) after a vinyl dropped out of order, before its check: the order starts over, the hint shows.
+        gramophone.SetCombNum(2);
+        mg.CheckHint();
+        mg.CheckHint();
+        Assert.Equal(0, gramophone.dropped);
+        Assert.NotNull(HintHandController.instance.dragingObjectsHandCoroutine);
         Drop(0, "purple");
         Drop(1, "orange");
         Drop(2, "blue");
