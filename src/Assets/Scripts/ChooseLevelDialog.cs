@@ -101,14 +101,14 @@ public class ChooseLevelDialog : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         int currentCol = ((selectedLevelIndex / 3)+1);
-        float positionTreshold = -1 * ((currentCol - 4) * (spacing + cellSize) + spacing);
+        float positionThreshold = -1 * ((currentCol - 4) * (spacing + cellSize) + spacing);
         if(currentCol < 5)
         {
             Target.value = 0;
         }
-        else if (-positionTreshold < totalContentWidth)
+        else if (-positionThreshold < totalContentWidth)
         {
-            Target.value = -(float)(positionTreshold) / totalContentWidth;
+            Target.value = -positionThreshold / totalContentWidth;
         }
         else
         {

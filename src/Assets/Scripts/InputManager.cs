@@ -106,11 +106,11 @@ public class InputManager : MonoBehaviour
         DisableInputsForDuration(waitTime);
     }
 
-    public void DisableInputsForDuration(float secounds)
+    public void DisableInputsForDuration(float seconds)
     {
         DisableInputs();
         CancelInvoke();
-        Invoke("EnableInputs", secounds);
+        Invoke("EnableInputs", seconds);
     }
 
 

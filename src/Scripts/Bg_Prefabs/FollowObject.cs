@@ -24,15 +24,15 @@ public class FollowObject : MonoBehaviour
     {
         originalRotation = transform.rotation;
         originalScale = transform.localScale;
-        StartCoroutine(LookForObjectToFallow());
+        StartCoroutine(LookForObjectToFollow());
     }
 
-    IEnumerator LookForObjectToFallow()
+    IEnumerator LookForObjectToFollow()
     {
-        target = FindObjectToFallow();
+        target = FindObjectToFollow();
         while (!target)
         {
-            target = FindObjectToFallow();
+            target = FindObjectToFollow();
             yield return null;
         }
 
@@ -64,7 +64,7 @@ public class FollowObject : MonoBehaviour
         }
     }
 
-    Transform FindObjectToFallow()
+    Transform FindObjectToFollow()
     {
         if (Constants.followObjectHolders != null)
         {

@@ -233,9 +233,9 @@ public class DraggableOnBezierObject : InteractableObject
     {
         Vector2 v1 = p3 - p1;
         Vector2 v2 = p2 - p1;
-        float num = Mathf.Clamp01(Vector2.Dot(v1, v2.normalized) / v2.magnitude);
+        float fraction = Mathf.Clamp01(Vector2.Dot(v1, v2.normalized) / v2.magnitude);
 
-        return p1 + (v2 * num);
+        return p1 + (v2 * fraction);
     }
 
     public override void MouseDrag(Vector3 mousePosition)

@@ -14,17 +14,17 @@ public class ReactionSimulator : MonoBehaviour
 
     public List<ReactionSession> sessions;
     public float initialDelay = 0.1f;
-    private Coroutine tempCorStart;
-    private Coroutine tempCorSession;
+    private Coroutine startSessionsCoroutine;
+    private Coroutine sessionCoroutine;
     private void Start()
     {
-        tempCorStart = StartCoroutine(StartSessions());
+        startSessionsCoroutine = StartCoroutine(StartSessions());
     }
 
     IEnumerator StartSessions()
     {
         yield return new WaitForSeconds(initialDelay);
-        tempCorSession = StartCoroutine(PlaySession(0));
+        sessionCoroutine = StartCoroutine(PlaySession(0));
     }
 
     IEnumerator PlaySession(int index)
@@ -36,15 +36,15 @@ public class ReactionSimulator : MonoBehaviour
         ReactionController.instance.InvokeReaction(sessions[index].reactionId, ReactionObject.CompletionType.Simulation);
         float timer = Random.Range(sessions[index].minPause, sessions[index].maxPause);
         yield return new WaitForSeconds(timer);
-        tempCorSession = StartCoroutine(PlaySession(index + 1));
+        sessionCoroutine = StartCoroutine(PlaySession(index + 1));
     }
 
     public void StopAnims()
     {
-        if(tempCorSession != null)
-            StopCoroutine(tempCorSession);
-        if(tempCorStart != null)
-            StopCoroutine(tempCorStart);
+        if(sessionCoroutine != null)
+            StopCoroutine(sessionCoroutine);
+        if(startSessionsCoroutine != null)
+            StopCoroutine(startSessionsCoroutine);
         this.enabled = false;
     }
 }

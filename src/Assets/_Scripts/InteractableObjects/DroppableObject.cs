@@ -88,13 +88,11 @@ namespace Interfaces.Interactable
                     {
                         if (enter)
                         {
-                            ReactionObject.CompletionType completionType = ReactionObject.CompletionType.Normal;
-                            ReactionController.instance.InvokeReaction(triggerEvents[i].onEnterReactionID, completionType);
+                            ReactionController.instance.InvokeReaction(triggerEvents[i].onEnterReactionID, ReactionObject.CompletionType.Normal);
                         }
                         else
                         {
-                            ReactionObject.CompletionType completionType = ReactionObject.CompletionType.Normal;
-                            ReactionController.instance.InvokeReaction(triggerEvents[i].onExitReactionID, completionType);
+                            ReactionController.instance.InvokeReaction(triggerEvents[i].onExitReactionID, ReactionObject.CompletionType.Normal);
                         }
                     }
                 }

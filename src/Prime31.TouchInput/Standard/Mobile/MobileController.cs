@@ -9,13 +9,13 @@ public class MobileController : Controller {
     private Touch touch_1;
     private Touch touch_2;
     private bool isZooming;
-    private bool zoomStoped;
+    private bool zoomStopped;
     private Vector3 oldFingerPosition;
     private float distance;
     private bool fingerPressed;
     private bool isOneFingerDown;
 
-    private Vector3 tempPosition;
+    private Vector3 lastTouchPosition;
     // Use this for initialization
     void Start() {
         SetupForCameraMove();
@@ -37,10 +37,10 @@ public class MobileController : Controller {
             Debug.Log("mobile relesed2");
             fingerPressed = false;
             oldFingerPosition = Vector3.zero;
-            InputManager.instance.Relesed(tempPosition);
+            InputManager.instance.Relesed(lastTouchPosition);
         }
 
-        if (Input.touchCount == 2 && InputManager.instance.IsZoomEnabled() && !zoomStoped &&
+        if (Input.touchCount == 2 && InputManager.instance.IsZoomEnabled() && !zoomStopped &&
             !InputManager.instance.isHoldingSomething()) {
             touch_1 = Input.GetTouch(0);
             touch_2 = Input.GetTouch(1);
@@ -53,7 +53,7 @@ public class MobileController : Controller {
 
             Zoom();
             if (touch_1.phase == TouchPhase.Ended || touch_2.phase == TouchPhase.Ended) {
-                zoomStoped = true;
+                zoomStopped = true;
                 oldFingerPosition = Vector3.zero;
                 return;
             }
@@ -62,7 +62,7 @@ public class MobileController : Controller {
             if (isZooming) {
                 if (Input.touchCount != 0) return;
                 isZooming = false;
-                zoomStoped = false;
+                zoomStopped = false;
                 InputManager.instance.ZoomEnded();
             }
 
@@ -86,7 +86,7 @@ public class MobileController : Controller {
                 }
 
                 InputManager.instance.Holding(touch_1.position);
-                tempPosition = touch_1.position;
+                lastTouchPosition = touch_1.position;
             }
         }
     }

@@ -6,7 +6,7 @@ namespace Interfaces.Interactable
     public abstract class ClickableObject : InteractableObject
     {
         private static float minMagnitude = 2000f;
-        private static float minSecounds = 0.8f;
+        private static float minSeconds = 0.8f;
         private float timeOfMouseDown;
         private Vector3 positionOfMouseDown;
         private bool clickIsValid;
@@ -30,7 +30,7 @@ namespace Interfaces.Interactable
             {
                 clickIsValid = false;
             }
-            else if (Time.realtimeSinceStartup - timeOfMouseDown > minSecounds)
+            else if (Time.realtimeSinceStartup - timeOfMouseDown > minSeconds)
             {
                 clickIsValid = false;
             }

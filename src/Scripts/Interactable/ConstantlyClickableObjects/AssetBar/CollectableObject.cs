@@ -78,24 +78,24 @@ namespace Interfaces.Interactable
             startPosition = transform.position;
             targetPosition = AssetBar.instance.GetPos(gameObject);
 
-            var tmpInvnetoryObject = AssetBar.instance.GetAssetInAssetbar(gameObject).GetComponent<Inventory.InventoryObjectCollection>();
-            tmpInvnetoryObject.SetCompleteIndex();
+            var inventoryCollection = AssetBar.instance.GetAssetInAssetbar(gameObject).GetComponent<Inventory.InventoryObjectCollection>();
+            inventoryCollection.SetCompleteIndex();
             if (graphics != null)
                 graphics.SetActive(false);
             if (ToAssetbarSprite != null)
                 ToAssetbarSprite.SetActive(true);
 
             //logic for setting asset active in scroll bar
-            if (tmpInvnetoryObject.hasParent())
+            if (inventoryCollection.hasParent())
             {
-                var tmpParentInstance = tmpInvnetoryObject.GetParent();
-                if (!tmpParentInstance.gameObject.activeSelf)
+                var parentCollection = inventoryCollection.GetParent();
+                if (!parentCollection.gameObject.activeSelf)
                 {
-                    AssetBar.instance.ActivateAssetInAssetBar(tmpParentInstance.gameObject, false);
+                    AssetBar.instance.ActivateAssetInAssetBar(parentCollection.gameObject, false);
                 }
                 else
                 {
-                    AssetBar.instance.MoveScrollBarToAsset(tmpParentInstance);
+                    AssetBar.instance.MoveScrollBarToAsset(parentCollection);
                 }
             }
             else
@@ -113,19 +113,19 @@ namespace Interfaces.Interactable
             transform.parent = LevelManager.instance.holders[0].transform;
             GetComponent<BoxCollider2D>().enabled = false;
 
-            var tmpInvnetoryObject = AssetBar.instance.GetAssetInAssetbar(gameObject).GetComponent<Inventory.InventoryObjectCollection>();
+            var inventoryCollection = AssetBar.instance.GetAssetInAssetbar(gameObject).GetComponent<Inventory.InventoryObjectCollection>();
 
-            tmpInvnetoryObject.SetCompleteIndex();
-            if (tmpInvnetoryObject.hasParent())
+            inventoryCollection.SetCompleteIndex();
+            if (inventoryCollection.hasParent())
             {
-                var tmpParentInstance = tmpInvnetoryObject.GetParent();
-                if (!tmpParentInstance.gameObject.activeSelf)
+                var parentCollection = inventoryCollection.GetParent();
+                if (!parentCollection.gameObject.activeSelf)
                 {
-                    AssetBar.instance.ActivateAssetInAssetBar(tmpParentInstance.gameObject, false);
+                    AssetBar.instance.ActivateAssetInAssetBar(parentCollection.gameObject, false);
                 }
                 else
                 {
-                    AssetBar.instance.MoveScrollBarToAsset(tmpParentInstance);
+                    AssetBar.instance.MoveScrollBarToAsset(parentCollection);
                 }
             }
             else

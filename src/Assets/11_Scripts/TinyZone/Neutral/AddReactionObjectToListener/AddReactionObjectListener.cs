@@ -7,11 +7,11 @@ public class AddReactionObjectListener : MonoBehaviour
     {
         try
         {
-            var mainMenuObjects = transform.GetComponentsInChildren<ReactionObject>(true);
-            if (mainMenuObjects == null || mainMenuObjects.Length == 0)
+            var reactionObjects = transform.GetComponentsInChildren<ReactionObject>(true);
+            if (reactionObjects == null || reactionObjects.Length == 0)
                 return;
 
-            foreach (var t in mainMenuObjects)
+            foreach (var t in reactionObjects)
                 t.InitializeListeners();
         }
         catch (Exception)
