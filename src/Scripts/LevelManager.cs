@@ -179,7 +179,7 @@ public class LevelManager : MonoBehaviour
 		}
 		if (win)
 		{
-			StartCoroutine(WaitToLoadNex());
+			StartCoroutine(WaitToLoadNext());
 			FirebaseAnalyticsEvents.LogDependentEvent("lv_"+_tmplvL.ToString() + "_finished_win", FirebaseAnalyticsEvents.LogType.Regular_Or_Ftu, FirebaseAnalyticsEvents.Suffix.none, false);
 			
 		}
@@ -193,7 +193,7 @@ public class LevelManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator WaitToLoadNex()
+	IEnumerator WaitToLoadNext()
 	{
 		yield return 	new WaitUntil(()=>!LoadingPanel.instance.loading);
 		Debug.Log("<color=cyan> Devon lvl start </color>" + (_tmplvL+1).ToString());

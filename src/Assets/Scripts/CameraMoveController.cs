@@ -153,10 +153,10 @@ public class CameraMoveController : MonoBehaviour
     public void StopMove()
     {
         startMove = false;
-        VelocityRelese();
+        VelocityRelease();
     }
 
-    private void VelocityRelese()
+    private void VelocityRelease()
     {
         if (velocityScrolling > 0 && moveEnabled)// aktivacija velocityCrolling-a i aktivacija k
         {
@@ -318,10 +318,10 @@ public class CameraMoveController : MonoBehaviour
         if (screenPoint.x > 0.9f || screenPoint.x < 0.1f || screenPoint.y > 0.9f || screenPoint.y < 0.1f)
         {
             timeHoldingInDragZone += timeHoldingInDragZone < 3f ? Time.deltaTime : 0.0f;
-            Vector3 hodlingAtTop = new Vector3(screenPoint.x - 0.5f, screenPoint.y - 0.5f, screenPoint.z);
+            Vector3 holdingAtEdge = new Vector3(screenPoint.x - 0.5f, screenPoint.y - 0.5f, screenPoint.z);
 
-            hodlingAtTop *= timeHoldingInDragZone * (-0.1f);
-            SetCameraPosition(mainCamTransform.position - hodlingAtTop);
+            holdingAtEdge *= timeHoldingInDragZone * (-0.1f);
+            SetCameraPosition(mainCamTransform.position - holdingAtEdge);
         }
         else
         {
@@ -385,19 +385,19 @@ public class CameraMoveController : MonoBehaviour
 
     public void MoveCameraToPosition(Vector3 pos, bool zoomIn = true)
     {
-        if (moveCamToHintPointTempCor != null)
+        if (moveCameraCoroutine != null)
         {
-            StopCoroutine(moveCamToHintPointTempCor);
+            StopCoroutine(moveCameraCoroutine);
         }
-        moveCamToHintPointTempCor = StartCoroutine(MoveCameraToPosCor(pos, zoomIn));
+        moveCameraCoroutine = StartCoroutine(MoveCameraToPosCor(pos, zoomIn));
     }
     public bool isCameraMoving()
     {
         return movingCamera;
     }
-    Coroutine moveCamToHintPointTempCor;
+    Coroutine moveCameraCoroutine;
 
-    float lerpValue = 0, easingValue, mynewFloat;
+    float lerpValue = 0, easingValue, lerpStartSize;
     float distance;
 
     Vector3 currentVector, newVector, zoomOutPosition;
@@ -409,7 +409,7 @@ public class CameraMoveController : MonoBehaviour
         lerpValue = 0;
         currentVector = mainCam.transform.position;
         newVector = new Vector3(Mathf.Clamp(pos.x, -getMaxXAtZero(startOrtographicSize), getMaxXAtZero(startOrtographicSize)), 0, -10);
-        mynewFloat = mainCam.orthographicSize;
+        lerpStartSize = mainCam.orthographicSize;
         zoomOutPosition = new Vector3(Mathf.Clamp(pos.x, -getMaxXAtZero(minOrtographicSize), getMaxXAtZero(minOrtographicSize)), Mathf.Clamp(pos.y, -getMaxYAtZero(minOrtographicSize), getMaxYAtZero(minOrtographicSize)), -10);
         distance = Vector3.Distance(currentVector, zoomOutPosition);
 
@@ -417,7 +417,7 @@ public class CameraMoveController : MonoBehaviour
         {
             easingValue = EasingFunction.EaseOutCubic(0, 1, lerpValue / cameraToHintPointSpeed);
 
-            mainCam.orthographicSize = Mathf.Lerp(mynewFloat, startOrtographicSize, easingValue);
+            mainCam.orthographicSize = Mathf.Lerp(lerpStartSize, startOrtographicSize, easingValue);
             mainCam.transform.position = Vector3.Lerp(currentVector, newVector, easingValue);
             lerpValue += Time.deltaTime;
             yield return null;
@@ -431,14 +431,14 @@ public class CameraMoveController : MonoBehaviour
 
         lerpValue = 0;
 
-        mynewFloat = mainCam.orthographicSize;
+        lerpStartSize = mainCam.orthographicSize;
         currentVector = mainCam.transform.position;
 
         while (lerpValue <= cameraToHintPointSpeed)
         {
 
             easingValue = EasingFunction.EaseOutCubic(0, 1, lerpValue / cameraToHintPointSpeed);
-            mainCam.orthographicSize = Mathf.Lerp(mynewFloat, minOrtographicSize, easingValue);
+            mainCam.orthographicSize = Mathf.Lerp(lerpStartSize, minOrtographicSize, easingValue);
             mainCam.transform.position = Vector3.Lerp(currentVector, zoomOutPosition, easingValue);
             lerpValue += Time.deltaTime;
             yield return null;

@@ -195,7 +195,7 @@ public class ReactionObject : MonoBehaviour
         }
     }
 
-    private void PlayAnimation(ReactionEvent reactObj)
+    private void PlayAnimation(ReactionEvent reactionEvent)
     {
         Animator animator = GetComponent<Animator>();
         if (animator == null)
@@ -210,7 +210,7 @@ public class ReactionObject : MonoBehaviour
             return;
         }
 
-        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAnimationWithDelay(reactObj, animator)));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAnimationWithDelay(reactionEvent, animator)));
     }
 
     IEnumerator InvokeAnimationWithDelay(ReactionEvent reactionEvent, Animator animator)
@@ -266,14 +266,14 @@ public class ReactionObject : MonoBehaviour
         GetComponent<CustomAnimationObject>().PlayCustomAnimation(reactionEvent.reactionId);
     }
 
-    private void PlaySoundReactionEvent(ReactionEvent reactObj)
+    private void PlaySoundReactionEvent(ReactionEvent reactionEvent)
     {
-        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeSoundWithDelay(reactObj)));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeSoundWithDelay(reactionEvent)));
     }
 
-    private void StopSound(ReactionEvent reactObj)
+    private void StopSound(ReactionEvent reactionEvent)
     {
-        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeStopSoundWithDelay(reactObj)));
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeStopSoundWithDelay(reactionEvent)));
     }
 
     IEnumerator InvokeStopSoundWithDelay(ReactionEvent reactionEvent)
@@ -355,14 +355,14 @@ public class ReactionObject : MonoBehaviour
         reactionCoroutines.Clear();
     }
 
-    private void PlaySpineAnimation(ReactionEvent reactObj)
+    private void PlaySpineAnimation(ReactionEvent reactionEvent)
     {
         //Get component spine
-        if (reactObj.spineAnimationOnThisObject)
+        if (reactionEvent.spineAnimationOnThisObject)
         {
             if (GetComponent<SkeletonAnimation>() != null)
             {
-                reactObj.objectWithSpineAnimation = GetComponent<SkeletonAnimation>();
+                reactionEvent.objectWithSpineAnimation = GetComponent<SkeletonAnimation>();
             }
             else
             {
@@ -370,7 +370,7 @@ public class ReactionObject : MonoBehaviour
                 return;
             }
         }
-        else if (!reactObj.spineAnimationOnThisObject && reactObj.objectWithSpineAnimation == null)
+        else if (!reactionEvent.spineAnimationOnThisObject && reactionEvent.objectWithSpineAnimation == null)
         {
             Debug.LogError("Object with spine animation is empty", gameObject);
             return;
@@ -378,9 +378,9 @@ public class ReactionObject : MonoBehaviour
 
         ClearNullCoroutines();
         
-        var tempCor = ReactionController.instance.StartCoroutine(InvokeSpineAnimationWithDelay(reactObj));
-        reactionCoroutines.Add(tempCor);
-        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAddCoroutine(reactObj, tempCor)));
+        var spineCoroutine = ReactionController.instance.StartCoroutine(InvokeSpineAnimationWithDelay(reactionEvent));
+        reactionCoroutines.Add(spineCoroutine);
+        reactionCoroutines.Add(ReactionController.instance.StartCoroutine(InvokeAddCoroutine(reactionEvent, spineCoroutine)));
     }
 
     private void ClearNullCoroutines()
@@ -404,7 +404,7 @@ public class ReactionObject : MonoBehaviour
         }
     }
 
-    IEnumerator InvokeAddCoroutine(ReactionEvent reactionEvent, Coroutine tempCor)
+    IEnumerator InvokeAddCoroutine(ReactionEvent reactionEvent, Coroutine spineCoroutine)
     {
         yield return new WaitForSeconds(reactionEvent.delay);
         ClearNullCoroutines();
@@ -412,7 +412,7 @@ public class ReactionObject : MonoBehaviour
         {
             StopAllSpineCoroutines();
         }
-        spineAnimCoroutines.Add(tempCor);
+        spineAnimCoroutines.Add(spineCoroutine);
     }
     
     
