@@ -18,7 +18,7 @@ public static partial class SceneBuilder
         Add<LoadAtlas>("LoadAtlas");
 
         // The internet check asks this machine, not an outside address (a closed port: no internet).
-        Set(Object.FindObjectOfType<AssetManagementController>(true), "testAdrress", "http://127.0.0.1:9/");
+        Set(Object.FindObjectOfType<AssetManagementController>(true), "testAddress", "http://127.0.0.1:9/");
 
         // Analytics and the timer of the level: Play starts the active level.
         var mainMenu = Object.FindObjectOfType<MainMenuScreen>(true);

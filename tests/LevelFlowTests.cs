@@ -558,7 +558,7 @@ public class LevelFlowTests : IDisposable
         var scene = Game.Boot();
         using var site = new LocalSite();
         var assets = AssetManagementController.instance;
-        if (internet) SceneBuilder.Set(assets, "testAdrress", site.url);
+        if (internet) SceneBuilder.Set(assets, "testAddress", site.url);
         Application.internetReachability = reachability;
         assets.forceLowStorage = lowStorage;
         scene.levels[1].downloadState = scene.levels[2].downloadState = SingleLevel.DownloadState.NotDownloaded;
@@ -575,7 +575,7 @@ public class LevelFlowTests : IDisposable
         var scene = Game.Boot();
         using var site = new LocalSite();
         var assets = AssetManagementController.instance;
-        SceneBuilder.Set(assets, "testAdrress", site.url);
+        SceneBuilder.Set(assets, "testAddress", site.url);
         scene.levels[2].downloadState = SingleLevel.DownloadState.Unknown;
         assets.onlineLevels.Add(scene.levels[2]);
         Rooms.Play(scene);

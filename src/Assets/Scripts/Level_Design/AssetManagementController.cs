@@ -14,7 +14,7 @@ public class AssetManagementController : MonoBehaviour
 
     public static AssetManagementController instance;
 
-    string testAdrress = "http://google.com";
+    string testAddress = "http://google.com";
 
     AsyncOperationHandle preloadOp;
 
@@ -60,7 +60,7 @@ public class AssetManagementController : MonoBehaviour
 
     IEnumerator checkInternetConnection(System.Action<bool> action)
     {
-        WWW www = new WWW(testAdrress);
+        WWW www = new WWW(testAddress);
         yield return www;
         if (www.error != null)
         {
