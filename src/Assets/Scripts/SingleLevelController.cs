@@ -76,9 +76,9 @@ namespace Interfaces
             RefreshTaskCollection();
         }
 
-        private void ObjectShaken(InteractableObject arg0)
+        private void ObjectShaken(InteractableObject interactable)
         {
-            CheckAndExecuteCondition(ConditionEvent.Shaken, arg0.GetInteractableName());
+            CheckAndExecuteCondition(ConditionEvent.Shaken, interactable.GetInteractableName());
         }
 
         public void Setup()
@@ -114,10 +114,10 @@ namespace Interfaces
             InteractableObjectEvents.instance.skipMinigame.RemoveListener(MinigameSkipped);
         }
 
-        private void InteractableClicked(InteractableObject arg0)
+        private void InteractableClicked(InteractableObject interactable)
         {
             if (CheckAndExecuteCondition(ConditionEvent.Clicked,
-                    arg0.GetInteractableName()))
+                    interactable.GetInteractableName()))
             {
                 ResetCameraPosition();
             }
@@ -125,40 +125,40 @@ namespace Interfaces
             RefreshTaskCollection();
         }
         
-        private void MinigameCompleted(InteractableObject arg0)
+        private void MinigameCompleted(InteractableObject interactable)
         {
             CheckAndExecuteCondition(ConditionEvent.CompleteMiniGame,
-                arg0.GetInteractableName());
+                interactable.GetInteractableName());
             RefreshTaskCollection();
         }
         
-        private void MinigameSkipped(InteractableObject arg0)
+        private void MinigameSkipped(InteractableObject interactable)
         {
             CheckAndExecuteCondition(ConditionEvent.MiniGameSkipped,
-                arg0.GetInteractableName());
+                interactable.GetInteractableName());
             RefreshTaskCollection();
         }
 
-        private void KeypadCompleted(InteractableObject arg0)
+        private void KeypadCompleted(InteractableObject interactable)
         {
             CheckAndExecuteCondition(ConditionEvent.CompleteKeypad,
-                arg0.GetInteractableName());
+                interactable.GetInteractableName());
             RefreshTaskCollection();
         }
 
-        public bool CollectibleClickPossible(InteractableObject arg0)
+        public bool CollectibleClickPossible(InteractableObject interactable)
         {
-            return IsCollectibleValid(arg0);
+            return IsCollectibleValid(interactable);
         }
 
-        private void InteractableCollected(InteractableObject arg0)
+        private void InteractableCollected(InteractableObject interactable)
         {
             if (CheckAndExecuteCondition(ConditionEvent.Collected,
-                    arg0.GetInteractableName()))
+                    interactable.GetInteractableName()))
             {
                 if (!autoCollect)
                 {
-                    AssetBar.instance.MoveToAssetbar(arg0);
+                    AssetBar.instance.MoveToAssetbar(interactable);
                 }
 
                 autoCollect = false;
@@ -184,19 +184,19 @@ namespace Interfaces
             RefreshTaskCollection();
         }
 
-        private void InventorySelect(InventoryObjectCollection arg0)
+        private void InventorySelect(InventoryObjectCollection inventoryObject)
         {
             if (selectedInventoryItem == null)
             {
-                selectedInventoryItem = arg0;
+                selectedInventoryItem = inventoryObject;
                 CheckAndExecuteCondition(ConditionEvent.Selected,
-                    arg0.GetInteractableName());
+                    inventoryObject.GetInteractableName());
             }
-            else if (selectedInventoryItem == arg0)
+            else if (selectedInventoryItem == inventoryObject)
             {
                 selectedInventoryItem = null;
                 CheckAndExecuteCondition(ConditionEvent.Deselected,
-                    arg0.GetInteractableName());
+                    inventoryObject.GetInteractableName());
             }
             else
             {
@@ -206,54 +206,54 @@ namespace Interfaces
                     selectedInventoryItem.GetInteractableName());
 
                 CheckAndExecuteCondition(ConditionEvent.Selected,
-                    arg0.GetInteractableName());
-                selectedInventoryItem = arg0;
+                    inventoryObject.GetInteractableName());
+                selectedInventoryItem = inventoryObject;
             }
 
             CheckAndExecuteCondition(ConditionEvent.Clicked,
-                arg0.GetInteractableName());
+                inventoryObject.GetInteractableName());
 
             RefreshTaskCollection();
         }
 
-        private void InteractableSelected(InteractableObject arg0)
+        private void InteractableSelected(InteractableObject interactable)
         {
         }
 
-        private void InteractableDeselected(InteractableObject arg0)
+        private void InteractableDeselected(InteractableObject interactable)
         {
         }
 
-        private void InteractableDropped(InteractableObject arg0, InteractableObject arg1)
+        private void InteractableDropped(InteractableObject droppedObject, InteractableObject dropSpot)
         {
-            if (IsDropGood(arg0, arg1))
+            if (IsDropGood(droppedObject, dropSpot))
             {
                 bool moveDroppable = true;
-                if (arg0.GetComponent<DontMoveDroppable>())
+                if (droppedObject.GetComponent<DontMoveDroppable>())
                 {
                     moveDroppable = false;
                 }
 
-                if (arg0.GetComponent<DraggableOnDropObject>() == null || arg0.GetComponent<DraggableOnDropObject>().disableOnDrop)
+                if (droppedObject.GetComponent<DraggableOnDropObject>() == null || droppedObject.GetComponent<DraggableOnDropObject>().disableOnDrop)
                 {
                     if (moveDroppable)
                     {
-                        arg0.transform.position += disabledPositionOffset;
+                        droppedObject.transform.position += disabledPositionOffset;
                     }
 
-                    arg0.gameObject.SetActive(false);
+                    droppedObject.gameObject.SetActive(false);
                 }
 
-                InteractableObjectEvents.instance.dropIsGood.Invoke(arg0, arg1);
+                InteractableObjectEvents.instance.dropIsGood.Invoke(droppedObject, dropSpot);
 
                 ResetCameraPosition();
 
 
 
-                if (!((arg0.GetComponent<DroppableObject>() != null &&
-                       !arg0.GetComponent<DroppableObject>().deselectAllOnDrop)
-                      || (arg0.GetComponent<DraggableOnDropObject>() != null &&
-                          !arg0.GetComponent<DraggableOnDropObject>().deselectAllOnDrop)))
+                if (!((droppedObject.GetComponent<DroppableObject>() != null &&
+                       !droppedObject.GetComponent<DroppableObject>().deselectAllOnDrop)
+                      || (droppedObject.GetComponent<DraggableOnDropObject>() != null &&
+                          !droppedObject.GetComponent<DraggableOnDropObject>().deselectAllOnDrop)))
                 {
                     AssetBar.instance.Deselect(true, true);
                 }
@@ -261,61 +261,61 @@ namespace Interfaces
             else
             {
                 bool moveDroppable = true;
-                if (arg0.GetComponent<DontMoveDroppable>())
+                if (droppedObject.GetComponent<DontMoveDroppable>())
                 {
                     moveDroppable = false;
                 }
 
-                if (arg0.GetComponent<DraggableOnDropObject>() == null ||
-                    arg0.GetComponent<DraggableOnDropObject>().disableOnDrop)
+                if (droppedObject.GetComponent<DraggableOnDropObject>() == null ||
+                    droppedObject.GetComponent<DraggableOnDropObject>().disableOnDrop)
                 {
                     if (moveDroppable)
                     {
-                        arg0.transform.position += disabledPositionOffset;
+                        droppedObject.transform.position += disabledPositionOffset;
                     }
 
-                    arg0.gameObject.SetActive(false);
+                    droppedObject.gameObject.SetActive(false);
                 }
             }
 
             RefreshTaskCollection();
         }
 
-        private void DropIsGood(InteractableObject arg0, InteractableObject arg1)
+        private void DropIsGood(InteractableObject droppedObject, InteractableObject dropSpot)
         {
             CheckAndExecuteCondition(ConditionEvent.DroppedOn,
-                arg0.GetInteractableName(), arg1.GetInteractableName());
+                droppedObject.GetInteractableName(), dropSpot.GetInteractableName());
         }
 
 
-        private void InteractableStayingInTime(InteractableObject arg0, InteractableObject arg1)
+        private void InteractableStayingInTime(InteractableObject stayingObject, InteractableObject dropSpot)
         {
-            if (arg0 != null && arg1 != null)
+            if (stayingObject != null && dropSpot != null)
             {
                 CheckAndExecuteCondition(ConditionEvent.StayInTime,
-                    arg0.GetComponent<InteractableCollection>().interactableName,
-                    arg1.GetComponent<InteractableCollection>().interactableName);
+                    stayingObject.GetComponent<InteractableCollection>().interactableName,
+                    dropSpot.GetComponent<InteractableCollection>().interactableName);
             }
 
             RefreshTaskCollection();
         }
 
-        private void InteractableStayingOnMove(InteractableObject arg0, InteractableObject arg1)
+        private void InteractableStayingOnMove(InteractableObject stayingObject, InteractableObject dropSpot)
         {
-            if (arg0 != null && arg1 != null)
+            if (stayingObject != null && dropSpot != null)
             {
                 CheckAndExecuteCondition(ConditionEvent.StayOnMove,
-                    arg0.GetComponent<InteractableCollection>().interactableName,
-                    arg1.GetComponent<InteractableCollection>().interactableName);
+                    stayingObject.GetComponent<InteractableCollection>().interactableName,
+                    dropSpot.GetComponent<InteractableCollection>().interactableName);
             }
 
             RefreshTaskCollection();
         }
 
 
-        private void InventoryDragStarted(InventoryObjectCollection arg0)
+        private void InventoryDragStarted(InventoryObjectCollection inventoryObject)
         {
-            if (selectedInventoryItem != null && selectedInventoryItem != arg0)
+            if (selectedInventoryItem != null && selectedInventoryItem != inventoryObject)
             {
                 CheckAndExecuteCondition(ConditionEvent.Deselected,
                     selectedInventoryItem.GetInteractableName());
@@ -325,29 +325,29 @@ namespace Interfaces
                 selectedInventoryItem = null;
             }
 
-            InteractionController.instance.StartDraggingFromInventory(arg0);
+            InteractionController.instance.StartDraggingFromInventory(inventoryObject);
         }
 
-        private void AssetCrafted(InventoryObjectCollection arg0)
+        private void AssetCrafted(InventoryObjectCollection inventoryObject)
         {
         }
 
 
-        public bool IsDropGood(InteractableObject arg0, InteractableObject arg1)
+        public bool IsDropGood(InteractableObject droppedObject, InteractableObject dropSpot)
         {
-            if (arg0 != null && arg1 != null)
+            if (droppedObject != null && dropSpot != null)
             {
                 return CheckCondition(ConditionEvent.DroppedOn,
-                    arg0.GetInteractableName(), arg1.GetInteractableName());
+                    droppedObject.GetInteractableName(), dropSpot.GetInteractableName());
             }
 
             return false;
         }
 
-        private bool IsCollectibleValid(InteractableObject arg0)
+        private bool IsCollectibleValid(InteractableObject interactable)
         {
             return CheckCondition(ConditionEvent.Collected,
-                arg0.GetComponent<InteractableCollection>().interactableName);
+                interactable.GetComponent<InteractableCollection>().interactableName);
         }
 
         public void RefreshTaskCollection()

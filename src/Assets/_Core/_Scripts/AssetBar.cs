@@ -200,37 +200,37 @@ public class AssetBar : MonoBehaviour
         InteractableObjectEvents.instance.dropIsGood.RemoveListener(DroppedOn);
     }
 
-    public void SelectAsset(InventoryObjectCollection arg0)
+    public void SelectAsset(InventoryObjectCollection asset)
     {
-        Select(arg0.gameObject, true);
+        Select(asset.gameObject, true);
     }
 
-    public void DragStarted(InventoryObjectCollection arg0)
+    public void DragStarted(InventoryObjectCollection asset)
     {
-        Select(arg0.gameObject, false);
+        Select(asset.gameObject, false);
     }
 
-    public void DroppedOn(InteractableObject arg0, InteractableObject arg1)
+    public void DroppedOn(InteractableObject droppedObject, InteractableObject dropSpot)
     {
-        if (arg0.gameObject.GetComponent<DroppableObject>() != null)
+        if (droppedObject.gameObject.GetComponent<DroppableObject>() != null)
         {
             if (GetAssetInAssetbar(ZoomZoneController.instance.GetOpenedZoomZoneId()))
             {
                 GetAssetInAssetbar(ZoomZoneController.instance.GetOpenedZoomZoneId()).SetCompleteIndex(-1);
             }
-            if (arg0.gameObject.GetComponent<DroppableObject>().amount <= -1)
+            if (droppedObject.gameObject.GetComponent<DroppableObject>().amount <= -1)
             {
                 return;
             }
 
             if (!Interfaces.SingleLevelController.isCurrentConditionNonFlow)
             {
-                arg0.gameObject.GetComponent<DroppableObject>().amount--;
+                droppedObject.gameObject.GetComponent<DroppableObject>().amount--;
             }
 
-            if (arg0.gameObject.GetComponent<DroppableObject>().amount <= 0)
+            if (droppedObject.gameObject.GetComponent<DroppableObject>().amount <= 0)
             {
-                RemoveAsset(GetAssetInAssetbar(arg0.gameObject).gameObject);
+                RemoveAsset(GetAssetInAssetbar(droppedObject.gameObject).gameObject);
                 Deselect(false, true);
             }
         }
@@ -339,8 +339,7 @@ public class AssetBar : MonoBehaviour
     public void GetAssetsInAssetbarOnStart()
     {
         listOfAssets.Clear();
-        var tempArray = GetComponentsInChildren<InventoryObjectCollection>(true);
-        foreach (var i in tempArray)
+        foreach (var i in GetComponentsInChildren<InventoryObjectCollection>(true))
         {
             listOfAssets.Add(i);
             i.CheckParent();
