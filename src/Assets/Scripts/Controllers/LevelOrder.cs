@@ -21,7 +21,7 @@ public class LevelOrder : MonoBehaviour
 
     public LevelsReordable defaultLevels;
     public List<SingleLevel> finalLevels;
-    private List<SingleLevel> tempOrderLevels;
+    private List<SingleLevel> unsortedLevels;
 
     public static LevelOrder instance;
     public static bool goBackToLevelSelect;
@@ -138,22 +138,22 @@ public class LevelOrder : MonoBehaviour
         
         order.LoadFromJson(json);
 
-        tempOrderLevels = new List<SingleLevel>();
+        unsortedLevels = new List<SingleLevel>();
 
         for (int i = 0; i < defaultLevels.Length; i++)
         {
-            tempOrderLevels.Add(defaultLevels[i]);
+            unsortedLevels.Add(defaultLevels[i]);
         }
 
         defaultLevels = new LevelsReordable();
 
         for (int i = 0; i < order.levelNames.Count; i++)
         {
-            for (int j = 0; j < tempOrderLevels.Count; j++)
+            for (int j = 0; j < unsortedLevels.Count; j++)
             {
-                if (order.levelNames[i] == tempOrderLevels[j].levelName)
+                if (order.levelNames[i] == unsortedLevels[j].levelName)
                 {
-                    defaultLevels.Add(tempOrderLevels[j]);
+                    defaultLevels.Add(unsortedLevels[j]);
                 }
             }
         }

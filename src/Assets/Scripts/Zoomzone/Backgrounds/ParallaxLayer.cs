@@ -24,17 +24,17 @@ public class ParallaxLayer : MonoBehaviour
 
     public Vector3 CalculateScale(float newSize)
     {
-        Vector3 temp = transform.localScale;
-        temp.x = newSize;
-        temp.y = newSize;
-        return temp;
+        Vector3 scale = transform.localScale;
+        scale.x = newSize;
+        scale.y = newSize;
+        return scale;
     }
 
     public Vector3 CalculatePosition(float newSize, Vector3 cameraPosition)
     {
-        Vector3 temp = transform.position;
-        temp.x = cameraPosition.x * (1f - newSize + newSize * xParallax);
-        temp.y = cameraPosition.y * (1f - newSize + newSize * yParallax);
-        return temp;
+        Vector3 position = transform.position;
+        position.x = cameraPosition.x * (1f - newSize + newSize * xParallax);
+        position.y = cameraPosition.y * (1f - newSize + newSize * yParallax);
+        return position;
     }
 }

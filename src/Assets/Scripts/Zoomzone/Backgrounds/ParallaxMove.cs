@@ -14,11 +14,11 @@ public class ParallaxMove : MonoBehaviour
 
     void Update()
     {
-        Vector3 temp = transform.position;
+        Vector3 position = transform.position;
         Vector3 addedMove = (lastPosition - cameraTransform.position) * speedCoefficient;
 
-        temp.x -= addedMove.x;
-        transform.position = temp;
+        position.x -= addedMove.x;
+        transform.position = position;
 
         lastPosition = cameraTransform.position;
     }

@@ -20,36 +20,36 @@ public class WorldPointTracker : MonoBehaviour
 
     void Start()
     {
-        Vector3 temp = sprite.transform.position;
+        Vector3 cornerPosition = sprite.transform.position;
 
         if (corner == Corner.top_right || corner == Corner.bot_right)
-            temp.x += sprite.transform.lossyScale.x * sprite.size.x / 2;
+            cornerPosition.x += sprite.transform.lossyScale.x * sprite.size.x / 2;
         else
-            temp.x -= sprite.transform.lossyScale.x * sprite.size.x / 2;
+            cornerPosition.x -= sprite.transform.lossyScale.x * sprite.size.x / 2;
         if (corner == Corner.top_right || corner == Corner.top_left)
-            temp.y += sprite.transform.lossyScale.y * sprite.size.y / 2;
+            cornerPosition.y += sprite.transform.lossyScale.y * sprite.size.y / 2;
         else
-            temp.y -= sprite.transform.lossyScale.y * sprite.size.y / 2;
+            cornerPosition.y -= sprite.transform.lossyScale.y * sprite.size.y / 2;
 
-        transform.position = temp;
+        transform.position = cornerPosition;
         startPosition = transform.position;
     }
 
     void Update()
     {
-        Vector3 temp = sprite.transform.position;
+        Vector3 cornerPosition = sprite.transform.position;
 
         if (corner == Corner.top_right || corner == Corner.bot_right)
-            temp.x += sprite.transform.lossyScale.x * sprite.size.x / 2;
+            cornerPosition.x += sprite.transform.lossyScale.x * sprite.size.x / 2;
         else
-            temp.x -= sprite.transform.lossyScale.x * sprite.size.x / 2;
+            cornerPosition.x -= sprite.transform.lossyScale.x * sprite.size.x / 2;
         if (corner == Corner.top_right || corner == Corner.top_left)
-            temp.y += sprite.transform.lossyScale.y * sprite.size.y / 2;
+            cornerPosition.y += sprite.transform.lossyScale.y * sprite.size.y / 2;
         else
-            temp.y -= sprite.transform.lossyScale.y * sprite.size.y / 2;
+            cornerPosition.y -= sprite.transform.lossyScale.y * sprite.size.y / 2;
 
-        transform.position = temp;
-        worldPosition = temp;
+        transform.position = cornerPosition;
+        worldPosition = cornerPosition;
 
         Vector3 difference = worldPosition - startPosition;
 

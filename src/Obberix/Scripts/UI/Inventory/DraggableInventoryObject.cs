@@ -33,11 +33,11 @@ namespace Interfaces.Inventory
             }
         }
 
-        private void SetZoom(bool b)
+        private void SetZoom(bool zoomEnabled)
         {
             if (CameraMoveController.instance != null)
             {
-                CameraMoveController.instance.SetZoomEnabled(b);
+                CameraMoveController.instance.SetZoomEnabled(zoomEnabled);
             }
         }
         private void Update()

@@ -49,9 +49,9 @@ namespace Interfaces.Inventory
             return false;
         }
 
-        public void SetSelectActive(bool b)
+        public void SetSelectActive(bool active)
         {
-            isAcitve = b;
+            isAcitve = active;
         }
     }
 }
