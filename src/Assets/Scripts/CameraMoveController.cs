@@ -250,7 +250,7 @@ public class CameraMoveController : MonoBehaviour
         {
             ortographicChange *= zoomSpeed;
 
-            float divide = (1 / mainCam.orthographicSize) * ortographicChange;
+            float relativeChange = (1 / mainCam.orthographicSize) * ortographicChange;
 
 
             float change = mainCam.orthographicSize - ortographicChange;
@@ -259,7 +259,7 @@ public class CameraMoveController : MonoBehaviour
             if (mainCam.orthographicSize > minOrtographicSize && mainCam.orthographicSize < startOrtographicSize)
             {
                 Vector3 position = mainCamTransform.position;
-                position = position + (zoomInPosition - mainCamTransform.position) * divide;
+                position = position + (zoomInPosition - mainCamTransform.position) * relativeChange;
                 SetCameraPosition(position);
             }
             deltaZoom.Enqueue(ortographicChange);

@@ -30,18 +30,18 @@ public class Keypad : InteractableObject
 
     int GetIntFromString(int index)
     {
-        char[] arr = code.ToCharArray();
+        char[] codeChars = code.ToCharArray();
         
         try
         {
-            return int.Parse(arr[index].ToString());
+            return int.Parse(codeChars[index].ToString());
         }
         catch (System.Exception )
         {
             for (int i = 0; i < 26; i++)
             {
                 char c = (char)(65 + i);
-                if (arr[index].ToString().ToUpper().Equals(c.ToString()))
+                if (codeChars[index].ToString().ToUpper().Equals(c.ToString()))
                 {
                     return i;
                 }

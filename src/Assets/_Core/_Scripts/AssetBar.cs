@@ -339,10 +339,10 @@ public class AssetBar : MonoBehaviour
     public void GetAssetsInAssetbarOnStart()
     {
         listOfAssets.Clear();
-        foreach (var i in GetComponentsInChildren<InventoryObjectCollection>(true))
+        foreach (var asset in GetComponentsInChildren<InventoryObjectCollection>(true))
         {
-            listOfAssets.Add(i);
-            i.CheckParent();
+            listOfAssets.Add(asset);
+            asset.CheckParent();
         }
 
         FixDividers();
@@ -559,11 +559,11 @@ public class AssetBar : MonoBehaviour
 
     public InteractableCollection GetAssetInInteractables(string interactableName)
     { 
-        foreach (var i in InteractionController.instance.transform.GetComponentsInChildren<InteractableCollection>(true))
+        foreach (var collection in InteractionController.instance.transform.GetComponentsInChildren<InteractableCollection>(true))
         {
-            if (i.interactableName.Equals(interactableName))
+            if (collection.interactableName.Equals(interactableName))
             {
-                return i;
+                return collection;
             }
         }
 
@@ -572,11 +572,11 @@ public class AssetBar : MonoBehaviour
     
     public InteractableCollection GetAssetInInteractables(GameObject obj)
     {
-        foreach (var i in InteractionController.instance.transform.GetComponentsInChildren<InteractableCollection>(true))
+        foreach (var collection in InteractionController.instance.transform.GetComponentsInChildren<InteractableCollection>(true))
         {
-            if (i.interactableName.Equals(obj.GetComponent<InventoryObjectCollection>().interactableName))
+            if (collection.interactableName.Equals(obj.GetComponent<InventoryObjectCollection>().interactableName))
             {
-                return i;
+                return collection;
             }
         }
 

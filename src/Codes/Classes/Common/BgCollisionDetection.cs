@@ -188,18 +188,18 @@ public class BgCollisionDetection : MonoBehaviour
 
     void InvokeEvents(List<CollisionEvent> ce, Collision2D coll)
     {
-        foreach (CollisionEvent events in ce)
+        foreach (CollisionEvent collisionEvent in ce)
         {
 
-            StartCoroutine(CollisionEvents(events, coll));
+            StartCoroutine(CollisionEvents(collisionEvent, coll));
         }
     }
     void InvokeTriggerEvent(List<CollisionEvent> ce, Collider2D col)
     {
-        foreach (CollisionEvent events in ce)
+        foreach (CollisionEvent collisionEvent in ce)
         {
 
-            StartCoroutine(TriggerEvents(events, col));
+            StartCoroutine(TriggerEvents(collisionEvent, col));
         }
     }
 
@@ -291,11 +291,11 @@ public class BgCollisionDetection : MonoBehaviour
         if (ce.specificObjects.Length > 0)
         {
 
-            foreach (string specificColliders in ce.specificObjects)
+            foreach (string specificObject in ce.specificObjects)
             {
-                if (specificColliders != "")
+                if (specificObject != "")
                 {
-                    if (specificColliders == collName)
+                    if (specificObject == collName)
                     {
                         ce.collisionEvent.Invoke();
                         break;
@@ -323,11 +323,11 @@ public class BgCollisionDetection : MonoBehaviour
         if (ce.specificObjects.Length > 0)
         {
 
-            foreach (string specificColliders in ce.specificObjects)
+            foreach (string specificObject in ce.specificObjects)
             {
-                if (specificColliders != "")
+                if (specificObject != "")
                 {
-                    if (specificColliders == collName)
+                    if (specificObject == collName)
                     {
                         ce.collisionEvent.Invoke();
                         break;
