@@ -112,10 +112,10 @@ public class Bg_TvChanels_12_04 : MonoBehaviour
     public void ChangeChannel()
     {
         blackScreen.SetActive(true);
-        StartCoroutine(ChangdeChannelCorutine());
+        StartCoroutine(ChangeChannelCorutine());
     }
 
-    IEnumerator ChangdeChannelCorutine() {
+    IEnumerator ChangeChannelCorutine() {
         yield return new WaitForSeconds(0.2f);
         blackScreen.SetActive(false);
         for (int i = 0; i < channels.Length; i++)

@@ -37,17 +37,17 @@ public class BgClickFlip : MiniGameInputController
         }
     }
 
-    private void Flip(int fipObjectIndex)
+    private void Flip(int flipObjectIndex)
     {
-        if (flipObjects[fipObjectIndex].isFlipped)
+        if (flipObjects[flipObjectIndex].isFlipped)
         {
-            flipObjects[fipObjectIndex].isFlipped = false;
+            flipObjects[flipObjectIndex].isFlipped = false;
         }
         else
         {
-            flipObjects[fipObjectIndex].isFlipped = true;
+            flipObjects[flipObjectIndex].isFlipped = true;
         }
-        flipObjects[fipObjectIndex].clickObject.transform.localScale = new Vector3(flipObjects[fipObjectIndex].clickObject.transform.localScale.x * -1f, 1f, 1f);
+        flipObjects[flipObjectIndex].clickObject.transform.localScale = new Vector3(flipObjects[flipObjectIndex].clickObject.transform.localScale.x * -1f, 1f, 1f);
         CheckWin();
     }
 

@@ -116,15 +116,15 @@ public class Bg_Room_10_01_Minigame : MiniGameInputController
         }
     }
 
-    private Item GetHintItem(Item machingItem, List<Item> unusedItems)
+    private Item GetHintItem(Item matchingItem, List<Item> unusedItems)
     {
-        Item retItem = unusedItems.Find(x => x.item.name.Equals(machingItem.item.name));
+        Item retItem = unusedItems.Find(x => x.item.name.Equals(matchingItem.item.name));
 
         if (retItem == null)
         {
-            var temSlot = System.Array.Find(m_slotRight, x => x.ItemInSlot != null && x.ItemInSlot != machingItem && x.ItemInSlot.item.name.Equals(machingItem.item.name));
+            var temSlot = System.Array.Find(m_slotRight, x => x.ItemInSlot != null && x.ItemInSlot != matchingItem && x.ItemInSlot.item.name.Equals(matchingItem.item.name));
             if (temSlot == null)
-                temSlot = System.Array.Find(m_slotLeft, x => x.ItemInSlot != null && x.ItemInSlot != machingItem && x.ItemInSlot.item.name.Equals(machingItem.item.name));
+                temSlot = System.Array.Find(m_slotLeft, x => x.ItemInSlot != null && x.ItemInSlot != matchingItem && x.ItemInSlot.item.name.Equals(matchingItem.item.name));
 
             if (temSlot != null) retItem = temSlot.ItemInSlot;
         }
@@ -221,18 +221,18 @@ public class Bg_Room_10_01_Minigame : MiniGameInputController
             }
             else
             {
-                ReturnSelecetedItem();
+                ReturnSelectedItem();
             }
         }
         else
         {
-            ReturnSelecetedItem();
+            ReturnSelectedItem();
         }
 
         OnItemSelected(null);
     }
 
-    private void ReturnSelecetedItem()
+    private void ReturnSelectedItem()
     {
         if (m_selectedItem == null) return;
 

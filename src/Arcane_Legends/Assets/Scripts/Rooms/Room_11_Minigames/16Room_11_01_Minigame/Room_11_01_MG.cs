@@ -45,16 +45,16 @@ public class Room_11_01_MG : MiniGameInputController
     
     void WinCheck()
     {
-        int rigghtStateCount = 0;
+        int rightStateCount = 0;
         
         for (int i = 0; i < clocks.Length; i++)
         {
             if (clocks[i].currentState == clocks[i].correctState)
             {
-                rigghtStateCount++;
+                rightStateCount++;
             }
         }
-        if (rigghtStateCount == clocks.Length)
+        if (rightStateCount == clocks.Length)
         {
             if (GetComponent<MinigameObject>())
             {

@@ -37,7 +37,7 @@ public class BgLampLetterSequence : MiniGameInputController
     public BgEventSystem onClick;
     public BgEventSystem onLampToggle;
 
-    int currentSequnce = 0;
+    int currentSequence = 0;
     int clickNumber = 0;
     bool canClick = true;
 
@@ -99,15 +99,15 @@ public class BgLampLetterSequence : MiniGameInputController
 
     void WinCheck()
     {
-        if (clickNumber != sequence[currentSequnce].correctLampId.Length)
+        if (clickNumber != sequence[currentSequence].correctLampId.Length)
         {           
             canClick = true;
             return;
         }
 
-        for (int i = 0; i < sequence[currentSequnce].correctLampId.Length; i++)
+        for (int i = 0; i < sequence[currentSequence].correctLampId.Length; i++)
         {
-            if (lamp[sequence[currentSequnce].correctLampId[i]].active == false)
+            if (lamp[sequence[currentSequence].correctLampId[i]].active == false)
             {
                 canClick = true;
                 return;
@@ -115,10 +115,10 @@ public class BgLampLetterSequence : MiniGameInputController
         }
         clickNumber = 0;
         onLampToggle.InvokeEvents();
-        sequence[currentSequnce].onCorrect.InvokeEvents();
-        currentSequnce++;
+        sequence[currentSequence].onCorrect.InvokeEvents();
+        currentSequence++;
 
-        if(currentSequnce < sequence.Length)
+        if(currentSequence < sequence.Length)
         {
             InputManager.instance.DisableInputs();
             DeactivateAllLamps();
@@ -178,15 +178,15 @@ public class BgLampLetterSequence : MiniGameInputController
     {
         HintManager.instance.MgSpendHint();
 
-        if(currentSequnce == 0)
+        if(currentSequence == 0)
         {
             hintsAnimator.SetTrigger("mg_hint");
         }
-        else if(currentSequnce == 1)
+        else if(currentSequence == 1)
         {
             hintsAnimator.SetTrigger("mg_hint_02");
         }
-        else if(currentSequnce == 2)
+        else if(currentSequence == 2)
         {
             hintsAnimator.SetTrigger("mg_hint_03");
         }

@@ -64,7 +64,7 @@ public class BgLampSequence : MiniGameInputController
     
     void Start()
     {
-        EnabelLampsAndCollider();
+        EnableLampsAndCollider();
 
     }
 
@@ -79,7 +79,7 @@ public class BgLampSequence : MiniGameInputController
     private IEnumerator BeforeHintCorutine()
     {
         time = 0;
-        DisabelLampsAndColliders();
+        DisableLampsAndColliders();
         yield return new WaitForSeconds(0.3f);
         PlaySequence();
         for (int i = 0; i < correctSequence.Length; i++)
@@ -89,7 +89,7 @@ public class BgLampSequence : MiniGameInputController
 
         yield return new WaitForSeconds(5.2f);
         sequenceAnim.SetTrigger("restart_lamps");
-        EnabelLampsAndCollider();
+        EnableLampsAndCollider();
         clicked = 0;
         time = 0;
     }
@@ -131,7 +131,7 @@ public class BgLampSequence : MiniGameInputController
         }
         if(!hintPlaying)
         {
-            DisabelLampsAndColliders();
+            DisableLampsAndColliders();
             yield return new WaitForSeconds(0.3f);
             PlaySequence();
             for (int i = 0; i < correctSequence.Length; i++)
@@ -139,7 +139,7 @@ public class BgLampSequence : MiniGameInputController
                 correctSequence[i].combNum = 0;
             }
             yield return new WaitForSeconds(4.92f);
-            EnabelLampsAndCollider();
+            EnableLampsAndCollider();
             clicked = 0;
         }
     }
@@ -151,7 +151,7 @@ public class BgLampSequence : MiniGameInputController
         sequenceAnim = animSequence.gameObject.GetComponent<Animator>();
         sequenceAnim.SetTrigger("lamps");
         yield return new WaitForSeconds(4.95f);
-        EnabelLampsAndCollider();
+        EnableLampsAndCollider();
     }
 
     public void PlaySequence()
@@ -245,7 +245,7 @@ public class BgLampSequence : MiniGameInputController
         }
     }
 
-    void DisabelLampsAndColliders()
+    void DisableLampsAndColliders()
     {
         hintPlaying = true;
         for (int i = 0; i < sequence.Length; i++)
@@ -255,7 +255,7 @@ public class BgLampSequence : MiniGameInputController
         }
     }
 
-    void EnabelLampsAndCollider()
+    void EnableLampsAndCollider()
     {
         hintPlaying = false;
         for (int i = 0; i < sequence.Length; i++)
