@@ -26,7 +26,7 @@ public class Room_11_05_keypadNumbers : MonoBehaviour
     float startScrollValue;
     Vector3 startingHoldPosition;
 
-    float previuosDiff;
+    float previousDiff;
     float yDiff;
     float deltaDiff;
 
@@ -76,7 +76,7 @@ public class Room_11_05_keypadNumbers : MonoBehaviour
             return;
         }
 
-        previuosDiff = yDiff;
+        previousDiff = yDiff;
         yDiff = Camera.main.ScreenToWorldPoint(position).y - Camera.main.ScreenToWorldPoint(startingHoldPosition).y;
 
         if(Mathf.Abs(yDiff) > .1f && clickEnabled) {
@@ -87,7 +87,7 @@ public class Room_11_05_keypadNumbers : MonoBehaviour
         }
 
         if(!clickEnabled) {
-            deltaDiff = yDiff - previuosDiff;
+            deltaDiff = yDiff - previousDiff;
             currentScrollValue = startScrollValue - (yDiff * scrollSpeedFactor);
 
             if(currentScrollValue > numbers.Length - .5f) {
@@ -262,11 +262,11 @@ public class Room_11_05_keypadNumbers : MonoBehaviour
             bottomIndex = 0;
         }
 
-        float valueBetweenIndexes = currentScrollValueParam - (float)centerIndex;
-        float centerValue = (endPos.localPosition.y - startPos.localPosition.y);
-        float ypos = (endPos.localPosition.y) + (centerValue * valueBetweenIndexes);
-        float topYpos = ypos + centerValue;
-        float bottomYpos = ypos - centerValue;
+        float valueBetweenIndexes = currentScrollValueParam - centerIndex;
+        float distanceForMove = (endPos.localPosition.y - startPos.localPosition.y);
+        float ypos = (endPos.localPosition.y) + (distanceForMove * valueBetweenIndexes);
+        float topYpos = ypos + distanceForMove;
+        float bottomYpos = ypos - distanceForMove;
 
         numbers[centerIndex].transform.localPosition = new Vector3(0, ypos, 0);
         numbers[topIndex].transform.localPosition = new Vector3(0, topYpos, 0);

@@ -141,7 +141,7 @@ public class RoundButton2_5 : MonoBehaviour
         float timeOfAnim = 0.3f;
         float currentTime = 0;
 
-        int previuos = currentValue;
+        int previous = currentValue;
 
         currentValue++;  // turn to next button
 
@@ -157,11 +157,11 @@ public class RoundButton2_5 : MonoBehaviour
         {
             if (switched)
             {
-                pinToRotate.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(rotations[previuos], rotations[currentValue] - 360, currentTime / timeOfAnim));
+                pinToRotate.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(rotations[previous], rotations[currentValue] - 360, currentTime / timeOfAnim));
             }
             else
             {
-                pinToRotate.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(rotations[previuos], rotations[currentValue], currentTime / timeOfAnim));
+                pinToRotate.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(rotations[previous], rotations[currentValue], currentTime / timeOfAnim));
             }
 
             currentTime += Time.deltaTime;

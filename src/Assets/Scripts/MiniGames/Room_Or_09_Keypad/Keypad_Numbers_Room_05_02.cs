@@ -21,7 +21,7 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
     private float startScrollValue;
 
     private Vector3 startingHoldPosition;
-    private float previuosDiff;
+    private float previousDiff;
     private float yDiff;
     private float deltaDiff;
 
@@ -71,7 +71,7 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
         {
             return;
         }
-        previuosDiff = yDiff;
+        previousDiff = yDiff;
         yDiff = Camera.main.ScreenToWorldPoint(position).y - Camera.main.ScreenToWorldPoint(startingHoldPosition).y;
 
         if (Mathf.Abs(yDiff) > 0.1f && clickEnabled)
@@ -84,7 +84,7 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
 
         if (!clickEnabled)
         {
-            deltaDiff = yDiff - previuosDiff;
+            deltaDiff = yDiff - previousDiff;
             currentScrollValue = startScrollValue - yDiff * scrollSpeedFactor;
 
             if (currentScrollValue > numbers.Length-0.5f)
@@ -114,7 +114,7 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
         {
             ReactionController.instance.hint.Invoke("KeypadClick",ReactionObject.CompletionType.Simulation);
             clickIsActive = true;
-            if(tempCor is Coroutine)
+            if(tempCor != null)
             {
                 counter++;
                 return;
@@ -178,29 +178,29 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
     private IEnumerator ScrollToClosestNumber()
     {
         Debug.Log("Keypad: ScrollToClossestNumber deltaDiff: " + deltaDiff);
-        int theNum = Mathf.RoundToInt(currentScrollValue);
+        int closest = Mathf.RoundToInt(currentScrollValue);
         float targetValue = 0;
-        if (currentScrollValue>theNum)
+        if (currentScrollValue>closest)
         {
             if (deltaDiff<-0.1f)
             {
-                targetValue = theNum + 1;
+                targetValue = closest + 1;
                 Debug.Log("Keypad: ScrollToClossestNumber +1");
             }
             else
             {
-                targetValue = theNum;
+                targetValue = closest;
             }
         }
         else
         {
             if (deltaDiff < 0.1f)
             {
-                targetValue = theNum;
+                targetValue = closest;
             }
             else
             {
-                targetValue = theNum - 1;
+                targetValue = closest - 1;
                 Debug.Log("Keypad: ScrollToClossestNumber -1");
             }
         }
@@ -259,11 +259,11 @@ public class Keypad_Numbers_Room_05_02 : MonoBehaviour
         float offsetFromZero = currentScrollValueParam - numberIndex; //from -0.5 to +0.5
         float totalDist = endPos.localPosition.y - startPos.localPosition.y;
         float currentPosYForThisNum = endPos.localPosition.y + (totalDist * offsetFromZero);
-        float currentPosYForNextNum = currentPosYForThisNum + totalDist;
-        float currentPosYForPrevNum = currentPosYForThisNum - totalDist;
+        float currentPosYForPrevNum = currentPosYForThisNum + totalDist;
+        float currentPosYForNextNum = currentPosYForThisNum - totalDist;
         numbers[numberIndex].transform.localPosition = new Vector3(0, currentPosYForThisNum, 0);
-        numbers[prevNumberIndex].transform.localPosition = new Vector3(0, currentPosYForNextNum, 0);
-        numbers[nextNumberIndex].transform.localPosition = new Vector3(0, currentPosYForPrevNum, 0);
+        numbers[prevNumberIndex].transform.localPosition = new Vector3(0, currentPosYForPrevNum, 0);
+        numbers[nextNumberIndex].transform.localPosition = new Vector3(0, currentPosYForNextNum, 0);
         for (int i = 0; i < numbers.Length; i++)
         {
             if (i!=numberIndex && i!=nextNumberIndex && i!=prevNumberIndex)

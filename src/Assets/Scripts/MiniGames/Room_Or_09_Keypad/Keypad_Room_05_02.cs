@@ -35,7 +35,7 @@ public class Keypad_Room_05_02 : MiniGameInputController
     private IEnumerator InvokeDelayed()
     {
         yield return new WaitForSeconds(0f);
-        if (reactionId is string[])
+        if (reactionId != null)
         {
             for (int i = 0; i < reactionId.Length; i++)
             {

@@ -23,7 +23,7 @@ public class KeypadNumbers_Room_02_01 : MonoBehaviour
 
     private float startScrollValue;
     private Vector3 startingHoldPosition;
-    private float previuosDiff, yDiff, deltaDiff;
+    private float previousDiff, yDiff, deltaDiff;
     private bool clickIsActive = false;
     private bool clickEnabled = true;
     public float scrollSpeedFactor = 0.8f;
@@ -70,7 +70,7 @@ public class KeypadNumbers_Room_02_01 : MonoBehaviour
             return;
         }
 
-        previuosDiff = yDiff;
+        previousDiff = yDiff;
         yDiff = Camera.main.ScreenToWorldPoint(position).y - Camera.main.ScreenToWorldPoint(startingHoldPosition).y;
         if (Mathf.Abs(yDiff) > 0.1f && clickEnabled)
         {
@@ -82,7 +82,7 @@ public class KeypadNumbers_Room_02_01 : MonoBehaviour
         
         if (!clickEnabled)
         {
-            deltaDiff = yDiff - previuosDiff;
+            deltaDiff = yDiff - previousDiff;
             currentScrollValue = startScrollValue - (yDiff * scrollSpeedFactor);
             if (currentScrollValue > numbers.Length - 0.5f)
             {

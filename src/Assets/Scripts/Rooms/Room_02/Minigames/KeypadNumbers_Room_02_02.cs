@@ -23,7 +23,7 @@ public class KeypadNumbers_Room_02_02 : MonoBehaviour
 
     private float startScrollValue;
     private Vector3 startingHoldPosition;
-    private float previuosDiff, yDiff, deltaDiff;
+    private float previousDiff, yDiff, deltaDiff;
     private bool clickIsActive = false;
     private bool clickEnabled = true;
     public float scrollSpeedFactor = 0.8f;
@@ -71,7 +71,7 @@ public class KeypadNumbers_Room_02_02 : MonoBehaviour
             return;
         }
 
-        previuosDiff = yDiff;
+        previousDiff = yDiff;
         yDiff = Camera.main.ScreenToWorldPoint(position).y - Camera.main.ScreenToWorldPoint(startingHoldPosition).y;
         if (Mathf.Abs(yDiff) > 0.1f && clickEnabled)
         {
@@ -83,7 +83,7 @@ public class KeypadNumbers_Room_02_02 : MonoBehaviour
         
         if (!clickEnabled)
         {
-            deltaDiff = yDiff - previuosDiff;
+            deltaDiff = yDiff - previousDiff;
             currentScrollValue = startScrollValue - (yDiff * scrollSpeedFactor);
             if (currentScrollValue > numbers.Length - 0.5f)
             {

@@ -24,7 +24,7 @@ public class SnailKeypadNumber_2_1 : MonoBehaviour
 
     private Vector3 startingHoldPosition;
 
-    private float previuosDiff;
+    private float previousDiff;
     private float yDiff;
     private float deltaDiff;
 
@@ -70,7 +70,7 @@ public class SnailKeypadNumber_2_1 : MonoBehaviour
         if (MinigameController.instance.currentMinigame.isHintPlaying() && currentIndex == finishIndex)
             return;
 
-        previuosDiff = yDiff;
+        previousDiff = yDiff;
         yDiff = Camera.main.ScreenToWorldPoint(position).y - Camera.main.ScreenToWorldPoint(startingHoldPosition).y;
 
         if (Mathf.Abs(yDiff) > 0.1f)
@@ -85,7 +85,7 @@ public class SnailKeypadNumber_2_1 : MonoBehaviour
         }
         if (!clickEnabled)
         {
-            deltaDiff = yDiff - previuosDiff;
+            deltaDiff = yDiff - previousDiff;
             currentScrollValue = startScrollValue - (yDiff * scrollSpeedFactor);
 
             if (currentScrollValue > numbers.Length - 0.5f)
@@ -280,28 +280,28 @@ public class SnailKeypadNumber_2_1 : MonoBehaviour
             nextInt = numbers.Length - 1;
         }
 
-        int previuosInt = currentInt + 1;
+        int previousInt = currentInt + 1;
         
-        if (previuosInt >= numbers.Length)
+        if (previousInt >= numbers.Length)
         {
-            previuosInt = 0;
+            previousInt = 0;
         }
 
         float rest = currentScrollValueParam - currentInt;
 
-        float defaultValue = endPos.localPosition.y - startPos.localPosition.y;
+        float distanceForMove = endPos.localPosition.y - startPos.localPosition.y;
 
-        float currentScrollPosition = endPos.localPosition.y + defaultValue * rest;
-        float nextScrollPosition = currentScrollPosition + defaultValue;
-        float previuosScrollPosition = currentScrollPosition - defaultValue;
+        float currentScrollPosition = endPos.localPosition.y + distanceForMove * rest;
+        float nextScrollPosition = currentScrollPosition + distanceForMove;
+        float previousScrollPosition = currentScrollPosition - distanceForMove;
 
         numbers[currentInt].transform.localPosition = new Vector3(0, currentScrollPosition, 0);
         numbers[nextInt].transform.localPosition = new Vector3(0, nextScrollPosition, 0);
-        numbers[previuosInt].transform.localPosition = new Vector3(0, previuosScrollPosition, 0);
+        numbers[previousInt].transform.localPosition = new Vector3(0, previousScrollPosition, 0);
 
         for (int i = 0; i < numbers.Length; i++)
         {
-            if (i != currentInt && i != previuosInt && i != nextInt)
+            if (i != currentInt && i != previousInt && i != nextInt)
             {
                 numbers[i].transform.position = hidePos.position;
             }
