@@ -181,15 +181,15 @@ public class BG_Bloob_mg : MiniGameInputController
     
     void WinCheck()
     {
-        int d = 0;
+        int doneCount = 0;
         for (int i = 0; i < bloobs.Count; i++)
         {
             if (bloobs[i].done)
             {
-                d++;
+                doneCount++;
             }
         }
-        if (d == bloobs.Count)
+        if (doneCount == bloobs.Count)
         {
             canPlay = false;
             Debug.Log("<color=cyan> GOTOV MG </color>");

@@ -234,18 +234,18 @@ public class Bg_Puzzle_mg : MiniGameInputController
 
     void WinCheck()
     {
-        int a = 0;
+        int doneCount = 0;
 
 
         for (int i = 0; i < elements.Count; i++)
         {
             if (elements[i].Done)
             {
-                a++;
+                doneCount++;
             }
         }
 
-        if (a==elements.Count)
+        if (doneCount==elements.Count)
         {
             onFinish.InvokeEvents();
 

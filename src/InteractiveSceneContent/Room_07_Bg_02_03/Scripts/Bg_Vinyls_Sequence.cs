@@ -43,7 +43,7 @@ public class Bg_Vinyls_Sequence : MiniGameInputController
 
 	public void WinCheck()
 	{
-		int num=0;
+		int correctCount=0;
 
 		for (int i = 0; i < sequence.Length; i++)
 		{
@@ -53,7 +53,7 @@ public class Bg_Vinyls_Sequence : MiniGameInputController
 				{
 					if (sequence[i].combNum!=0)
 					{
-						num++;
+						correctCount++;
 					}
 				}
 				else
@@ -63,7 +63,7 @@ public class Bg_Vinyls_Sequence : MiniGameInputController
 			}
 		}
 
-		if (num==3)
+		if (correctCount==3)
 		{
 			MinigameController.instance.SetEndFinish(GetComponent<MinigameObject>());
 		}

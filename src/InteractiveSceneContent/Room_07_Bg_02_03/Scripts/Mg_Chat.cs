@@ -83,11 +83,11 @@ public class Mg_Chat : MiniGameInputController
                 
                 currentMessage = Instantiate(messages[i].correctMessage, Vector3.zero,Quaternion.identity);
 
-                RectTransform a = content.transform.GetComponent<RectTransform>();
+                RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(a.sizeDelta.x, a.sizeDelta.y + 120);
+                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
 
-                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(a.anchoredPosition.x, a.anchoredPosition.y + 120);
+                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
                 
 
                 currentMessage.transform.parent = content.transform;
@@ -95,11 +95,11 @@ public class Mg_Chat : MiniGameInputController
                 currentMessage.GetComponent<RectTransform>().localScale = new Vector2(2, 2);
 
 
-                Messages a1 = messages[i];
+                Messages doneMessage = messages[i];
 
-                a1.done = true;
+                doneMessage.done = true;
 
-                messages[i] = a1;   
+                messages[i] = doneMessage;   
 
                 if (i+1==messages.Count)
                 {
@@ -130,11 +130,11 @@ public class Mg_Chat : MiniGameInputController
 
                 currentMessage = Instantiate(messages[i].incorrectMessage, Vector3.zero, Quaternion.identity);
 
-                RectTransform a = content.transform.GetComponent<RectTransform>();
+                RectTransform contentRect = content.transform.GetComponent<RectTransform>();
                 
-                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(a.sizeDelta.x, a.sizeDelta.y + 120);
+                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
 
-                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(a.anchoredPosition.x, a.anchoredPosition.y + 120);
+                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
 
 
                 currentMessage.transform.parent = content.transform;
@@ -185,11 +185,11 @@ public class Mg_Chat : MiniGameInputController
         {
             currentMessage = Instantiate(messages[index].herCorrectMessage, Vector3.zero, Quaternion.identity);
 
-            RectTransform a = content.transform.GetComponent<RectTransform>();
+            RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(a.sizeDelta.x, a.sizeDelta.y + 110);
+            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
 
-            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(a.anchoredPosition.x,a.anchoredPosition.y + 110);
+            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x,contentRect.anchoredPosition.y + 110);
 
 
             currentMessage.transform.parent = content.transform;
@@ -213,11 +213,11 @@ public class Mg_Chat : MiniGameInputController
         {
             currentMessage = Instantiate(messages[index].herIncorrectMessage, Vector3.zero, Quaternion.identity);
 
-            RectTransform a = content.transform.GetComponent<RectTransform>();
+            RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(a.sizeDelta.x, a.sizeDelta.y + 110);
+            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
 
-            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(a.anchoredPosition.x, a.anchoredPosition.y + 110);
+            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 110);
 
 
             currentMessage.transform.parent = content.transform;

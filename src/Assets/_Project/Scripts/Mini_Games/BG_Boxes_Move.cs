@@ -125,16 +125,16 @@ public class BG_Boxes_Move : MiniGameInputController
 
     private void WinCheck()
     {
-        int numberOfMusntMoveBoxes = 0;
+        int numberOfMustMoveBoxes = 0;
         for (int i = 0; i < boxes.Count; i++)
         {
             if (boxes[i].mustMove == true)
             {
-                numberOfMusntMoveBoxes++;
+                numberOfMustMoveBoxes++;
             }
         }
 
-        if (numberOfMusntMoveBoxes == 0)
+        if (numberOfMustMoveBoxes == 0)
         {
             finish.Invoke();
 

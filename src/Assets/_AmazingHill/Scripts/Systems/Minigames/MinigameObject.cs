@@ -37,9 +37,9 @@ public class MinigameObject : InteractableObject
 
     public bool CountAsAchievement => mgAchievement;
     
-    public void SetStepDone(int ID, bool b = true)
+    public void SetStepDone(int ID, bool isDone = true)
     {
-        keypadSlots[ID].done = b;
+        keypadSlots[ID].done = isDone;
         if (hintPlaying)
         {
             if (!keypadSlots[ID].done)
