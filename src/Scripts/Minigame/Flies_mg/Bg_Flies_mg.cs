@@ -83,11 +83,11 @@ public class Bg_Flies_mg : MiniGameInputController
     {
 		for (int i = 0; i < flies.Count; i++)
 		{
-			Fly a = flies[i];
+			Fly fly = flies[i];
 
-			a.startPosition = flies[i].fly.transform.localPosition;
+			fly.startPosition = flies[i].fly.transform.localPosition;
 
-			flies[i] = a;
+			flies[i] = fly;
 		}
 
 		mainCam = Camera.main;
@@ -216,11 +216,11 @@ public class Bg_Flies_mg : MiniGameInputController
     {
 		OnDrop.InvokeEvents();
 
-		Fly a = flies[index];
+		Fly fly = flies[index];
 
-		a.done = true;
+		fly.done = true;
 
-		flies[index] = a;
+		flies[index] = fly;
 
 		flies[index].fly.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "fly_static";
 

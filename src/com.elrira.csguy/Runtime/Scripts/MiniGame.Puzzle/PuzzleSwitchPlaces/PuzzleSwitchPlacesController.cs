@@ -37,10 +37,10 @@ public class PuzzleSwitchPlacesController : MiniGameInputController
         {
             finalLocalPositions.Add(item.localPosition);
         }
-        List<Vector3> allShufledPositions = ShufflePositions();
+        List<Vector3> allShuffledPositions = ShufflePositions();
         for (int i = 0; i < allParts.Count; i++)
         {
-            allParts[i].localPosition = allShufledPositions[i];
+            allParts[i].localPosition = allShuffledPositions[i];
         }
         enableInteraction = true;
     }
@@ -61,7 +61,7 @@ public class PuzzleSwitchPlacesController : MiniGameInputController
     {
         base.Holding(position);
         deltaTime += Time.deltaTime;
-        if (enableInteraction && pressed != null && IsDraging(position) && switchPlacesOnDrag == true)
+        if (enableInteraction && pressed != null && IsDragging(position) && switchPlacesOnDrag == true)
         {
             if (selected != null)
             {
@@ -185,7 +185,7 @@ public class PuzzleSwitchPlacesController : MiniGameInputController
 
     }
 
-    private bool IsDraging(Vector3 position)
+    private bool IsDragging(Vector3 position)
     {
         return (deltaTime > 0.15f || Vector3.Distance(position, inputPressedPosition) > deltaPosition);
     }
