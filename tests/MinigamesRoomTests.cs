@@ -254,7 +254,7 @@ public class MinigamesRoomTests
         {
             var game = (Bg_Pictures_08_05)r.game;
             game.canPlay = true;
-            var va = SceneBuilder.Obj("Mirror", r.pieces).AddComponent<bG_Pictures_08_05_va>();
+            var va = SceneBuilder.Obj("Mirror", r.pieces).AddComponent<BG_Pictures_08_05_va>();
             var pictures = new System.Collections.Generic.List<Bg_Pictures_08_05.Pictures>();
             var spots = new System.Collections.Generic.List<Bg_Pictures_08_05.Spots>();
             for (int i = 0; i < 3; i++)

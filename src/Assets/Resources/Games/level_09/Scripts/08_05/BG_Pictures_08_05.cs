@@ -145,7 +145,7 @@ public class Bg_Pictures_08_05 : MiniGameInputController
                 pictures[selectedIndex] = picture;
                 pictures[selectedIndex].picture.GetComponent<SpriteRenderer>().sortingOrder = -1;
 
-                bG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,i);
+                BG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,i);
                 
                 onDrop.InvokeEvents();
 
@@ -157,7 +157,7 @@ public class Bg_Pictures_08_05 : MiniGameInputController
         }
 
         onLetGo.InvokeEvents();
-        bG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,-1);
+        BG_Pictures_08_05_va.instance.SetPictureVa(selectedIndex,-1);
         Pictures letGoPicture = pictures[selectedIndex];
         letGoPicture.occupiedSpotIndex = -1;
         pictures[selectedIndex] = letGoPicture;

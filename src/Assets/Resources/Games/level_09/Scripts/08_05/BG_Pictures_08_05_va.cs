@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class bG_Pictures_08_05_va : MonoBehaviour
+public class BG_Pictures_08_05_va : MonoBehaviour
 {
-    public static bG_Pictures_08_05_va instance;
+    public static BG_Pictures_08_05_va instance;
     private void Awake()
     {
         instance = this;
