@@ -109,7 +109,7 @@ public class Minigames2TapTests
         var mg = root.gameObject.AddComponent<BgSequence>();
         var tiles = Enumerable.Range(0, 3).Select(i => Part(root, "Tile" + i, 3 * i - 3, 0)).ToArray();
         mg.sequence = tiles.Select(t => New<BgSequence.Sequence>("sequenceObj", t, "sequencePress", t.transform.GetChild(0).gameObject)).ToArray();
-        mg.correctSequence = tiles.Select(t => new BgSequence.CorrectCombinatio { obj = t }).ToArray();
+        mg.correctSequence = tiles.Select(t => new BgSequence.CorrectCombination { obj = t }).ToArray();
         Open(root);
 
         TapEach(0.5f, tiles[1], tiles[0], tiles[2]);
@@ -134,7 +134,7 @@ public class Minigames2TapTests
         mg.animSequence.AddComponent<Animator>();
         var lamps = Enumerable.Range(0, 4).Select(i => Part(root, "Lamp" + i, 3 * i - 4.5f, 0)).ToArray();
         mg.sequence = lamps.Select(l => new BgLampSequence.Sequence { sequenceObj = l, sequencePress = l.transform.GetChild(0).gameObject }).ToArray();
-        mg.correctSequence = lamps.Take(3).Select(l => new BgLampSequence.CorrectCombinatio { obj = l }).ToArray();
+        mg.correctSequence = lamps.Take(3).Select(l => new BgLampSequence.CorrectCombination { obj = l }).ToArray();
         Open(root);
 
         TapEach(0.5f, lamps[1]);

@@ -21,13 +21,13 @@ public class BgSequence : MiniGameInputController
     private float time = 0;
     
     [System.Serializable]
-    public struct CorrectCombinatio
+    public struct CorrectCombination
     {
         public GameObject obj;
         [ReadOnly]
         public int combNum;
     }
-    public CorrectCombinatio[] correctSequence;
+    public CorrectCombination[] correctSequence;
 
     IEnumerator onEnableTimer;
     public override void OnEnable()

@@ -28,7 +28,7 @@ public class BgLampSequence : MiniGameInputController
     }
 
     [Serializable]
-    public struct CorrectCombinatio
+    public struct CorrectCombination
     {
         public GameObject obj;
         [ReadOnly]
@@ -36,7 +36,7 @@ public class BgLampSequence : MiniGameInputController
     }
 
     public Sequence[] sequence;
-    public CorrectCombinatio[] correctSequence;
+    public CorrectCombination[] correctSequence;
     public int clicked = 0;
 
     public BgEventSystem onTap;
