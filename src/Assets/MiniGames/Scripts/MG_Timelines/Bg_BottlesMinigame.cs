@@ -114,11 +114,11 @@ public class Bg_BottlesMinigame : MiniGameInputController
     #endregion
 
     #region Coroutin
-    private IEnumerator BlockClick(Color colorname)
+    private IEnumerator BlockClick(Color color)
     {
         InputManager.instance.DisableInputs();
         yield return new WaitForSeconds(1.00f);
-        UpdateColor(colorname);
+        UpdateColor(color);
         yield return new WaitForSeconds(1.6f);
         InputManager.instance.EnableInputs();
     }
@@ -139,23 +139,23 @@ public class Bg_BottlesMinigame : MiniGameInputController
     }
 
 
-    private void UpdateColor(Color colorName)
+    private void UpdateColor(Color color)
     {
 
         if (liquidColor.color == empty)
         {
 
-            liquidColor.color = colorName;
+            liquidColor.color = color;
             return;
         }
         if (liquidColor.color == yellow)
         {
-            if (colorName == blue)
+            if (color == blue)
             {
 
                 liquidColor.color = blueYellow;
             }
-            if (colorName == green)
+            if (color == green)
             {
 
                 liquidColor.color = greenYellow;
@@ -163,12 +163,12 @@ public class Bg_BottlesMinigame : MiniGameInputController
         }
         if (liquidColor.color == blue)
         {
-            if (colorName == yellow)
+            if (color == yellow)
             {
 
                 liquidColor.color = blueYellow;
             }
-            if (colorName == green)
+            if (color == green)
             {
 
                 liquidColor.color = greenBlue;
@@ -180,13 +180,13 @@ public class Bg_BottlesMinigame : MiniGameInputController
         if (liquidColor.color == greenBlue)
         {
 
-            if (colorName == yellow)
+            if (color == yellow)
             {
 
                 liquidColor.color = greenYellow;
 
             }
-            if (colorName == blue)
+            if (color == blue)
             {
 
                 liquidColor.color = greenBlue;
