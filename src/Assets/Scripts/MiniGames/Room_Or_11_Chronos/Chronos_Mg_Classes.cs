@@ -28,9 +28,9 @@ public class Mg_Bones : MiniGameInputController
                     zoom = false;
                 }
                 onBoneClick.InvokeEvents();
-                Bones changeBool = bones[i];
-                changeBool.done = true;
-                bones[i] = changeBool;
+                Bones bone = bones[i];
+                bone.done = true;
+                bones[i] = bone;
                 bones[i].boneStart.GetComponent<SpriteRenderer>().sortingOrder = 10;
                 bones[i].boneStart.transform.DOScale(new Vector3(2 * bones[i].boneStart.transform.localScale.x,2,2),0.5f).SetEase(Ease.Linear);
                 StartCoroutine(MoveBone(i));
