@@ -355,8 +355,7 @@ public class HintManager : MonoBehaviour
                     Debug.Log("2");
                 }
             }
-            bool b = false;
-            StartCoroutine(LateCheckIfVisible(b, isDrag));
+            StartCoroutine(LateCheckIfVisible(false, isDrag));
         }
     }
 
