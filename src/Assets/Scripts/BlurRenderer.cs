@@ -25,7 +25,7 @@ public class BlurRenderer : MonoBehaviour {
         matColor = blurMaterial.GetColor("_TintColor");
 
         int sizeX = (int)maxTextureSize;
-        int sizeY = (int)(((float)maxTextureSize / Screen.width) * Screen.height);
+        int sizeY = (int)((maxTextureSize / Screen.width) * Screen.height);
         blurCamera.targetTexture = new RenderTexture(sizeX, sizeY, 24, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
         blurMaterial.SetTexture("_RenTex", blurCamera.targetTexture);
 
