@@ -181,7 +181,7 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
                 string price = controller.products.WithID(item.inAppPurchaseKey).metadata.localizedPriceString;
 
             string localizedCurrencyCode = controller.products.WithID(item.inAppPurchaseKey).metadata.isoCurrencyCode;
-            float priceNumber = (float)(float)controller.products.WithID(item.inAppPurchaseKey).metadata.localizedPrice;
+            float priceNumber = (float)controller.products.WithID(item.inAppPurchaseKey).metadata.localizedPrice;
 
             InAppPrice inappPrice = new InAppPrice();
             inappPrice.inAppId = item.inAppPurchaseKey;
