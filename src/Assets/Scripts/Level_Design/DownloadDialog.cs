@@ -98,9 +98,9 @@ public class DownloadDialog : MonoBehaviour
         if (downloadInProgress)
         {
 
-            float giveThisToMe = (float)(numberOfCompleted + 1) / (float)numberOfLevelsToDownload;
+            float targetFillAmount = (float)(numberOfCompleted + 1) / (float)numberOfLevelsToDownload;
 
-            if (fakePercentage < giveThisToMe)
+            if (fakePercentage < targetFillAmount)
             {
                 fakePercentage += Time.deltaTime * fakeSpeed;
 
