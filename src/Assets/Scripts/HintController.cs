@@ -10,13 +10,13 @@ public class HintController : MonoBehaviour
    public string currentTaskName;
    public string currentConditionName;
    
-   private int lastTaskGropIndex = 0;
+   private int lastTaskGroupIndex = 0;
    private int currentTaskGroupIndex = 0;
    private List<TaskCollection> currentTaskGroup;
    private TaskCollection currentTaskCollection;
    private SingleTask currentTask;
    private TaskCondition currentCondition;
-   private bool lisenConditionCompleted = false;
+   private bool listenConditionCompleted = false;
    private void Start()
    {
       GetLastTaskGroupIndex();
@@ -27,8 +27,8 @@ public class HintController : MonoBehaviour
    {
       foreach (TaskCollection t in SingleLevelController.instance.level.taskCollection)
       {
-         if(t.hintGroup > lastTaskGropIndex)
-            lastTaskGropIndex = t.hintGroup;
+         if(t.hintGroup > lastTaskGroupIndex)
+            lastTaskGroupIndex = t.hintGroup;
       }
    }
    
@@ -40,7 +40,7 @@ public class HintController : MonoBehaviour
    {
       Debug.Log("HINT ShowHint");
 
-      if (currentTaskGroupIndex > lastTaskGropIndex)      //Odradio sam sve hintove za taj nivo
+      if (currentTaskGroupIndex > lastTaskGroupIndex)      //Odradio sam sve hintove za taj nivo
       {
          AllTasksDone();
          return;
@@ -241,7 +241,7 @@ public class HintController : MonoBehaviour
             break;
       }
 
-      lisenConditionCompleted = true;
+      listenConditionCompleted = true;
    }
 
    void ShowClickHint(Transform position)
@@ -266,13 +266,13 @@ public class HintController : MonoBehaviour
 
    void Update()
    {
-      if (lisenConditionCompleted)
+      if (listenConditionCompleted)
       {
          if (currentCondition.completed)
          {
-            lisenConditionCompleted = false;
+            listenConditionCompleted = false;
             Debug.Log("HINT Condition completed");
-            RefreshComleted();
+            RefreshCompleted();
             ShowHintForSingleTask();
          }
       }
@@ -281,7 +281,7 @@ public class HintController : MonoBehaviour
    /*Provjeriti trenutni task jesu mu uslovi ispunjeni
     * Provjeriti taskCollection jesu mu svi taskovi ispunjeni
     */
-   void RefreshComleted()
+   void RefreshCompleted()
    {
       bool allConditionsCompleted;
       if (currentTask.conditionLinkIsAnd)
