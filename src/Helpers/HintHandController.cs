@@ -657,8 +657,8 @@ public class HintHandController : MonoBehaviour
             yield return null;
         }
 
-        bool tm;
-        myTransform.position = FindInteractablePosition(interactableName,out tm);
+        bool foundInteractable;
+        myTransform.position = FindInteractablePosition(interactableName,out foundInteractable);
         hintSkeleton.GetComponent<SkeletonAnimation>().EP_SpineAddAnimation(new SpineHelper.SpineAnimation
         {
             animation = "hint_drag_pop", loop = false
