@@ -102,9 +102,9 @@ public class AdUnitId : ScriptableObject{
     {
     }
 
-    public void ShowAd(AdPlacementSettings temPlacementSettings)
+    public void ShowAd(AdPlacementSettings placementSettings)
     {
-        currentPlacementSettings = temPlacementSettings;
+        currentPlacementSettings = placementSettings;
     }
 
     public void HideAd()
