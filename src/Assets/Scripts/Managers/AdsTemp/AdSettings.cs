@@ -466,14 +466,13 @@ public class AdPlacementSettings : ScriptableObject
             timesWhenShown = new List<DateTime>();
             
             var tempArray = PlayerPrefsX.GetStringArray(uniqueId + "_times");
-            int num = 0;
+            int loadedCount = 0;
             for (int i = tempArray.Length - 1; i >= 0; i--)
             {
-                var dat = DateTime.FromBinary(Convert.ToInt64(tempArray[i]));
-                timesWhenShown.Insert(0, dat);
+                timesWhenShown.Insert(0, DateTime.FromBinary(Convert.ToInt64(tempArray[i])));
                 
-                num++;
-                if (num > 10)
+                loadedCount++;
+                if (loadedCount > 10)
                 {
                     //discarding less important times
                     break;
