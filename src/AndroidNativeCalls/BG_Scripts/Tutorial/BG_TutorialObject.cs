@@ -109,22 +109,22 @@ public class BG_TutorialObject : MonoBehaviour
 
     public BG_TutorialStep GetActiveTutorialStep()
     {
-        BG_TutorialStep bGTutorial = null;
+        BG_TutorialStep activeStep = null;
 
         foreach (BG_TutorialStep tutorialStep in tutorialSteps)
         {
             if (tutorialStep.isActive && !tutorialStep.isDone)
             {
-                bGTutorial = tutorialStep;
+                activeStep = tutorialStep;
                 break;
             }
             else
             {
-                bGTutorial = null;
+                activeStep = null;
             }
         }
 
-        return bGTutorial;
+        return activeStep;
     } //BG_TutorialObject.GetActiveTutorialStep()
 
     public void FinishActiveTutorial()
