@@ -89,8 +89,7 @@ public class UserEarningsController : MonoBehaviour
         }
 
         currentDate = System.DateTime.Now;
-        long temp = Convert.ToInt64(PlayerPrefs.GetString(currency_fetch_success_time_prefs_key, System.DateTime.Now.ToBinary().ToString()));
-        oldDate = System.DateTime.FromBinary(temp);
+        oldDate = System.DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(currency_fetch_success_time_prefs_key, System.DateTime.Now.ToBinary().ToString())));
 
         System.TimeSpan difference = currentDate.Subtract(oldDate);
 
