@@ -57,9 +57,7 @@ public class CurrencyConversationHelper
 
         foreach (var isocode in jsonNode.Keys)
         {
-            var getNode = jsonNode[isocode];
-
-            currencyConversationsDictionary.Add(isocode, getNode.AsFloat);
+            currencyConversationsDictionary.Add(isocode, jsonNode[isocode].AsFloat);
         }
 
     }
