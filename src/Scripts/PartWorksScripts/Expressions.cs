@@ -9,7 +9,7 @@ public class Expressions : MonoBehaviour
     private Color32 hideColor = new Color32(110, 110, 110, 255);
     float time = .1f;
     public GameObject content;
-    Coroutine tempCor;
+    Coroutine fadeCoroutine;
 
     float lerpValue = 0;
 
@@ -89,13 +89,13 @@ public class Expressions : MonoBehaviour
                 }
             }
 
-            if(tempCor!=null)UIManager.instance.StopCoroutine(tempCor);
-            tempCor = UIManager.instance.StartCoroutine(SetSpritesFade(imagesToMove, hide));
+            if(fadeCoroutine!=null)UIManager.instance.StopCoroutine(fadeCoroutine);
+            fadeCoroutine = UIManager.instance.StartCoroutine(SetSpritesFade(imagesToMove, hide));
         }
         else
         {
             //emotionless
-            if(tempCor!=null)UIManager.instance.StopCoroutine(tempCor);
+            if(fadeCoroutine!=null)UIManager.instance.StopCoroutine(fadeCoroutine);
             for (int i = 0; i < content.transform.childCount; i++)
             {
                 content.transform.GetChild(i).GetComponent<Image>().color = clearWhite;
