@@ -6,7 +6,7 @@ using TMPro;
 public class DialogText : MonoBehaviour
 {
     public TextMeshProUGUI dialogText;
-    Coroutine tempCor;
+    Coroutine typingCoroutine;
 
     
 
@@ -20,9 +20,9 @@ public class DialogText : MonoBehaviour
 
         if (animated)
         {
-            if(tempCor!=null) UIManager.instance.StopCoroutine(tempCor);
+            if(typingCoroutine!=null) UIManager.instance.StopCoroutine(typingCoroutine);
             dialogText.text = "";
-            tempCor = UIManager.instance.StartCoroutine(TypeText(textToSpeak));
+            typingCoroutine = UIManager.instance.StartCoroutine(TypeText(textToSpeak));
         }
         else
         {
