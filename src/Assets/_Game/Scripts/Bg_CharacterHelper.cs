@@ -10,7 +10,7 @@ public class BG_CharacterHelper : MonoBehaviour
     [ReadOnly]
     public List<string> reactionId;
     public float mainIdleDuration = 20;
-    IEnumerator startIdelCoroutine;
+    IEnumerator startIdleCoroutine;
     private void Awake()
     {
         instance = this;
@@ -25,8 +25,8 @@ public class BG_CharacterHelper : MonoBehaviour
     }
     public void CallForAnimationChange()
     {
-        startIdelCoroutine = CallForIdle();
-        StartCoroutine(startIdelCoroutine);
+        startIdleCoroutine = CallForIdle();
+        StartCoroutine(startIdleCoroutine);
     }
     public IEnumerator CallForIdle()
     {
