@@ -156,11 +156,11 @@ public class SoundManager : MonoBehaviour
                 SoundItem id = new SoundItem();
                 Enum.TryParse(handle.Result.name, out id);
 
-                AudioSourceWithProperty newSoundWithProperytSource = new AudioSourceWithProperty(go.GetComponent<AudioSource>(), type, 1);
+                AudioSourceWithProperty newSoundWithPropertySource = new AudioSourceWithProperty(go.GetComponent<AudioSource>(), type, 1);
 
                 if (!mySoundPool.ContainsKey(id))
                 {
-                    mySoundPool.Add(id, newSoundWithProperytSource);
+                    mySoundPool.Add(id, newSoundWithPropertySource);
                 }
             }
         }
