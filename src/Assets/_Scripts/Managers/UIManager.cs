@@ -89,9 +89,9 @@ public class UIManager : MonoBehaviour
 			Invoke(nameof(ShowMainDialog), 0.5f);
 		}
 
-		InputManager.instance.systemBackButton.AddListener(ShoweGameplaySettings);
+		InputManager.instance.systemBackButton.AddListener(ShowGameplaySettings);
 	}
-	private void ShoweGameplaySettings()
+	private void ShowGameplaySettings()
 	{
 		if (IsGameplayOnlyActive())
 		{
@@ -250,9 +250,9 @@ public class UIManager : MonoBehaviour
 
     public ButtonAction.ShopOpenedFrom shopOpenedFrom;
     private DialogIDs tempLastDialog = DialogIDs.MainMenu;
-    public void ShopIsOpening(ButtonAction.ShopOpenedFrom temp)
+    public void ShopIsOpening(ButtonAction.ShopOpenedFrom openedFrom)
     {
-	    shopOpenedFrom = temp;
+	    shopOpenedFrom = openedFrom;
 	    tempLastDialog = lastOpenedDialog;
     }
     public void CloseShop()
