@@ -58,24 +58,24 @@ public class SoundtracksDialog : MonoBehaviour
     public void SaveToDisk(string name)
     {
         UIManager.instance.showDialog.Invoke(DialogIDs.FileDownloadedDialog);
-        string str = Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Replace("\\", "/");
+        string path = Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Replace("\\", "/");
         AudioClip track = null;
         if (name.Equals("track1"))
         {
-            str = Path.Combine(str, "Under The Bed.wav");
+            path = Path.Combine(path, "Under The Bed.wav");
             track = this.track1;
         }
         if (name.Equals("track2"))
         {
-            str = Path.Combine(str, "TheBoogeyman.wav");
+            path = Path.Combine(path, "TheBoogeyman.wav");
             track = this.track2;
         }
         if (name.Equals("track3"))
         {
-            str = Path.Combine(str, "Snooze.wav");
+            path = Path.Combine(path, "Snooze.wav");
             track = this.track3;
         }
-        using (var fileStream = CreateEmpty(str))
+        using (var fileStream = CreateEmpty(path))
         {
             ConvertAndWrite(fileStream, track);
             WriteHeader(fileStream, track);
