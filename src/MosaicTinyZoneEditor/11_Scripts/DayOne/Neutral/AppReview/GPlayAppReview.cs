@@ -35,16 +35,16 @@ public class GPlayAppReview : MonoBehaviour
         try
         { 
 
-            string bazaarPackageName = "com.android.vending";
-            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            string playStorePackageName = "com.android.vending";
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-            AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
             string actionView = new AndroidJavaClass("android.content.Intent").GetStatic<string>("ACTION_VIEW");
             AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent", actionView);
             intentObject.Call<AndroidJavaObject>("setData", uriObject);
                
-            intentObject.Call<AndroidJavaObject>("setPackage", bazaarPackageName);
+            intentObject.Call<AndroidJavaObject>("setPackage", playStorePackageName);
             currentActivity.Call("startActivity", intentObject);
         }
         catch (System.Exception e)
