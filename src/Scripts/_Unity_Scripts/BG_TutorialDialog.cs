@@ -267,13 +267,13 @@ public class BG_TutorialDialog : MonoBehaviour
 
             yield return new WaitForSeconds(2f);
 
-            bool choose = true; //force hide hand when swipe
+            bool swipeToSecondTarget = true; //force hide hand when swipe
             if (BG_TutorialObject.instance && BG_TutorialObject.instance.GetActiveTutorialStep() != null && BG_TutorialObject.instance.GetActiveTutorialStep().secondTarget.targetLocation == BG_TutorialTarget.TargetLocation.TUTORIAL_DIALOG_OBJECT && BG_TutorialObject.instance.GetActiveTutorialStep().secondTarget.targetID <= 0)
             {
-                choose = false;
+                swipeToSecondTarget = false;
             }
 
-            if (choose)
+            if (swipeToSecondTarget)
             {
                 for (float time = 0f, duration = 1f; time < duration; time += Time.deltaTime)
                 {
