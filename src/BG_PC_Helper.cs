@@ -250,7 +250,7 @@ public class BG_PC_Helper : MiniGameInputController
 
     public void RotateScaleX()
     {
-        Vector3 newScale = transform.localScale;
-        transform.localScale = new Vector3(-newScale.x, newScale.y, newScale.z);
+        Vector3 currentScale = transform.localScale;
+        transform.localScale = new Vector3(-currentScale.x, currentScale.y, currentScale.z);
     }
 }
