@@ -165,16 +165,16 @@ public class BG_TutorialObject : MonoBehaviour
 
     public void CheckIfDone()
     {
-        bool tempIsDone = true;
+        bool allStepsDone = true;
         foreach (BG_TutorialStep tutorialStep in tutorialSteps)
         {
             if (!tutorialStep.isDone)
             {
-                tempIsDone = false;
+                allStepsDone = false;
                 break;
             }
         }
-        isDone = tempIsDone;
+        isDone = allStepsDone;
 
         if(isDone)
         {
