@@ -83,7 +83,7 @@ public class Bg_Troubles : MonoBehaviour
 	public void CheckTrouble(int lvlIndex)
 	{
 		bat.GetComponent<RectTransform>().anchoredPosition =
-			((Component)bezierPath[0].transform.GetChild(0)).GetComponent<RectTransform>().anchoredPosition;
+			bezierPath[0].transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition;
 		if (levelsTroubles[lvlIndex].batTrouble)
 		{
 			pauseBat = true;
@@ -124,7 +124,7 @@ public class Bg_Troubles : MonoBehaviour
 				canBatMove = false;
 				yield return new WaitForSeconds(1.5f);
 				bat.GetComponent<RectTransform>().anchoredPosition =
-					((Component)bezierPath[randomPath].transform.GetChild(0)).GetComponent<RectTransform>().anchoredPosition;
+					bezierPath[randomPath].transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition;
 				yield return new WaitForSeconds(6.5f);
 				yield return new WaitUntil(() => pauseBat);
 				if (Bg_GameplayTimer.instance.currentTime>20) 
@@ -243,7 +243,7 @@ public class Bg_Troubles : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		bat.transform
 			.GetComponent<RectTransform>().anchoredPosition =
-			((Component)bezierPath[0].transform.GetChild(0)).GetComponent<RectTransform>().anchoredPosition;
+			bezierPath[0].transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition;
 	}
 
 	public void DestroyGhosts()
