@@ -303,26 +303,26 @@ namespace SELDELOR.Utils
 
         static void BG_FreezeGraphic(SkeletonGraphic graph, bool freeze)
         {
-            IEnumerator iEnumerator()
+            IEnumerator FreezeNextFrame()
             {
                 yield return null;
                 graph.freeze = freeze;
             }
 
             if (LevelManager.instance)
-                LevelManager.instance.StartCoroutine(iEnumerator());
+                LevelManager.instance.StartCoroutine(FreezeNextFrame());
         }
 
         static void BG_FreezeAnimation(this SkeletonAnimation graph, bool freeze)
         {
-            IEnumerator iEnumerator()
+            IEnumerator FreezeNextFrame()
             {
                 yield return null;
                 graph.enabled = !freeze;
             }
 
             if (LevelManager.instance)
-                LevelManager.instance.StartCoroutine(iEnumerator());
+                LevelManager.instance.StartCoroutine(FreezeNextFrame());
         }
 
         public static void BG_SkipToLastFrameSpine(SkeletonGraphic spine)
