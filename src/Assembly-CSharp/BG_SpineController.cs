@@ -142,15 +142,15 @@ public class BG_SpineController : MonoBehaviour
 			{
 				StopAnimationLoop();
 			}
-			string a = currentAnimation;
-			bool b = skeleton.loop;
+			string replacedAnimation = currentAnimation;
+			bool replacedLoop = skeleton.loop;
 
 			SetLoop(previousAnimationLoop);
 
 			currentAnimation = skeleton.AnimationName = previousAnimation;
 
-			previousAnimation = a;
-			previousAnimationLoop = b;
+			previousAnimation = replacedAnimation;
+			previousAnimationLoop = replacedLoop;
 		}
 	}
 
@@ -209,19 +209,19 @@ public class BG_SpineController : MonoBehaviour
 		{
 			if (flipAnimation != "")
 			{
-				string a = skeleton.AnimationName;
-				bool b = skeleton.loop;
+				string animationBeforeFlip = skeleton.AnimationName;
+				bool loopBeforeFlip = skeleton.loop;
 
 				skeleton.loop = false;
 				skeleton.AnimationName = flipAnimation;
 
-				if (b)
+				if (loopBeforeFlip)
 				{
-					AddNextAnimationLoop(a, false);
+					AddNextAnimationLoop(animationBeforeFlip, false);
 				}
 				else
 				{
-					AddNextAnimation(a, false);
+					AddNextAnimation(animationBeforeFlip, false);
 				}
 			}
 			else
