@@ -57,9 +57,9 @@ public class BgSpriteButton : MonoBehaviour
             additiveRenderer = new GameObject(name + "_additive").AddComponent<SpriteRenderer>();
             if (skipAddingZoomZoneMaterial)
             {
-                var z = additiveRenderer.gameObject.AddComponent<SkipAddingZoomZoneMaterial>();
-                z.onOpen = new UnityEvent();
-                z.onClose = new UnityEvent();
+                var skipMaterial = additiveRenderer.gameObject.AddComponent<SkipAddingZoomZoneMaterial>();
+                skipMaterial.onOpen = new UnityEvent();
+                skipMaterial.onClose = new UnityEvent();
             }
             additiveRenderer.sortingLayerID = spriteRenderer.sortingLayerID;
             additiveRenderer.material = additiveMaterial;
