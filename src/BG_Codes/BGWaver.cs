@@ -371,22 +371,22 @@ public class BGWaver : MonoBehaviour
     {
         if (scaleSequence != null)
         {
-            DG.Tweening.TweenExtensions.Kill(scaleSequence);
+            scaleSequence.Kill();
             scaleSequence = null;
         }
         if (positionSequence != null)
         {
-            DG.Tweening.TweenExtensions.Kill(positionSequence);
+            positionSequence.Kill();
             positionSequence = null;
         }
         if (alphaSequence != null)
         {
-            DG.Tweening.TweenExtensions.Kill(alphaSequence);
+            alphaSequence.Kill();
             alphaSequence = null;
         }
         if (rotateTweener != null)
         {
-            DG.Tweening.TweenExtensions.Kill(rotateTweener);
+            rotateTweener.Kill();
             rotateTweener = null;
         }
         if (fullCircleRotation != null)
@@ -731,7 +731,7 @@ public class BGWaver : MonoBehaviour
 
         if(!randomPosition) return;
         
-        DG.Tweening.TweenExtensions.Kill(positionSequence);
+        positionSequence.Kill();
         SetPosition();
     }
 

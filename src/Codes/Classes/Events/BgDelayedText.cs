@@ -33,8 +33,8 @@ public class BgDelayedText : MonoBehaviour
         float nextCharDelay = m_animDuration / m_text.Length;
         for (int i = 0; i <= m_text.Length; i++)
         {
-            Debug.Log(m_text.Substring(0, i - 0));
-            m_displayText.text = m_text.Substring(0, i - 0);
+            Debug.Log(m_text.Substring(0, i));
+            m_displayText.text = m_text.Substring(0, i);
             yield return new WaitForSeconds(nextCharDelay);
         }
     }
