@@ -12,7 +12,7 @@ public class Bg_TvAndSpider : MiniGameInputController
     public Sequence[] sequence;
 
     [Space]
-    public CorrectCombinatio[] correctSequence;
+    public CorrectCombination[] correctSequence;
 
     [Space]
     public GameObject[] lamps;
@@ -444,7 +444,7 @@ public class Bg_TvAndSpider : MiniGameInputController
     }
 
     [System.Serializable]
-    public struct CorrectCombinatio
+    public struct CorrectCombination
     {
         public GameObject obj;
         public bool done;

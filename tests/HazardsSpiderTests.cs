@@ -90,7 +90,7 @@ public class HazardsSpiderTests
         var game = tv.gameObject.AddComponent<Bg_TvAndSpider>();
         string[] colours = { "Red", "Green", "Blue", "Yellow", "Purple" };
         game.sequence = new Bg_TvAndSpider.Sequence[5];
-        game.correctSequence = new Bg_TvAndSpider.CorrectCombinatio[5];
+        game.correctSequence = new Bg_TvAndSpider.CorrectCombination[5];
         for (int i = 0; i < 5; i++)
         {
             var button = Thing(room, colours[i], new Vector2(-4 + 2 * i, 3), true);
