@@ -1,4 +1,4 @@
-// Area B of the scene: the blank sounds, the localized fonts, the settings, credits, soundtracks, reset, restart and
+// Dialogs, settings and sound of the scene: the blank sounds, the localized fonts, the settings, credits, soundtracks, reset, restart and
 // download dialogs, the intro with its onboarding slides and the loading background.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Area H: the level hazards on the gameplay canvas, as the scene held them for Bg_Troubles: the bat with its Button and
+// The level hazards on the gameplay canvas, as the scene held them for Bg_Troubles: the bat with its Button and
 // its Bezier flight paths, the first ghost (the one clones are made from) and the parent of the clones, and the tentacle.
 using Bezier.BezierAnimation;
 using Spine.Unity;

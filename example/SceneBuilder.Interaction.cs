@@ -1,4 +1,4 @@
-// Area D: the interaction wiring of the main scene: the background's interactables and the asset bar's parts
+// The interaction wiring of the main scene: the background's interactables and the asset bar's parts
 // (viewport, content with its slots, scroll bar, highlight, fade panel, close button for zoom zones).
 using Interfaces.Interactable;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Level flow (area C): the level-done, level-lost, all-levels-completed and choose-level dialogs, the
+// Level flow: the level-done, level-lost, all-levels-completed and choose-level dialogs, the
 // level analytics on the buttons, the gameplay timer's levels, the per-room HUD widgets and the finish-level cleanup.
 using System.Collections.Generic;
 using Economy.Rewards;

@@ -1,4 +1,4 @@
-// Area F: the main menu's extras (achievements with their rows, the wardrobe, wallpapers, rate the app), the achievement
+// The main menu's extras (achievements with their rows, the wardrobe, wallpapers, rate the app), the achievement
 // toast and indicators, the main-menu cat, the tutorial dialog with the character's speech bubble, and the game services.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Area E: the store (MyIAPManager and its products), the shop dialog with its coins, hints and skips tabs and cards,
+// The store (MyIAPManager and its products), the shop dialog with its coins, hints and skips tabs and cards,
 // the no-coins and successful-purchase dialogs, the balance labels, the wheel of fortune and its reward dialog.
 using System;
 using System.Collections.Generic;

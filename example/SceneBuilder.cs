@@ -227,20 +227,18 @@ public static partial class SceneBuilder
         BuildInteraction(scene);
         BuildShop(scene);
         BuildServices(scene);
-        BuildMinigames(scene);
         BuildHazards(scene);
 
         Host.EndScene();
         return scene;
     }
 
-    // Each area adds its objects in its own file (SceneBuilder.<Area>.cs).
+    // Each part of the scene adds its objects in its own file (SceneBuilder.<Part>.cs).
     static partial void BuildDialogs(GameScene scene);
     static partial void BuildLevelFlow(GameScene scene);
     static partial void BuildInteraction(GameScene scene);
     static partial void BuildShop(GameScene scene);
     static partial void BuildServices(GameScene scene);
-    static partial void BuildMinigames(GameScene scene);
     static partial void BuildHazards(GameScene scene);
 
     // ---- helpers ----

@@ -66,8 +66,6 @@ public class DialogsTests
         Assert.False(scene.IsOpen(DialogIDs.ResetProgressDialog));
         Assert.True(scene.IsOpen(DialogIDs.MainSettings));
 
-        // The shop is area E's; until its dialog is in the scene, a bare one stands in.
-        if (!scene.dialogs.ContainsKey(DialogIDs.MainShopDialog)) SceneBuilder.Dialog<ShopDialogMain>(scene, DialogIDs.MainShopDialog, true);
         Host.Key(KeyCode.Escape);
         Rooms.Play(scene);
         Host.PressUI("CoinBalanceButton");

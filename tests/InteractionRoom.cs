@@ -1,4 +1,4 @@
-// Area D's room helpers: a room played with its tasks, screen points of world positions, asset-bar items.
+// Room helpers for the interaction tests: a room played with its tasks, screen points of world positions, asset-bar items.
 using System;
 using Interfaces.Inventory;
 using Interfaces.Tasks;

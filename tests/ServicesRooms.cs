@@ -1,4 +1,4 @@
-// Area F helpers: the player character and the bed cover as a room holds them, level sounds, the printed output of a call.
+// Helpers for the services tests: the player character and the bed cover as a room holds them, level sounds, the printed output of a call.
 using System;
 using System.IO;
 using Spine.Unity;

@@ -1,4 +1,4 @@
-// Minigames, part 2, played by tapping: each built from the game's classes, opened, played through the host API and won.
+// Minigames played by tapping: each built from the game's classes, opened, played through the host API and won.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,9 +9,9 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
-using static Mg2;
+using static LevelMinigame;
 
-public class Minigames2TapTests
+public class MinigamesTapTests
 {
     static void TapEach(float pause, params GameObject[] pieces)
     {
@@ -257,7 +257,7 @@ public class Minigames2TapTests
             }
             towers.Add(New(towerType, "tower", tower.transform, "slot", slots, "ring", list));
         }
-        foreach (var (field, value) in new (string, object)[] { ("tower", Mg2.Array(towerType, towers.ToArray())), ("m_maxRings", 3), ("m_sameRings", 3), ("m_ringMovementSpeed", 5f),
+        foreach (var (field, value) in new (string, object)[] { ("tower", LevelMinigame.Array(towerType, towers.ToArray())), ("m_maxRings", 3), ("m_sameRings", 3), ("m_ringMovementSpeed", 5f),
                      ("m_ringSelectedScale", new Vector3(1.2f, 1.2f, 1)), ("m_gameplayObjects", Piece(root, "Gameplay", 0, 0, 0)), ("m_hintObjects", Piece(root, "HintObjects", 0, 0, 0)) })
             SceneBuilder.Set(mg, field, value);
         Open(root);
@@ -320,8 +320,8 @@ public class Minigames2TapTests
         int c1Correct = 0;
         var onC1Correct = new BgEventSystem { events = new[] { new BgEvent { eventToInvoke = new UnityEvent() } } };
         onC1Correct.events[0].eventToInvoke.AddListener(() => c1Correct++);
-        type.GetField("circle").SetValue(mg, Mg2.Array(ct,
-            New(ct, "circle", c[0], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 180f, "degreePerSec", 360f, "neighbour", Mg2.Array(nt, New(nt, "neighbour", c[1].transform, "neighbourRotation", 90f))),
+        type.GetField("circle").SetValue(mg, LevelMinigame.Array(ct,
+            New(ct, "circle", c[0], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 180f, "degreePerSec", 360f, "neighbour", LevelMinigame.Array(nt, New(nt, "neighbour", c[1].transform, "neighbourRotation", 90f))),
             New(ct, "circle", c[1], "tapRotation", 90f, "currentAngle", 90f, "correctAngle", 270f, "degreePerSec", 360f, "onCorrect", onC1Correct)));
         Open(root);
 

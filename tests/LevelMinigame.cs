@@ -1,4 +1,4 @@
-// Part-2 minigames in tests: the game in its first level, whose tasks are to complete or to skip the minigame "Mg", an
+// Minigames in tests, played in the first level: its tasks are to complete or to skip the minigame "Mg", an
 // achievement row that counts MinigameCompleted, and the minigame's root (a MinigameObject) built from the game's classes.
 using System;
 using System.IO;
@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-public static class Mg2
+public static class LevelMinigame
 {
     static TaskCollection won, skipped;
     static AchievementController row;

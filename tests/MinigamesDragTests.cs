@@ -1,13 +1,13 @@
-// Minigames, part 2, played by dragging and holding: each built from the game's classes, opened, played through the
+// Minigames played by dragging and holding: each built from the game's classes, opened, played through the
 // host API and won.
 using System.Collections.Generic;
 using System.Linq;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
-using static Mg2;
+using static LevelMinigame;
 
-public class Minigames2Tests
+public class MinigamesDragTests
 {
     static (GameObject, GameObject, GameObject, GameObject) Limits(Transform root)
         => (Piece(root, "Up", 0, 4, 0), Piece(root, "Down", 0, -4, 0), Piece(root, "Left", -8, 0, 0), Piece(root, "Right", 8, 0, 0));
