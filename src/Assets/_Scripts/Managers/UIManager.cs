@@ -131,19 +131,19 @@ public class UIManager : MonoBehaviour
 		return firstTimeUser;
 	}
     
-    private void DialogClosed(DialogIDs arg0)
+    private void DialogClosed(DialogIDs dialogID)
     {
-	    Debug.Log("DialogClosed: " + arg0);
-	    lastClosedDialog = arg0;
-	    openedDialogs.RemoveAll(x => x == arg0);
+	    Debug.Log("DialogClosed: " + dialogID);
+	    lastClosedDialog = dialogID;
+	    openedDialogs.RemoveAll(x => x == dialogID);
     }
-    private void DialogShown(DialogIDs arg0)
+    private void DialogShown(DialogIDs dialogID)
     {
-	    Debug.Log("DialogShown: " + arg0);
-	    lastOpenedDialog = arg0;
-	    if (!openedDialogs.Contains(arg0))
+	    Debug.Log("DialogShown: " + dialogID);
+	    lastOpenedDialog = dialogID;
+	    if (!openedDialogs.Contains(dialogID))
 	    {
-		    openedDialogs.Add(arg0);
+		    openedDialogs.Add(dialogID);
 	    }
     }
     
