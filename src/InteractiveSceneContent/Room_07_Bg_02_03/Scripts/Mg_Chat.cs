@@ -85,9 +85,9 @@ public class Mg_Chat : MiniGameInputController
 
                 RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
+                contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
 
-                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
+                contentRect.anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
                 
 
                 currentMessage.transform.parent = content.transform;
@@ -132,9 +132,9 @@ public class Mg_Chat : MiniGameInputController
 
                 RectTransform contentRect = content.transform.GetComponent<RectTransform>();
                 
-                content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
+                contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 120);
 
-                content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
+                contentRect.anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 120);
 
 
                 currentMessage.transform.parent = content.transform;
@@ -187,9 +187,9 @@ public class Mg_Chat : MiniGameInputController
 
             RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
+            contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
 
-            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x,contentRect.anchoredPosition.y + 110);
+            contentRect.anchoredPosition = new Vector2(contentRect.anchoredPosition.x,contentRect.anchoredPosition.y + 110);
 
 
             currentMessage.transform.parent = content.transform;
@@ -215,9 +215,9 @@ public class Mg_Chat : MiniGameInputController
 
             RectTransform contentRect = content.transform.GetComponent<RectTransform>();
 
-            content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
+            contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, contentRect.sizeDelta.y + 110);
 
-            content.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 110);
+            contentRect.anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.anchoredPosition.y + 110);
 
 
             currentMessage.transform.parent = content.transform;
