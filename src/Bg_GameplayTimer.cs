@@ -84,8 +84,8 @@ public class Bg_GameplayTimer : MonoBehaviour
     {
         float minutes = Mathf.Clamp(Mathf.FloorToInt(timeToDisplay / 60), 0, 60);
         float seconds = Mathf.Clamp(Mathf.FloorToInt(timeToDisplay % 60), 0, 60);
-        string timeText = string.Format("{0:00}:{1:00}", minutes, seconds);
-        if (timerText != null) { timerText.text = timeText; }
+        string formattedTime = string.Format("{0:00}:{1:00}", minutes, seconds);
+        if (timerText != null) { timerText.text = formattedTime; }
     }
 
     public void ReduceTime()
